@@ -1,0 +1,226 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Multiple selector control.
+/// </summary>
+[Serializable]
+public class MultipleSelectorControl : MonoBehaviour
+{
+	/// <summary>
+	/// Groups the current editor selection under this object so that dragging it moves every
+	/// selected item together.
+	/// </summary>
+	private bool canMove;
+	private bool hasCollider;
+	private BoxCollider myCollider;
+	private float distX;
+	private float distY;
+	private GameObject subObject;
+	private int prevSize;
+	private bool canMoveMe;
+	private float timer;
+	private float offsetTime;
+	private Vector3 screenSpace;
+	private Vector3 pointVect;
+	private Vector3 origin;
+	private Vector3 offsetVect;
+	private Transform myTransform;
+    
+	/// <summary>
+	/// Raises the start event.
+	/// </summary>
+	public virtual void Start ()
+	{
+		myTransform = transform;
+        Debug.Log("START");
+	}
+	
+	/// <summary>
+	/// Raises the update event.
+	/// </summary>
+	public virtual void Update ()
+	{
+        Debug.Log("Update");
+		// Grouping applies only when two or more objects are selected. With one or none selected,
+		// the collider is removed below.
+		canMove = (EditHelper.selectedObjects.Count > 1);
+		if (canMove) {
+			if (!hasCollider) {
+				hasCollider = true;
+				// The collider is added once and kept until the selection drops below two, so
+				// hasCollider tracks whether myCollider exists.
+				myCollider = ((BoxCollider)(gameObject.AddComponent(typeof(BoxCollider))));
+			}
+			
+			foreach (GameObject selectedObject in EditHelper.selectedObjects) {
+				// Every selected object is parented to this transform each frame, so moving this
+				// transform carries them all.
+				selectedObject.transform.parent = myTransform;
+			}
+			
+			// Bounds and center are recomputed only when the selection count changes. A different
+			// selection of the same size keeps the old bounds.
+			if (EditHelper.selectedObjects.Count != prevSize) {
+				// distX and distY start at the first object's position. They end as the coordinate
+				// with the largest absolute value on each axis, measured from the world origin,
+				// not from the group center.
+				distX = ((EditHelper.selectedObjects[0] as GameObject)).transform.position.x;
+				distY = ((EditHelper.selectedObjects[0] as GameObject)).transform.position.y;
+				origin = Vector3.zero;
+				foreach (GameObject eachObject in EditHelper.selectedObjects) {
+					(eachObject as GameObject).transform.parent = null;
+	                
+					if (Mathf.Abs(distX) < Mathf.Abs((eachObject as GameObject).transform.position.x)) {
+						distX = (eachObject as GameObject).transform.position.x;
+					}
+	                
+					if (Mathf.Abs(distY) < Mathf.Abs((eachObject as GameObject).transform.position.y)) {
+						distY = (eachObject as GameObject).transform.position.y;
+					}
+	                
+					origin.x = origin.x + (eachObject as GameObject).transform.position.x;
+					origin.y = origin.y + (eachObject as GameObject).transform.position.y;
+				}
+				// The center is the mean position. For example, objects at x=100 and x=300 give
+				// centerX 200. The count is at least 2 here, so the division is never by zero.
+				float centerX = origin.x / EditHelper.selectedObjects.Count;
+				Vector3 tempVect0 = myTransform.position;
+				tempVect0.x = centerX;
+				myTransform.position = tempVect0;
+				float centerY = origin.y / EditHelper.selectedObjects.Count;
+				Vector3 tempVect1 = myTransform.position;
+				tempVect1.y = centerY;
+				myTransform.position = tempVect1;
+				// The size is twice the gap between the center and the extreme coordinate. With an
+				// extreme of x=300 and a center of 200, the width is 200, which is then raised to
+				// the 600 minimum below.
+				distX = Mathf.Abs(distX - transform.position.x) * 2;
+				Vector3 tempVect2 = myCollider.size;
+				tempVect2.x = distX;
+				myCollider.size = tempVect2;
+				distY = Mathf.Abs(distY - transform.position.y) * 2;
+				Vector3 tempVect3 = myCollider.size;
+				tempVect3.y = distY;
+				myCollider.size = tempVect3;
+				subObject = null;
+				// Each axis of the box is at least 600, however tightly the objects are packed.
+				if (myCollider.size.x < 600) {
+					int newWidth = 600;
+					Vector3 tempVect4 = myCollider.size;
+					tempVect4.x = newWidth;
+					myCollider.size = tempVect4;
+				}
+				if (myCollider.size.y < 600) {
+					int newHeight = 600;
+					Vector3 tempVect5 = myCollider.size;
+					tempVect5.y = newHeight;
+					myCollider.size = tempVect5;
+				}
+				prevSize = EditHelper.selectedObjects.Count;
+			}
+			// Holding either Shift key flattens the collider depth to 1. Otherwise the depth is
+			// 300.
+			if (Input.GetKey(KeyCode.RightShift) || Input.GetKey(KeyCode.LeftShift)) {
+				int newDepth = 1;
+				Vector3 tempVect6 = myCollider.size;
+				tempVect6.z = newDepth;
+				myCollider.size = tempVect6;
+			} else {
+				int newDepth = 300;
+				Vector3 tempVect7 = myCollider.size;
+				tempVect7.z = newDepth;
+				myCollider.size = tempVect7;
+			}
+		} else {
+			if (hasCollider) {
+				hasCollider = false;
+				// prevSize is reset so the next group of any size recomputes its bounds.
+				UnityEngine.Object.Destroy(myCollider);
+				prevSize = 0;
+			}
+		}
+	}
+	
+	/// <summary>
+	/// Raises the mouse down event.
+	/// </summary>
+	public virtual void OnMouseDown ()
+	{
+		// This keeps the group's screen depth, so the cursor maps back onto the same plane while
+		// dragging.
+		screenSpace = Camera.main.WorldToScreenPoint(myTransform.position);
+		// This stores the offset between the cursor's world point and the group position, so the
+		// group does not jump to the cursor when dragging starts.
+		offsetVect = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenSpace.z)) - myTransform.position;
+		canMoveMe = false;
+		offsetTime = Time.time;
+	}
+	
+	/// <summary>
+	/// Raises the mouse drag event.
+	/// </summary>
+	public virtual void OnMouseDrag ()
+	{
+		// Movement begins only once the press has lasted more than one second (measured modulo
+		// 60). A quick click does not move the group.
+		if (!canMoveMe) {
+			timer = Time.time - offsetTime;
+			if (timer % 60 > 1) {
+				canMoveMe = true;
+			}
+		} else {
+			pointVect = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenSpace.z)) - offsetVect;
+			// Setting z to 0 keeps the group on the track plane.
+			pointVect.z = 0;
+	        // y is clamped to ±maxCubeHeight and x to ±(limCamPosX − 500). For example, limCamPosX
+	        // 3000 limits x to the range −2500 to 2500.
+	        if (pointVect.y <= GUISettingss.maxCubeHeight && pointVect.y >= 0 || pointVect.y >= -GUISettingss.maxCubeHeight && pointVect.y < 0) {
+				float tempFloat = pointVect.y;
+				Vector3 tempVect0 = myTransform.position;
+				tempVect0.y = tempFloat;
+				myTransform.position = tempVect0;
+			} else if (pointVect.y > GUISettingss.maxCubeHeight && pointVect.y >= 0) {
+				float tempFloat = GUISettingss.maxCubeHeight;
+				Vector3 tempVect1 = myTransform.position;
+				tempVect1.y = tempFloat;
+				myTransform.position = tempVect1;
+				pointVect.y = GUISettingss.maxCubeHeight;
+			} else if (pointVect.y < -GUISettingss.maxCubeHeight && pointVect.y < 0) {
+				float tempFloat = -GUISettingss.maxCubeHeight;
+				Vector3 tempVect2 = myTransform.position;
+				tempVect2.y = tempFloat;
+				myTransform.position = tempVect2;
+				pointVect.y = -GUISettingss.maxCubeHeight;
+			}
+			if (pointVect.x <= GUISettingss.limCamPosX - 500 && pointVect.x >= 0 || pointVect.x >= -GUISettingss.limCamPosX + 500 && pointVect.x < 0) {
+				float tempFloat = pointVect.x;
+				Vector3 tempVect3 = myTransform.position;
+				tempVect3.x = tempFloat;
+				myTransform.position = tempVect3;
+			} else if (pointVect.x > GUISettingss.limCamPosX - 500 && pointVect.x >= 0) {
+				float tempFloat = GUISettingss.limCamPosX - 500;
+				Vector3 tempVect4 = myTransform.position;
+				tempVect4.x = tempFloat;
+				myTransform.position = tempVect4;
+				pointVect.x = GUISettingss.limCamPosX - 500;
+			} else if (pointVect.x < -GUISettingss.limCamPosX + 500 && pointVect.x < 0) {
+				float tempFloat = -GUISettingss.limCamPosX + 500;
+				Vector3 tempVect5 = myTransform.position;
+				tempVect5.x = tempFloat;
+				myTransform.position = tempVect5;
+				pointVect.x = -GUISettingss.limCamPosX + 500;
+			}
+		}
+	}
+	
+	/// <summary>
+	/// Raises the mouse up event.
+	/// </summary>
+	public virtual void OnMouseUp ()
+	{
+	}
+	public virtual void Main ()
+	{
+	}
+}

@@ -1,0 +1,21 @@
+using System;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+[Serializable]
+public class Rotate : MonoBehaviour
+{
+	public Vector3 rotationspeed;
+
+	public Rotate()
+	{
+	}
+
+	public virtual void Update()
+		=> this.transform.Rotate(Time.deltaTime * rotationspeed.x, Time.deltaTime * rotationspeed.y, Time.deltaTime * rotationspeed.z);
+
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,102 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ShoulderControl : MonoBehaviour {
+	
+	private Rigidbody myRigidbody;
+	private Transform myTransform;
+	
+	public float shoulderTorque = 0;
+	private float rightLeft;
+	
+	private CharacterJoint myJoint;
+	
+	private float lowTwist;
+	private float highTwist;
+	
+	private bool isInGame;
+	private PilotHead pilotHead;
+	
+	
+	private RiderAnimControl raiderAnim;
+	
+	
+	public void Start () {
+		myTransform = transform;
+		myRigidbody = GetComponent<Rigidbody>();
+		isInGame = (Application.loadedLevelName.Equals("Game"))?true:false;
+		
+		Transform parent = transform;
+		
+		// Walks up from this bone until it meets the shoulder or chest node; parent ends as null
+		// if neither is an ancestor, leaving pilotHead and raiderAnim unset.
+		while(parent != null && parent.gameObject.name != "HOMBROS" && parent.gameObject.name != "Chest"){
+			parent = parent.parent;
+		}
+		
+		if(parent != null){
+			if(parent.gameObject.name == "Chest")
+				pilotHead = parent.Find("Neck/Head").gameObject.GetComponent<PilotHead>();
+			
+			raiderAnim = transform.root.Find("Rider").GetComponent<RiderAnimControl>();
+		}
+		parent = null;
+		
+		if(isInGame)
+			Recorder.Instance.RegisterRecordedObject(myTransform, GetType().ToString(), true, true);
+		
+		
+		myJoint = gameObject.GetComponent<CharacterJoint>();
+		// Stores the joint's starting twist limits; the crash branch overwrites the live limits
+		// with -10 and 10.
+		lowTwist = myJoint.lowTwistLimit.limit;
+		highTwist = myJoint.highTwistLimit.limit;
+	}
+	
+	public void FixedUpdate () {
+		// Stops pushing once physics is kinematic or the head reports paralysis; pilotHead is only
+		// found under a "Chest" ancestor.
+		if(myRigidbody.isKinematic || pilotHead.isParalized)
+			return;
+		
+		if( (raiderAnim.playerNumber==1 && GUISettingss.isPilotCrashed) ||
+		 (raiderAnim.playerNumber==2 && GUISettingss.isPilot2Crashed) ){
+		 	
+		 	int i = -10;
+		 	SoftJointLimit lowTwistLimit = myJoint.lowTwistLimit;
+		 	lowTwistLimit.limit = i;
+		 	myJoint.lowTwistLimit = lowTwistLimit;
+			int j = 10;
+		 	SoftJointLimit highTwistLimit = myJoint.highTwistLimit;
+		 	highTwistLimit.limit = j;
+		 	myJoint.highTwistLimit = highTwistLimit;
+		 }
+		else{
+			if(GUISettingss.isEndReached 
+			|| !GUISettingss.canPlay
+			|| GUISettingss.isOnReplay)
+				return;
+				
+			// While paused, rightLeft keeps its last value, so torque below is still applied from
+			// the stale balance.
+			if(!GUINavegation.paused){
+				if(raiderAnim.playerNumber == 1)
+					rightLeft = Moto2.balance1;
+				if(raiderAnim.playerNumber == 2)
+					rightLeft = Moto2.balance2;
+					
+				rightLeft = Mathf.Clamp(rightLeft, -1f, 1f);
+			}
+			
+			// Balance magnitude under 0.5 gives a light torque; above 0.5 gives a reversed torque
+			// 10000 times stronger; values at or below -0.5 add nothing.
+			if(Mathf.Abs(rightLeft) < 0.5f){
+				myRigidbody.AddTorque(Vector3.forward*shoulderTorque*0.1f);
+			}
+			if(rightLeft > 0.5f){
+				myRigidbody.AddTorque(Vector3.forward*-shoulderTorque*1000f);
+			}
+			
+		}
+	}
+}

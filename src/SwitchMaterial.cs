@@ -1,0 +1,26 @@
+using System;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+[Serializable]
+public class SwitchMaterial : MonoBehaviour
+{
+	public Material plainMat;
+	
+	public SwitchMaterial()
+	{
+	}
+
+	public virtual void Start()
+	{
+		if (!GUISettingss.decorate)
+		{
+			((MeshRenderer)this.transform.GetComponent(typeof(MeshRenderer))).material = plainMat;
+		}
+	}
+
+	public virtual void Main()
+	{
+	}
+}
