@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Globalization;
 using System.IO;
 using Boo.Lang;
 using Boo.Lang.Runtime;
@@ -96,5 +98,23 @@ public partial class Analytiks : MonoBehaviour
 
 	public virtual void Main()
 	{
+	}
+
+	public virtual IEnumerator LogEvent(string eventName)
+	{
+		if (logDate == null)
+		{
+			logDate = DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+			timeZone = TimeZoneInfo.Local.BaseUtcOffset.ToString();
+		}
+		File.AppendAllText(logspath + separator + logDate + ".log", DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture) + " " + timeZone + "\t" + totalsessions + "\t" + session + "\t" + runs + "\t" + eventName + "\n");
+		yield return null;
+	}
+
+	public virtual IEnumerator reportDevice()
+	{
+		totalsessions++;
+		PlayerPrefs.SetInt("TotalSessions", totalsessions);
+		yield return StartCoroutine(LogEvent("Device " + SystemInfo.deviceUniqueIdentifier + " " + Application.platform + " " + Application.systemLanguage + " " + Screen.width + "x" + Screen.height));
 	}
 }

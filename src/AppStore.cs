@@ -18,4 +18,5 @@ public enum AppStore
 	Oculus,
 	Steam,
 	Unlocked,
+	ClassicRider,
 }

@@ -634,7 +634,7 @@ public class GUINavegation : MonoBehaviour
 		{
 			trackT = trackT + GUISettingss.trackTimeList[i];
 			if (i < GUISettingss.trackTimeList.length - 1)
-				trackT = trackT + "±";
+				trackT = trackT + "¬";
 		}
 		PlayerPrefs.SetString("TrackTimes", trackT);
 		

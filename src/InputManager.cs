@@ -231,7 +231,7 @@ public class InputManager  : MonoBehaviour
 	/// Axis names are "LX", "LY", "RX", "RY", "LT" and "RT". An unknown name, or an unmapped player
 	/// (0), returns 0.
 	/// </summary>
-	public static float GetAxis(string axisName, int playerNumber)
+	public static float GetAxis(string axisName, int playerNumber = 1)
 	{
 		// Before IDs are set, the pad chosen as player 1 is muted. After that, 1 and 2 are player
 		// slots, and any other number passes through as a raw joystick number.
@@ -283,7 +283,7 @@ public class InputManager  : MonoBehaviour
 	/// Held state for a logical button: A, B, X, Y, DPL, DPR, DPU, DPD, SLT, SRT, SLB, SRB, L3, R3,
 	/// X1 or X2. Returns false for unknown names and for player 0.
 	/// </summary>
-	public static bool GetButton(string buttonName, int playerNumber)
+	public static bool GetButton(string buttonName, int playerNumber = 1)
 	{
 
 		if (!iDSet && (playerNumber == ctrlID1 ))
@@ -437,7 +437,7 @@ public class InputManager  : MonoBehaviour
 		/// <summary>
 		/// Press-edge version of GetButton, with the same name set and player mapping.
 		/// </summary>
-		public static bool GetButtonDown(string buttonName, int playerNumber)
+		public static bool GetButtonDown(string buttonName, int playerNumber = 1)
 	{
 		if (!iDSet && (playerNumber == ctrlID1 ))
 			return false ;

@@ -515,6 +515,32 @@ public class Moto2 : MonoBehaviour {
 	}
 	
 	/// <summary>
+	/// Re-arms a bike that was disabled for a respawn (Spawner calls it, then sets playerNumber,
+	/// Start and enabled): its player's tyre and engine flags are cleared as in Awake, the rear
+	/// wheel is freed (StopAudio locks it), and the engine sound, inputs and flip tracking start
+	/// from rest. Whether it may move stays as SetMove left it.
+	/// </summary>
+	public void Begin() {
+		if(gameObject.name.Contains("2")) {
+			frontPopped2 = false;
+			rearPopped2 = false;
+			engineOn2 = true;
+		}
+		else {
+			frontPopped = false;
+			rearPopped = false;
+			engineOn = true;
+		}
+		rearWheel.isKinematic = false;
+		engineState = 0;
+		motorInput = 0;
+		brake = 0;
+		state = 0;
+		flipType = 0;
+		flipCounter = 0;
+	}
+	
+	/// <summary>
 	/// Walks the whole hierarchy so every rigidbody in the bike and rider gets the same
 	/// interpolation setting.
 	/// </summary>

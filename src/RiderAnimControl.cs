@@ -78,6 +78,62 @@ public class RiderAnimControl : MonoBehaviour
 			anim.wrapMode = WrapMode.Once;
 	}
 
+	/// <summary>
+	/// Makes this rider player id's rider (1 or 2) at once, as Start does after a frame from the
+	/// bike's name: the bike it sits on, its animation, and riding.
+	/// </summary>
+	public void Setup (int id)
+	{
+		playerNumber = id;
+		bike = transform.parent.gameObject;
+		isInGame = Application.loadedLevelName.Equals("Game");
+		anim = GetComponent<Animation>();
+		animString = "Riding";
+		if (anim)
+			anim.wrapMode = WrapMode.Once;
+	}
+
+	/// <summary>
+	/// Sets the rider up for player id and either holds every part of it where it is (kinematic,
+	/// at rest) or leaves the parts to physics.
+	/// </summary>
+	public void HoldRiderPositions (bool hold, int id)
+	{
+		Setup(id);
+		foreach (Rigidbody part in GetComponentsInChildren<Rigidbody>())
+		{
+			if (hold)
+			{
+				part.velocity = Vector3.zero;
+				part.angularVelocity = Vector3.zero;
+			}
+			part.isKinematic = hold;
+		}
+	}
+
+	/// <summary>
+	/// Waits one frame, so the rider's StyleControlPilot has put on its starting style, then
+	/// gives every part the chosen style.
+	/// </summary>
+	public IEnumerator ChangeStyleCorrutine (int newStyle)
+	{
+		yield return null;
+		foreach (StyleControlPilot style in GetComponentsInChildren<StyleControlPilot>())
+			style.ChangeStyle(newStyle);
+	}
+
+	public void ChangeHelmet (int newHelmet)
+	{
+		foreach (StyleControlHelmet helmet in GetComponentsInChildren<StyleControlHelmet>())
+			helmet.ChangeHelmet(newHelmet);
+	}
+
+	public void ChangeHelmetStyle (int newStyle)
+	{
+		foreach (StyleControlHelmet helmet in GetComponentsInChildren<StyleControlHelmet>())
+			helmet.ChangeHelmetStyle(newStyle);
+	}
+
 	public void Update ()
 	{
 		if (playerNumber == 0)

@@ -1,0 +1,66 @@
+// The host: does the engine's part. Registers the scene builders, loads a scene, runs frames and feeds an input script.
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main (string[] args)
+	{
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		string scene = args.Length > 0 ? args[0] : "Intro";
+		string[] script = args.Length > 1 ? File.ReadAllLines(args[1]) : new string[] { "wait 1200" };
+		Start(scene);
+		Run(script);
+		Engine.Quit();
+		return 0;
+	}
+
+	public static void Start (string scene)
+	{
+		Engine.Reset();
+		Engine.RegisterScene("Intro", IntroScene.Build);
+		Engine.RegisterScene("Game", GameScene.Build);
+		Engine.sceneLoaded = name => Console.WriteLine("scene: " + name);
+		Engine.LoadScene(scene);
+	}
+
+	// Runs the input script, one command a line; returns false at "quit".
+	public static bool Run (string[] script)
+	{
+		foreach (string raw in script)
+		{
+			string line = raw.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) continue;
+			string[] w = line.Split(' ');
+			string rest = line.Substring(w[0].Length).Trim();
+			switch (w[0])
+			{
+				case "wait":
+					for (int i = int.Parse(w[1]); i > 0; i--) Engine.Frame();
+					break;
+				case "click": GUI.Click(rest); break;
+				case "axis": Input.SetAxis(string.Join(" ", w, 1, w.Length - 2), float.Parse(w[w.Length - 1])); break;
+				case "button": Input.SetHeld("button:" + string.Join(" ", w, 1, w.Length - 2), w[w.Length - 1] == "down"); break;
+				case "key": Input.SetHeld("key:" + Input.KeyName(string.Join(" ", w, 1, w.Length - 2)), w[w.Length - 1] == "down"); break;
+				case "mouse":
+					Input.mousePosition = new Vector3(float.Parse(w[1]), float.Parse(w[2]), 0f);
+					Input.SetHeld("key:mouse 0", w[3] == "down");
+					break;
+				case "move":
+					GameObject go = GameObject.Find(w[1]);
+					if (go == null) Console.WriteLine("move: no object " + w[1]);
+					else go.transform.position = new Vector3(float.Parse(w[2]), float.Parse(w[3]), float.Parse(w[4]));
+					break;
+				case "gui":
+					foreach (GUI.Control c in GUI.lastPass) Console.WriteLine("gui: " + c);
+					break;
+				case "quit": return false;
+				default: Console.WriteLine("unknown command: " + line); break;
+			}
+		}
+		return true;
+	}
+}

@@ -1,0 +1,54 @@
+// Stand-in for UnityEngine's audio: a clip has a length, a source plays it for that long; nothing is heard.
+namespace UnityEngine
+{
+	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+	public enum AudioVelocityUpdateMode { Auto, Fixed, Dynamic }
+
+	public class AudioClip : Object
+	{
+		public float length;
+		public static AudioClip Create (string name, int lengthSamples, int channels, int frequency, bool stream)
+		{
+			AudioClip clip = new AudioClip();
+			clip.name = name;
+			clip.length = (float)lengthSamples / frequency;
+			return clip;
+		}
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f, pitch = 1f, dopplerLevel = 1f, maxDistance = 500f;
+		public bool loop, playOnAwake = true, mute;
+		public AudioRolloffMode rolloffMode;
+		public AudioVelocityUpdateMode velocityUpdateMode;
+		bool playing;
+		float startedAt, offset;
+
+		internal override void EngineAwake () { if (playOnAwake && clip != null) Play(); }
+		public bool isPlaying
+		{
+			get
+			{
+				if (playing && !loop && (clip == null || time >= clip.length)) playing = false;
+				return playing;
+			}
+		}
+		public float time
+		{
+			get { return playing ? offset + (Time.unscaledTime - startedAt) * Mathf.Abs(pitch) : offset; }
+			set { offset = value; startedAt = Time.unscaledTime; }
+		}
+		public void Play () { playing = true; time = 0f; }
+		public void Stop () { playing = false; offset = 0f; }
+		public void Pause () { offset = time; playing = false; }
+		public void PlayOneShot (AudioClip clip) {}
+		public void PlayOneShot (AudioClip clip, float volumeScale) {}
+	}
+
+	public class AudioListener : Behaviour
+	{
+		public static float volume = 1f;
+	}
+}

@@ -1,0 +1,103 @@
+// Stand-in for UnityEngine's immediate-mode GUI: each OnGUI pass records the controls drawn; the host queues clicks.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum EventType { MouseDown, MouseUp, MouseDrag, KeyDown, KeyUp, Repaint, Layout }
+
+	public class GUIStyle
+	{
+		public TextAnchor alignment;
+		public int fontSize;
+	}
+
+	public class GUISkin : Object
+	{
+		public GUIStyle label = new GUIStyle(), button = new GUIStyle(), box = new GUIStyle(), window = new GUIStyle(), textField = new GUIStyle(), toggle = new GUIStyle();
+	}
+
+	public class Event
+	{
+		public EventType type = EventType.Repaint;
+		public static Event current = new Event();
+	}
+
+	public static class GUI
+	{
+		public struct Control
+		{
+			public string kind, text;
+			public Rect rect;
+			public override string ToString () { return kind + " [" + rect.x + "," + rect.y + "," + rect.width + "," + rect.height + "] " + text; }
+		}
+		public delegate void WindowFunction (int id);
+
+		public static List<Control> controls = new List<Control>(), lastPass = new List<Control>();
+		static List<string> clicks = new List<string>();
+		static GUISkin defaultSkin = new GUISkin(), currentSkin = defaultSkin;
+		public static bool enabled = true;
+		public static Matrix4x4 matrix = Matrix4x4.identity;
+		public static Color color = Color.white;
+
+		public static GUISkin skin
+		{
+			get { return currentSkin; }
+			set { currentSkin = value ?? defaultSkin; }
+		}
+
+		public static void Click (string text) { clicks.Add(text); }
+		internal static void Reset () { clicks.Clear(); controls.Clear(); lastPass.Clear(); enabled = true; skin = null; }
+		internal static void BeginPass () { controls = new List<Control>(); enabled = true; }
+		internal static void EndPass ()
+		{
+			lastPass = controls;
+			foreach (string text in clicks) Debug.Log("click: no control \"" + text + "\"");
+			clicks.Clear();
+		}
+
+		static void Record (string kind, Rect rect, string text)
+		{
+			Control c = new Control();
+			c.kind = kind; c.rect = rect; c.text = text ?? string.Empty;
+			controls.Add(c);
+		}
+		static bool Clicked (string text)
+		{
+			if (!enabled || !clicks.Contains(text)) return false;
+			clicks.Remove(text);
+			return true;
+		}
+		static string Name (Object o) { return Object.Alive(o) ? o.name : string.Empty; }
+
+		public static void Label (Rect rect, string text) { Record("Label", rect, text); }
+		public static void Label (Rect rect, string text, GUIStyle style) { Record("Label", rect, text); }
+		public static void Label (Rect rect, Texture image) { Record("Label", rect, Name(image)); }
+		public static void Box (Rect rect, string text) { Record("Box", rect, text); }
+		public static void Box (Rect rect, string text, GUIStyle style) { Record("Box", rect, text); }
+		public static void Box (Rect rect, Texture image) { Record("Box", rect, Name(image)); }
+		public static void DrawTexture (Rect rect, Texture image) { Record("Texture", rect, Name(image)); }
+		public static void DrawTexture (Rect rect, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) { Record("Texture", rect, Name(image)); }
+		public static bool Button (Rect rect, string text)
+		{
+			Record("Button", rect, text);
+			return Clicked(text);
+		}
+		public static int SelectionGrid (Rect rect, int selected, string[] texts, int xCount)
+		{
+			Record("SelectionGrid", rect, string.Join(" | ", texts));
+			for (int i = 0; i < texts.Length; i++) if (Clicked(texts[i])) return i;
+			return selected;
+		}
+		public static Rect Window (int id, Rect rect, WindowFunction func, string text)
+		{
+			Record("Window", rect, text);
+			func(id);
+			return rect;
+		}
+		public static void DragWindow () {}
+		public static void BeginGroup (Rect rect) {}
+		public static void EndGroup () {}
+	}
+}

@@ -1,0 +1,21 @@
+// Stands in for Boo.Lang.Builtins: shell runs a program and returns what it printed.
+using System.Diagnostics;
+
+namespace Boo.Lang
+{
+	public static class Builtins
+	{
+		public static string shell (string filename, string arguments)
+		{
+			ProcessStartInfo info = new ProcessStartInfo(filename, arguments);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.CreateNoWindow = true;
+			using (Process process = Process.Start(info)) {
+				string output = process.StandardOutput.ReadToEnd();
+				process.WaitForExit();
+				return output;
+			}
+		}
+	}
+}

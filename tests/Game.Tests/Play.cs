@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the program as the host does, in a fresh data folder, and runs it.
+static class Play
+{
+	public static void Fresh ()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Environment.SetEnvironmentVariable("GAME_DATA", dir);
+		Environment.SetEnvironmentVariable("GAME_SERVERS", null);
+		Engine.Reset();
+	}
+
+	public static void Start (string scene) { Program.Start(scene); }
+
+	// Runs frames until the condition holds; false when it never did.
+	public static bool Until (Func<bool> done, int frames)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			if (done()) return true;
+			Engine.Frame();
+		}
+		return done();
+	}
+
+	public static bool Shown (string text)
+	{
+		foreach (GUI.Control c in GUI.lastPass) if (c.text == text) return true;
+		return false;
+	}
+}
