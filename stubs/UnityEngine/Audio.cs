@@ -23,6 +23,8 @@ namespace UnityEngine
 		public bool loop, playOnAwake = true, mute;
 		public AudioRolloffMode rolloffMode;
 		public AudioVelocityUpdateMode velocityUpdateMode;
+		// Nothing is heard: the one-shot sounds played are counted.
+		public int oneShots;
 		bool playing;
 		float startedAt, offset;
 
@@ -43,8 +45,8 @@ namespace UnityEngine
 		public void Play () { playing = true; time = 0f; }
 		public void Stop () { playing = false; offset = 0f; }
 		public void Pause () { offset = time; playing = false; }
-		public void PlayOneShot (AudioClip clip) {}
-		public void PlayOneShot (AudioClip clip, float volumeScale) {}
+		public void PlayOneShot (AudioClip clip) { oneShots++; }
+		public void PlayOneShot (AudioClip clip, float volumeScale) { oneShots++; }
 	}
 
 	public class AudioListener : Behaviour
