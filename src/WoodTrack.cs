@@ -74,6 +74,7 @@ public class WoodTrack : MonoBehaviour
         //reset the mesh
         ((MeshFilter)GetComponent(typeof(MeshFilter))).mesh.Clear();
         ((MeshFilter)supports.GetComponent(typeof(MeshFilter))).mesh.Clear();
+        ((MeshFilter)endings.GetComponent(typeof(MeshFilter))).mesh.Clear();
         // destroy all terrain objects
         GameObject[] terrainObjects = GameObject.FindGameObjectsWithTag("TerrainObject");
         for (var i = 0; i < terrainObjects.Length; i++)
