@@ -1,5 +1,12 @@
-// Stand-in for UnityEngine's legacy networking: Network, NetworkView, MasterServer and their types, never connected for now.
+// Stand-in for UnityEngine's legacy networking: Network, NetworkView, RPCs and MasterServer, between game processes over TCP on 127.0.0.1.
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -35,6 +42,11 @@ namespace UnityEngine
 		public string guid { get { return id; } }
 	}
 
+	// The server listens on 127.0.0.1 and every client is one TCP connection to it. A frame on the wire is
+	// an int32 length, then: view path, RPC name (BinaryWriter strings), mode byte, argument count byte,
+	// and each argument as a tag byte ('s' string, 'i' int, 'f' float, 'b' int32 length + bytes) and its value.
+	// Sockets are read on background threads; everything they bring is handled on the main thread, in
+	// order, by the engine's networkStep, and waits while isMessageQueueRunning is false.
 	public static class Network
 	{
 		public static string natFacilitatorIP = string.Empty;
@@ -46,24 +58,274 @@ namespace UnityEngine
 		public static int connectionTesterPort;
 		public static bool isMessageQueueRunning = true;
 
-		public static NetworkPlayer player { get { return new NetworkPlayer("127.0.0.1", 0, string.Empty); } }
+		class Peer { public TcpClient socket; public BinaryWriter writer; public NetworkPlayer player; public bool open = true; }
+		class Message { public Peer peer; public string callback; public object value; public byte[] frame; public bool closed; }
 
-		// No server starts and no connection is made, so no connection callback follows.
-		public static NetworkConnectionError InitializeServer (int connections, int listenPort, bool useNat) { return NetworkConnectionError.CreateSocketOrThreadFailure; }
-		public static NetworkConnectionError Connect (string IP, int remotePort) { return NetworkConnectionError.ConnectionFailed; }
-		public static NetworkConnectionError Connect (string[] IPs, int remotePort) { return NetworkConnectionError.ConnectionFailed; }
-		public static NetworkConnectionError Connect (string GUID) { return NetworkConnectionError.ConnectionFailed; }
-		public static void Disconnect () {}
+		static TcpListener listener;
+		static List<Peer> peers = new List<Peer>();
+		static List<byte[]> buffered = new List<byte[]>();
+		static ConcurrentQueue<Message> inbox = new ConcurrentQueue<Message>();
+		static HashSet<int> mutedGroups = new HashSet<int>();
+		static int localPort, levelPrefix;
+		static string localGuid = Environment.ProcessId.ToString();
 
-		public static bool HavePublicAddress () { return false; }
-		public static ConnectionTesterStatus TestConnection () { return ConnectionTesterStatus.Undetermined; }
-		public static ConnectionTesterStatus TestConnection (bool forceTest) { return ConnectionTesterStatus.Undetermined; }
-		public static ConnectionTesterStatus TestConnectionNAT () { return ConnectionTesterStatus.Undetermined; }
+		public static bool isServer { get { return listener != null; } }
+		public static bool isClient { get { return listener == null && peers.Count > 0; } }
+		public static NetworkPlayer[] connections
+		{
+			get
+			{
+				NetworkPlayer[] list = new NetworkPlayer[peers.Count];
+				for (int i = 0; i < list.Length; i++) list[i] = peers[i].player;
+				return list;
+			}
+		}
+		public static NetworkPlayer player { get { return new NetworkPlayer("127.0.0.1", localPort, localGuid); } }
 
-		public static void SetSendingEnabled (int group, bool enabled) {}
-		public static void SetLevelPrefix (int prefix) {}
+		public static NetworkConnectionError InitializeServer (int connections, int listenPort, bool useNat)
+		{
+			try
+			{
+				listener = new TcpListener(IPAddress.Loopback, listenPort);
+				listener.Start();
+			}
+			catch (SocketException)
+			{
+				listener = null;
+				return NetworkConnectionError.CreateSocketOrThreadFailure;
+			}
+			localPort = listenPort;
+			Engine.networkStep = Step;
+			Post(null, "OnServerInitialized", player);
+			return NetworkConnectionError.NoError;
+		}
+
+		// Only loopback addresses are contacted; any other address counts as a failed attempt. The
+		// addresses are tried in turn and the first that answers is the server.
+		public static NetworkConnectionError Connect (string IP, int remotePort) { return Connect(new string[] { IP }, remotePort); }
+		public static NetworkConnectionError Connect (string[] IPs, int remotePort)
+		{
+			Engine.networkStep = Step;
+			foreach (string ip in IPs)
+			{
+				IPAddress address;
+				if (!IPAddress.TryParse(ip, out address) || !IPAddress.IsLoopback(address)) continue;
+				TcpClient socket = new TcpClient(address.AddressFamily);
+				try { socket.Connect(address, remotePort); }
+				catch (SocketException) { socket.Close(); continue; }
+				localPort = ((IPEndPoint)socket.Client.LocalEndPoint).Port;
+				Open(socket, false);
+				return NetworkConnectionError.NoError;
+			}
+			Post(null, "OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
+			return NetworkConnectionError.NoError;
+		}
+		// A GUID connection goes through the NAT facilitator, which is never contacted here.
+		public static NetworkConnectionError Connect (string GUID)
+		{
+			Engine.networkStep = Step;
+			Post(null, "OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
+			return NetworkConnectionError.NoError;
+		}
+
+		public static void Disconnect ()
+		{
+			if (!isServer && !isClient) return;
+			if (listener != null) listener.Stop();
+			listener = null;
+			foreach (Peer p in peers) Close(p);
+			peers.Clear();
+			buffered.Clear();
+			Broadcast("OnDisconnectedFromServer", null);
+		}
+
+		// Peers on this machine reach each other directly, with no NAT between them.
+		public static bool HavePublicAddress () { return true; }
+		public static ConnectionTesterStatus TestConnection () { return ConnectionTesterStatus.PublicIPIsConnectable; }
+		public static ConnectionTesterStatus TestConnection (bool forceTest) { return ConnectionTesterStatus.PublicIPIsConnectable; }
+		public static ConnectionTesterStatus TestConnectionNAT () { return ConnectionTesterStatus.PublicIPIsConnectable; }
+
+		// While a group's sending is off, RPCs of its views are not sent (local calls still happen).
+		public static void SetSendingEnabled (int group, bool enabled) { if (enabled) mutedGroups.Remove(group); else mutedGroups.Add(group); }
+		public static void SetLevelPrefix (int prefix) { levelPrefix = prefix; }
+
+		// A new connection: the server sends it the buffered RPCs. Its callback is queued before its reader
+		// starts, so it comes before anything the connection brings.
+		static void Open (TcpClient socket, bool accepted)
+		{
+			socket.NoDelay = true;
+			Peer p = new Peer();
+			p.socket = socket;
+			p.writer = new BinaryWriter(socket.GetStream());
+			IPEndPoint remote = (IPEndPoint)socket.Client.RemoteEndPoint;
+			p.player = new NetworkPlayer(remote.Address.ToString(), remote.Port, string.Empty);
+			peers.Add(p);
+			if (accepted) foreach (byte[] frame in buffered) Write(p, frame);
+			if (accepted) Post(p, "OnPlayerConnected", p.player);
+			else Post(p, "OnConnectedToServer", null);
+			Thread reader = new Thread(() => Read(p));
+			reader.IsBackground = true;
+			reader.Start();
+		}
+
+		static void Read (Peer p)
+		{
+			try
+			{
+				BinaryReader r = new BinaryReader(p.socket.GetStream());
+				while (true)
+				{
+					int length = r.ReadInt32();
+					byte[] frame = r.ReadBytes(length);
+					if (frame.Length < length) break;
+					Message m = new Message();
+					m.peer = p; m.frame = frame;
+					inbox.Enqueue(m);
+				}
+			}
+			catch (Exception) {}
+			Message end = new Message();
+			end.peer = p; end.closed = true;
+			inbox.Enqueue(end);
+		}
+
+		static void Close (Peer p)
+		{
+			p.open = false;
+			p.socket.Close();
+		}
+
+		static void Post (Peer p, string callback, object value)
+		{
+			Message m = new Message();
+			m.peer = p; m.callback = callback; m.value = value;
+			inbox.Enqueue(m);
+		}
+
+		static void Write (Peer p, byte[] frame)
+		{
+			try
+			{
+				p.writer.Write(frame.Length);
+				p.writer.Write(frame);
+				p.writer.Flush();
+			}
+			catch (IOException) {}
+			catch (ObjectDisposedException) {}
+		}
+
+		// Called by the engine once a frame, before Update.
+		static void Step ()
+		{
+			while (listener != null && listener.Pending()) Open(listener.AcceptTcpClient(), true);
+			Message m;
+			while (isMessageQueueRunning && inbox.TryDequeue(out m))
+			{
+				if (m.peer != null && !m.peer.open) continue;
+				if (m.closed)
+				{
+					Close(m.peer);
+					peers.Remove(m.peer);
+					if (listener != null) Broadcast("OnPlayerDisconnected", m.peer.player);
+					else Broadcast("OnDisconnectedFromServer", null);
+				}
+				else if (m.frame != null) Receive(m.peer, m.frame);
+				else Broadcast(m.callback, m.value);
+			}
+		}
+
+		static void Broadcast (string message, object value)
+		{
+			foreach (GameObject go in Object.FindObjectsOfType(typeof(GameObject)))
+				go.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
+		}
+
+		internal static void Send (NetworkView view, string name, RPCMode mode, object[] args)
+		{
+			if (!isServer && !isClient)
+			{
+				Debug.LogError("Can't send RPC function since no connection was started");
+				return;
+			}
+			if (!mutedGroups.Contains(view.group))
+			{
+				MemoryStream data = new MemoryStream();
+				BinaryWriter w = new BinaryWriter(data);
+				w.Write(Path(view.gameObject.transform));
+				w.Write(name);
+				w.Write((byte)mode);
+				w.Write((byte)args.Length);
+				foreach (object arg in args)
+				{
+					if (arg is string) { w.Write((byte)'s'); w.Write((string)arg); }
+					else if (arg is int) { w.Write((byte)'i'); w.Write((int)arg); }
+					else if (arg is float) { w.Write((byte)'f'); w.Write((float)arg); }
+					else if (arg is byte[]) { w.Write((byte)'b'); w.Write(((byte[])arg).Length); w.Write((byte[])arg); }
+					else throw new ArgumentException("RPC argument of type " + (arg == null ? "null" : arg.GetType().Name) + " can't be sent");
+				}
+				Relay(null, data.ToArray(), mode);
+			}
+			if (mode == RPCMode.AllBuffered) Call(view.gameObject, name, args);
+		}
+
+		// Sends a frame to every peer but its sender; the server keeps buffered ones for later clients.
+		static void Relay (Peer from, byte[] frame, RPCMode mode)
+		{
+			foreach (Peer p in peers) if (p != from) Write(p, frame);
+			if (listener != null && (mode == RPCMode.OthersBuffered || mode == RPCMode.AllBuffered)) buffered.Add(frame);
+		}
+
+		static void Receive (Peer from, byte[] frame)
+		{
+			BinaryReader r = new BinaryReader(new MemoryStream(frame));
+			string path = r.ReadString();
+			string name = r.ReadString();
+			RPCMode mode = (RPCMode)r.ReadByte();
+			object[] args = new object[r.ReadByte()];
+			for (int i = 0; i < args.Length; i++)
+			{
+				switch ((char)r.ReadByte())
+				{
+					case 's': args[i] = r.ReadString(); break;
+					case 'i': args[i] = r.ReadInt32(); break;
+					case 'f': args[i] = r.ReadSingle(); break;
+					default: args[i] = r.ReadBytes(r.ReadInt32()); break;
+				}
+			}
+			if (listener != null) Relay(from, frame, mode);
+			// The view is the one at the same hierarchy path; if its object is named differently on this
+			// side, the view whose scripts have that RPC.
+			GameObject target = null;
+			foreach (NetworkView view in Object.FindObjectsOfType(typeof(NetworkView)))
+				if (HasRPC(view.gameObject, name) && (target == null || Path(view.transform) == path)) target = view.gameObject;
+			if (target == null) Debug.LogError("RPC call failed because the function '" + name + "' does not exist in any script attached to '" + path + "'");
+			else Call(target, name, args);
+		}
+
+		static bool HasRPC (GameObject go, string name)
+		{
+			foreach (Component c in go.GetComponents(typeof(MonoBehaviour)))
+			{
+				MethodInfo m = Engine.FindMethod(c.GetType(), name);
+				if (m != null && m.IsDefined(typeof(RPC), true)) return true;
+			}
+			return false;
+		}
+
+		// Calls the [RPC] method of that name on every script of the object (a coroutine one runs as one).
+		static void Call (GameObject go, string name, object[] args)
+		{
+			foreach (Component c in go.GetComponents(typeof(MonoBehaviour)))
+			{
+				MethodInfo m = Engine.FindMethod(c.GetType(), name);
+				if (m != null && m.IsDefined(typeof(RPC), true)) Engine.Call(c, name, args);
+			}
+		}
+
+		static string Path (Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
 	}
 
+	// Never contacted: no host is registered, so there is none to unregister.
 	public static class MasterServer
 	{
 		public static string ipAddress = string.Empty;
@@ -76,10 +338,9 @@ namespace UnityEngine
 	{
 		public int group;
 
-		// Without a connection every view is this player's own.
+		// Nothing is instantiated over the network, so every view is this player's own.
 		public bool isMine { get { return true; } }
 
-		// Not connected: the call goes nowhere.
-		public void RPC (string name, RPCMode mode, params object[] args) {}
+		public void RPC (string name, RPCMode mode, params object[] args) { Network.Send(this, name, mode, args); }
 	}
 }
