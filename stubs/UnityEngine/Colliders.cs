@@ -28,9 +28,10 @@ namespace UnityEngine
 			{
 				Bounds local = LocalBox();
 				Vector3 c = local.center, e = local.extents;
-				Bounds world = new Bounds(transform.TransformPoint(c - e), Vector3.zero);
+				Matrix4x4 m = transform.localToWorldMatrix;
+				Bounds world = new Bounds(m.MultiplyPoint3x4(c - e), Vector3.zero);
 				for (int i = 1; i < 8; i++)
-					world.Encapsulate(transform.TransformPoint(c + new Vector3((i & 1) != 0 ? e.x : -e.x, (i & 2) != 0 ? e.y : -e.y, (i & 4) != 0 ? e.z : -e.z)));
+					world.Encapsulate(m.MultiplyPoint3x4(c + new Vector3((i & 1) != 0 ? e.x : -e.x, (i & 2) != 0 ? e.y : -e.y, (i & 4) != 0 ? e.z : -e.z)));
 				return world;
 			}
 		}

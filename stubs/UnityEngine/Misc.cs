@@ -59,6 +59,6 @@ namespace UnityEngine
 	public class RequireComponent : Attribute
 	{
 		public Type type;
-		public RequireComponent (Type type) { type = type; }
+		public RequireComponent (Type type) { this.type = type; }
 	}
 }

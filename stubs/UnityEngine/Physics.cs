@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's physics queries and types: Physics, RaycastHit, LayerMask, PhysicMaterial, Collision, ContactPoint and the rigidbody enums.
+// Stand-in for UnityEngine's physics: bodies move by velocity and gravity, overlapping collider bounds send trigger and collision messages; queries test the bounds. No contact solving.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -105,6 +105,97 @@ namespace UnityEngine
 				hit.point = origin + ray.direction * d;
 			}
 			return hit.collider != null;
+		}
+
+		static HashSet<long> touching = new HashSet<long>();
+		static Dictionary<long, Collider[]> pairs = new Dictionary<long, Collider[]>();
+
+		// One fixed step: bodies move, then the pairs of colliders whose bounds meet get their messages.
+		internal static void Simulate (float dt)
+		{
+			List<Collider> all = new List<Collider>();
+			List<Rigidbody> attached = new List<Rigidbody>();
+			int moving = 0;
+			foreach (GameObject go in Engine.AllObjects())
+			{
+				if (!go.activeInHierarchy) continue;
+				foreach (Component k in go.components)
+				{
+					Rigidbody r = k as Rigidbody;
+					if (r != null && !r.isKinematic) Move(r, dt);
+					Collider c = k as Collider;
+					if (c == null || !c.enabled) continue;
+					all.Add(c);
+					attached.Add(c.attachedRigidbody);
+					if (attached[attached.Count - 1] != null) moving++;
+				}
+			}
+			HashSet<long> now = new HashSet<long>();
+			Bounds[] box = new Bounds[all.Count];
+			if (moving > 0) for (int i = 0; i < all.Count; i++) box[i] = all[i].bounds;
+			for (int i = 0; i < all.Count && moving > 0; i++)
+			{
+				if (attached[i] == null) continue;
+				for (int j = 0; j < all.Count; j++)
+				{
+					if (i == j || (attached[j] != null && j < i) || attached[i] == attached[j] || !box[i].Intersects(box[j])) continue;
+					if (ignored[all[i].gameObject.layer, all[j].gameObject.layer]) continue;
+					long key = ((long)all[i].GetInstanceID() << 32) | (uint)all[j].GetInstanceID();
+					now.Add(key);
+					pairs[key] = new Collider[] { all[i], all[j] };
+					Touch(all[i], all[j], touching.Contains(key) ? "Stay" : "Enter");
+				}
+			}
+			foreach (long key in touching)
+				if (!now.Contains(key) && Object.Alive(pairs[key][0]) && Object.Alive(pairs[key][1])) Touch(pairs[key][0], pairs[key][1], "Exit");
+			touching = now;
+		}
+
+		static void Move (Rigidbody r, float dt)
+		{
+			if (r.useGravity) r.velocity += gravity * dt;
+			r.velocity *= Mathf.Clamp01(1f - r.drag * dt);
+			r.angularVelocity *= Mathf.Clamp01(1f - r.angularDrag * dt);
+			if ((r.constraints & RigidbodyConstraints.FreezePositionZ) != 0) r.velocity.z = 0f;
+			r.transform.position += r.velocity * dt;
+			float speed = r.angularVelocity.magnitude;
+			if (speed > 0f) r.transform.rotation = Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, r.angularVelocity / speed) * r.transform.rotation;
+		}
+
+		static void Touch (Collider a, Collider b, string phase)
+		{
+			if (a.isTrigger || b.isTrigger)
+			{
+				Tell(a, "OnTrigger" + phase, b);
+				Tell(b, "OnTrigger" + phase, a);
+				return;
+			}
+			Tell(a, "OnCollision" + phase, Hit(a, b));
+			Tell(b, "OnCollision" + phase, Hit(b, a));
+		}
+
+		// What a collider's object (and its body's object) is told about the other one.
+		static void Tell (Collider c, string message, object about)
+		{
+			if (!Object.Alive(c) || !c.gameObject.activeInHierarchy) return;
+			c.gameObject.SendMessage(message, about, SendMessageOptions.DontRequireReceiver);
+			Rigidbody r = c.attachedRigidbody;
+			if (r != null && r.gameObject != c.gameObject) r.gameObject.SendMessage(message, about, SendMessageOptions.DontRequireReceiver);
+		}
+
+		static Collision Hit (Collider self, Collider other)
+		{
+			Collision c = new Collision();
+			c.collider = other;
+			c.rigidbody = other.attachedRigidbody;
+			Rigidbody mine = self.attachedRigidbody;
+			c.relativeVelocity = (mine != null ? mine.velocity : Vector3.zero) - (c.rigidbody != null ? c.rigidbody.velocity : Vector3.zero);
+			ContactPoint p = new ContactPoint();
+			Vector3 centre = self.bounds.center;
+			p.point = other.bounds.ClosestPoint(centre);
+			p.normal = (centre - p.point).normalized;
+			c.contacts = new ContactPoint[] { p };
+			return c;
 		}
 
 		static List<Collider> Colliders (int layerMask)
