@@ -66,6 +66,19 @@ public class GameCamera : MonoBehaviour
 	}
 
 
+	public void Start()
+	{
+		myTransform = transform;
+		myAudio = GetComponent<AudioSource>();
+		listener = audioListen;
+		secondCam = name == "Main Camera2";
+		theOtherCam = GameObject.Find(secondCam ? "Main Camera" : "Main Camera2");
+		myTransformTarget = new GameObject().transform;
+		isMobile = Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
+		myZLim = -200;
+		myZLim2 = -200;
+	}
+
 	// track height at given position
 	public float TrackHeight(Vector3 myPos)
 	{
@@ -182,7 +195,7 @@ public class GameCamera : MonoBehaviour
 			{
 				if (GUISettingss.multiplayer && moto2 == null)
 				{
-					moto2 = GameObject.Find("Moto2/Rider2/Hips");
+					moto2 = GameObject.Find("Moto2/Rider/Hips");
 					
 					if (moto2 == null)
 						return;

@@ -515,8 +515,8 @@ public class Moto2 : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Re-arms a bike that was disabled for a respawn (Spawner calls it, then sets playerNumber,
-	/// Start and enabled): its player's tyre and engine flags are cleared as in Awake, the rear
+	/// Re-arms a bike that was disabled for a respawn (Spawner calls it, then sets playerNumber
+	/// and enables it): its player's tyre and engine flags are cleared as in Awake, the rear
 	/// wheel is freed (StopAudio locks it), and the engine sound, inputs and flip tracking start
 	/// from rest. Whether it may move stays as SetMove left it.
 	/// </summary>

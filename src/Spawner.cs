@@ -18,7 +18,6 @@ public class Spawner : MonoBehaviour
     string staticName = "Moto_Static(Clone)";
     string staticGhostName = "Moto_StaticGH(Clone)";
     string riderName = "Rider";
-    string tempName;
     GameObject myBike;
     GameObject myRider;
     GameObject tempGO;
@@ -80,7 +79,7 @@ public class Spawner : MonoBehaviour
             if (cadera == null)
                 return;
             if(!GUISettingss.isPlayStarted)
-                GameObject.Destroy(tempGO);
+                return;
             else
             {
                 dir = cadera.position - tempGO.transform.position;
@@ -101,12 +100,18 @@ public class Spawner : MonoBehaviour
     UnityScript.Lang.Array dump;
 
     /// <summary>
-    /// Waits timeBeforeRestart, then only goes on if the respawn is still wanted.
+    /// Waits timeBeforeRestart, then only goes on if the respawn is still wanted; once the new bike
+    /// is there the crash is over.
     /// </summary>
     public virtual IEnumerator Respawn()
     {
         yield return new WaitForSeconds(timeBeforeRestart);
-        if (hasStarted) StartCoroutine(InstanceBike());
+        if (hasStarted)
+        {
+            yield return StartCoroutine(InstanceBike());
+            hasStarted = false;
+            Reinforce();
+        }
     }
 
     public virtual IEnumerator InstanceBike()
@@ -132,14 +137,10 @@ public class Spawner : MonoBehaviour
                 bikeGO = GameObject.Instantiate(ghostBikes[GUISettingss.bike[1] + 1]) as GameObject;
 
         }
-        // The new bike is placed at the old rider's first joint collider and aimed from the second
-        // joint toward the first.
-        GameObject g1 = ((GameObject.Find(tempName) as GameObject).GetComponent("PilotControl")
-            as PilotControl).jointCollArr[0].gameObject;
-        GameObject g2 = ((GameObject.Find(tempName) as GameObject).GetComponent("PilotControl")
-            as PilotControl).jointCollArr[1].gameObject;
-        Vector3 spawnPosition1 = g1.transform.position;
-        Quaternion spawnRotation = Quaternion.FromToRotation(Vector3.up, g1.transform.position - g2.transform.position);
+        if (myID == 2) bikeGO.name = isGhost ? bikeGO.name + "2" : "Moto2";
+        // The new bike is placed at the player's last checkpoint.
+        Vector3 spawnPosition1 = (myID == 2 && GUISettingss.gameMode == 2) ? GUISettingss.checkpoint2 : GUISettingss.checkpoint;
+        Quaternion spawnRotation = (myID == 2 && GUISettingss.gameMode == 2) ? GUISettingss.checkpointR2 : GUISettingss.checkpointR;
         staticGO.transform.position = spawnPosition1;
         staticGO.transform.rotation = spawnRotation;
         bikeGO.transform.position = spawnPosition1;
@@ -148,17 +149,17 @@ public class Spawner : MonoBehaviour
         GameObject rider;
         if (!isGhost) rider = GameObject.Instantiate(Resources.Load(riderName)) as GameObject;
         else rider = GameObject.Instantiate(Resources.Load(riderName)) as GameObject;
+        // The previous bike and rider leave through the dump.
+        if (myRider != null) dump.Add(myRider);
+        if (myBike != null) dump.Add(myBike);
+        myRider = rider;
+        myBike = bikeGO;
         if (myID == 1) rider.tag = "Player";
         else rider.tag = "Player2";
         rider.transform.rotation = spawnRotation;
+        rider.transform.position = spawnPosition1;
         staticGO.name = staticName;
-        // Player 2 objects get a "1" added to every child name, so name lookups for the two
-        // players don't collide.
-        if (myID == 2)
-            AddNameRecursively(rider, "1");
-        if (myID == 2)
-            AddNameRecursively(staticGO, "1");
-        rider.name = riderName;
+        rider.name = isGhost ? riderName : "Rider";
         if (GUISettingss.gameMode == 1)
         {
             isStaticReleased = false;
@@ -166,29 +167,24 @@ public class Spawner : MonoBehaviour
             tempGO.transform.position = spawnPosition1 + Vector3.up * 0.3f;
             tempGO.transform.rotation = spawnRotation;
             staticGO.GetComponent<Rigidbody>().isKinematic = true;
-            staticGO.GetComponent<SimpleKart>().enabled = false;
+            staticGO.transform.Find("TRIAL").GetComponent<SimpleKart>().enabled = false;
             RecordedTransform[] trans = staticGO.GetComponentsInChildren(typeof(RecordedTransform)) as RecordedTransform[];
             for (int i = 1; i < trans.Length; i++) trans[i].enabled = false;
             trans[0].willPlaySound = false;
         }
         
-        if (GUISettingss.gameMode == 0)
+        if (GUISettingss.gameMode != 1)
             (bikeGO.GetComponent(typeof(Moto2)) as Moto2).SetMove(true);
         else
             (bikeGO.GetComponent(typeof(Moto2)) as Moto2).SetMove(false);
-        // Each object becomes its own parent, and the rider is put under the bike.
-        bikeGO.transform.parent = bikeGO.transform;
-        staticGO.transform.parent = staticGO.transform;
+        // The rider is put under the bike.
         rider.transform.parent = bikeGO.transform;
+        (bikeGO.GetComponent(typeof(Moto2)) as Moto2).rider = rider.transform.Find("Hips").GetComponent<Rigidbody>();
         PilotControl tempControl = (rider.transform.Find("Chest").gameObject.GetComponent(typeof(PilotControl)) as PilotControl);
         tempControl.myMoto = bikeGO.transform.Find(tempControl.myMoto.name);
-        bikeGO.GetComponent<StyleControlBike>().ChangeStyle(GUISettingss.bikeStyle[myID]);
+        bikeGO.transform.Find("TRIAL").GetComponent<StyleControlBike>().ChangeStyle(GUISettingss.bikeStyle[myID - 1]);
         (rider.transform.Find("Chest").gameObject.GetComponent(typeof(PilotControl)) as PilotControl).moto = myBike;
         (rider.transform.Find("Chest").gameObject.GetComponent(typeof(PilotControl)) as PilotControl).SetupRigidbodies();
-        Destroy(g1);
-        g1 = null;
-        Destroy(g2);
-        g2 = null;
         Destroy(rider.transform.Find("Chest").gameObject.GetComponent(typeof(RiderAnimControl)) as RiderAnimControl);
 
         
@@ -202,11 +198,9 @@ public class Spawner : MonoBehaviour
             staticGO.GetComponent<Rigidbody>().isKinematic = true;
         }
 
-        // The chest's PilotControl is swapped for a RiderAnimControl, and the chest is renamed
-        // "PilotControl"; later lookups of "Chest" depend on this order.
+        // The chest's PilotControl is swapped for a RiderAnimControl.
         Destroy((rider.transform.Find("Chest").gameObject.GetComponent(typeof(PilotControl)) as PilotControl));
         rider.transform.Find("Chest").gameObject.AddComponent(typeof(RiderAnimControl));
-        rider.transform.Find("Chest").name = "PilotControl";
 
         
         if(GUISettingss.gameMode == 1)
@@ -251,7 +245,7 @@ public class Spawner : MonoBehaviour
         {
             // Player 2's style changes go through coroutines that wait for that rider's object to
             // exist.
-            int riderOption = GUISettingss.style[pilotIndex];
+            int riderOption = GUISettingss.riderStyle[myID - 1];
             if (myID == 2) StartCoroutine(ChangeRiderStyle(riderOption));
             else StartCoroutine((rider.transform.Find("Chest").GetComponent(typeof(RiderAnimControl)) as RiderAnimControl).ChangeStyleCorrutine(riderOption));
             
@@ -388,11 +382,10 @@ public class Spawner : MonoBehaviour
         Debug.Log("LISTO");
 
         print(vel1 + ":" + vel2);
-        // The particle and kart components are rebuilt only after a further delay, so their Start
-        // runs after the new bike has settled.
+        // The bike's drive and particles start, and the kart is rebuilt, only after a further delay,
+        // once the new bike has settled.
         yield return new WaitForSeconds(timeBeforeRestart);
-        Destroy((bikeGO.GetComponentInChildren(typeof(ParticleControl)) as ParticleControl));
-        bikeGO.transform.Find("TRIAL").gameObject.AddComponent(typeof(ParticleControl));
+        (bikeGO.GetComponent(typeof(Moto2)) as Moto2).enabled = !isGhost;
         AudioSource bikeAudio = bikeGO.transform.Find("TRIAL").GetComponent<AudioSource>();
         bikeAudio.volume = GUISettingss.volumeFX;
         (bikeGO.GetComponentInChildren(typeof(ParticleControl)) as ParticleControl).enabled = true;
@@ -462,17 +455,17 @@ public class Spawner : MonoBehaviour
         // setup.
         isRestart = false;
         isStaticReleased = true;
-        PilotControl[] allScripts;
+        Component[] allScripts;
         allScripts = rider.transform.Find("Chest").GetComponentsInChildren(typeof(PilotControl)) as PilotControl[];
         for (int i = 0; i < allScripts.Length; i++) Destroy(allScripts[i]);
         allScripts = null;
-        allScripts = rider.transform.Find("Chest").GetComponentsInChildren(typeof(RiderAnimControl)) as PilotControl[];
+        allScripts = rider.transform.Find("Chest").GetComponentsInChildren(typeof(RiderAnimControl)) as Component[];
         for (int i = 0; i < allScripts.Length; i++) Destroy(allScripts[i]);
         allScripts = null;
         allScripts = staticGO.transform.Find("ChestGH").GetComponentsInChildren(typeof(PilotControl)) as PilotControl[];
         for (int i = 0; i < allScripts.Length; i++) Destroy(allScripts[i]);
         allScripts = null;
-        allScripts = staticGO.transform.Find("ChestGH").GetComponentsInChildren(typeof(RiderAnimControl)) as PilotControl[];
+        allScripts = staticGO.transform.Find("ChestGH").GetComponentsInChildren(typeof(RiderAnimControl)) as Component[];
         for (int i = 0; i < allScripts.Length; i++) Destroy(allScripts[i]);
         
         if (GUISettingss.isFree)
@@ -494,31 +487,20 @@ public class Spawner : MonoBehaviour
             rearM.Begin();
             rearM.rigidbody.angularVelocity = myBike.rigidbody.angularVelocity;
             rearM.playerNumber = 2;
-            bikeGO.GetComponent<StyleControlBike>().ChangeStyle(GUISettingss.bikeStyle[1]);
-            Component[] testsRearMoto = bikeGO.GetComponentsInChildren(typeof(Component));
-            for (int i = 0; i < testsRearMoto.Length; i++)
-            {
-                if (testsRearMoto[i] is GhostMoto_Timer || !(testsRearMoto[i] is MonoBehaviour)) continue;
-                (testsRearMoto[i] as MonoBehaviour).BroadcastMessage("Start");
-            }
+            bikeGO.transform.Find("TRIAL").GetComponent<StyleControlBike>().ChangeStyle(GUISettingss.bikeStyle[1]);
             (bikeGO.GetComponent(typeof(Moto2)) as Moto2).enabled = true;
-            ElbowControl epilotR = bikeGO.GetComponentInChildren(typeof(ElbowControl)) as ElbowControl;
-            HandControl ehandR = epilotR.transform.Find("Right Hand").GetComponent(typeof(HandControl)) as HandControl;
-            ehandR.InitScript();
-            ElbowControl epilotL = bikeGO.GetComponentInChildren(typeof(ElbowControl)) as ElbowControl;
-            HandControl ehandL = epilotL.transform.Find("Left Hand").GetComponent(typeof(HandControl)) as HandControl;
-            ehandL.InitScript();
+            foreach (HandControl hand in bikeGO.GetComponentsInChildren(typeof(HandControl)))
+                hand.InitScript();
             bikeGO.GetComponent<Rigidbody>().isKinematic = false;
             PilotDummyHelper tempDummy = rider.transform.Find("Chest").GetComponent(typeof(PilotDummyHelper)) as PilotDummyHelper;
             Destroy(tempDummy);
-            bikeGO.transform.Find("TRIAL").gameObject.AddComponent(typeof(ParticleControl));
             (bikeGO.GetComponentInChildren(typeof(ParticleControl)) as ParticleControl).enabled = true;
             (bikeGO.GetComponentInChildren(typeof(ParticleControl)) as ParticleControl).Start();
             Destroy((bikeGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart));
             bikeGO.transform.Find("TRIAL").gameObject.AddComponent(typeof(SimpleKart));
             (bikeGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart).InitScript();
-            SimpleKart sskR = myBike.GetComponent(typeof(SimpleKart)) as SimpleKart;
-            SimpleKart skR = bikeGO.GetComponent(typeof(SimpleKart)) as SimpleKart;
+            SimpleKart sskR = myBike.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart;
+            SimpleKart skR = bikeGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart;
             skR.rearWheelMotor = sskR.rearWheelMotor;
             skR.corError = sskR.corError;
             skR.jumpRel = sskR.jumpRel;

@@ -7,15 +7,23 @@ public static class GameScene
 {
 	public static void Build ()
 	{
+		// As the level's start does: the round begins afresh.
+		GUISettingss.isOnReplay = GUISettingss.isEndReached = false;
+		GUISettingss.isPlayStarted = GUISettingss.isPlayStarted2 = GUISettingss.isCameraReady = GUISettingss.isCameraReady2 = false;
+		GUISettingss.isPilotCrashed = GUISettingss.isPilot2Crashed = false;
 		GameObject manager = new GameObject("Manager");
-		manager.AddComponent<Recorder>();
-		Part("Main Camera", "MainCamera", typeof(Camera));
+		Recorder recorder = manager.AddComponent<Recorder>();
+		manager.AddComponent<RideLog>();
+		GameObject listener = Part("Listener", null, typeof(AudioListener));
+		View("Main Camera", "MainCamera", listener);
+		if (GUISettingss.gameMode != 0) View("Main Camera2", null, listener);
 		TerrainControl terrains = Terrains();
-		terrains.StartCoroutine(LoadDefaultTrack(terrains));
+		terrains.StartCoroutine(LoadDefaultTrack(terrains, Spawners(recorder)));
 	}
 
-	// Until the level loads tracks: the default built-in track's line and terrain, once the scene's scripts have started.
-	static IEnumerator LoadDefaultTrack (TerrainControl terrains)
+	// Until the level loads tracks: the default built-in track's line and terrain, once the scene's scripts have started;
+	// then the spawners start at the line's start and the play begins, as the level's SetPoints does.
+	static IEnumerator LoadDefaultTrack (TerrainControl terrains, Spawner[] spawners)
 	{
 		yield return null;
 		// As the level loads a built-in track.
@@ -24,7 +32,218 @@ public static class GameScene
 		track.LoadOnlineTrack();
 		GUISettingss.currentTrackPoints = track.trackLine;
 		terrains.ActivateTerrain(track.terrainIndex);
+
+		GUISettingss.canPlay = true;
+		Vector3 start = track.trackLine[0];
+		GUISettingss.checkpoint = GUISettingss.checkpoint2 = new Vector3(start.x - 100, start.y + 2, 0);
+		GUISettingss.checkpointR = GUISettingss.checkpointR2 = Quaternion.identity;
+		foreach (Spawner spawner in spawners)
+		{
+			spawner.Begin();
+			yield return new WaitForSeconds(0.15f);
+		}
+		Camera.main.transform.position = new Vector3(0, 0, GUISettingss.maxCamPosZ);
+		yield return new WaitForSeconds(0.2f);
+		GUISettingss.isPlayStarted = true;
+		GUISettingss.isPlayStarted2 = GUISettingss.multiplayer;
 	}
+
+	// A player's camera; both tell the one listener where to be.
+	static void View (string name, string tag, GameObject listener)
+	{
+		GameObject go = Part(name, tag, typeof(Camera), typeof(AudioSource), typeof(GameCamera));
+		go.GetComponent<AudioSource>().clip = Clip("CameraSound");
+		go.GetComponent<GameCamera>().audioListen = listener;
+	}
+
+	// The spawners in the level's order (player 1, then player 2 when two play), with the prefabs they and the riders
+	// make: the static copy at bikes[0] and the bike for each bike choice after it, the riders by their Resources names,
+	// the riderless bike a crash leaves (which the replay shows again too).
+	static Spawner[] Spawners (Recorder recorder)
+	{
+		GameObject crashed = CrashedBike();
+		recorder.staticBikes = new GameObject[] { crashed, crashed };
+		GameObject bike = Bike();
+		GameObject rider = Rider(bike.transform.Find("TRIAL"), crashed);
+		GameObject copy = StaticBike();
+		Resources.Register("Rider", rider);
+		Resources.Register("Rider2", rider);
+		Resources.Register("Moto_Static", copy);
+		GameObject[] bikes = { copy, bike, bike };
+		Spawner[] spawners = new Spawner[GUISettingss.gameMode != 0 ? 2 : 1];
+		for (int i = 0; i < spawners.Length; i++)
+		{
+			spawners[i] = Part(i == 0 ? "Spawner" : "Spawner2", null, typeof(Spawner)).GetComponent<Spawner>();
+			spawners[i].myID = i + 1;
+			spawners[i].bikes = spawners[i].ghostBikes = bikes;
+			spawners[i].timeBeforeRestart = 0.1f;
+		}
+		return spawners;
+	}
+
+	// The bike ("Moto"): the body, whose two joints take hold of the rider's hands, the chassis ("TRIAL") with its wheels
+	// and effects, the camera's collider box and the centre-of-mass markers; its bike parts are on layer 9.
+	static GameObject Bike ()
+	{
+		GameObject go = Part("Moto", null, typeof(Rigidbody), typeof(Moto2), typeof(AudioSource), typeof(ConfigurableJoint), typeof(ConfigurableJoint));
+		foreach (ConfigurableJoint joint in go.GetComponents<ConfigurableJoint>()) joint.breakForce = 20000;
+		Transform box = Child(go, "Colliders", typeof(BoxCollider));
+		box.gameObject.layer = 9;
+		box.localPosition = new Vector3(0, 1.5f, 0);
+		Transform trial = Child(go, "TRIAL", typeof(Rigidbody), typeof(SimpleKart), typeof(MassReferenceFix), typeof(AudioSource), typeof(ParticleControl), typeof(StyleControlBike));
+		trial.GetComponent<StyleControlBike>().styles = Materials("Bike", 1);
+		Transform rear = Child(trial.gameObject, "RearWheel", typeof(Rigidbody), typeof(SphereCollider), typeof(BackWheel));
+		Transform bars = Child(trial.gameObject, "Manubrio");
+		Transform front = Child(bars.gameObject, "FrontWheel", typeof(Rigidbody), typeof(SphereCollider), typeof(FrontWheel));
+		rear.gameObject.layer = front.gameObject.layer = 9;
+		rear.localPosition = new Vector3(-1.5f, 0.5f, 0);
+		front.localPosition = new Vector3(1.5f, 0.5f, 0);
+		Chassis(trial);
+		// The suspension and the flat tyres ("Trase" is the rear one).
+		ForkFront fork = Child(bars.gameObject, "ForkFront", typeof(ForkFront)).GetComponent<ForkFront>();
+		fork.frontWheel = front;
+		fork.visualwheel = Child(bars.gameObject, "VisualWheel");
+		fork.flatwheel = Child(bars.gameObject, "Pinchazo Delantero", typeof(MeshRenderer), typeof(FlatTireControl));
+		fork.compSound = Clip("Compress");
+		fork.decompSound = Clip("Decompress");
+		ForkRear swing = Child(trial.gameObject, "ForkRear", typeof(ForkRear)).GetComponent<ForkRear>();
+		swing.backWheel = rear;
+		swing.compSound = Clip("Compress");
+		swing.decompSound = Clip("Decompress");
+		Child(trial.gameObject, "Pinchazo Trasero", typeof(MeshRenderer), typeof(FlatTireControl));
+		foreach (FlatTireControl tyre in trial.GetComponentsInChildren<FlatTireControl>()) tyre.GetComponent<Renderer>().enabled = false;
+		Moto2 moto = go.GetComponent<Moto2>();
+		moto.rearWheel = rear.GetComponent<Rigidbody>();
+		moto.frontWheel = front.GetComponent<Rigidbody>();
+		moto.centerOfMass = Child(go, "CenterOfMass");
+		moto.riderCenterOfMass = Child(go, "RiderCenterOfMass");
+		moto.smokeEmmiter = Effects(trial).smokeEmitter;
+		moto.sndStartBike = Clip("StartBike");
+		moto.sndRunningBike = Clip("RunningBike");
+		moto.sndFadeBike = Clip("FadeBike");
+		moto.fireworks = new Transform[] { Prefab(Part("Firework", null, typeof(FireworkControl), typeof(ParticleEmitter), typeof(AudioSource))).transform };
+		return Prefab(go);
+	}
+
+	// The copy that Spawner puts beside each bike (bikes[0], and Resources "Moto_Static"): a chassis with its dummy rider.
+	static GameObject StaticBike ()
+	{
+		GameObject go = Part("Moto_Static", null, typeof(Rigidbody), typeof(RecordedTransform));
+		Transform trial = Child(go, "TRIAL", typeof(Rigidbody), typeof(SimpleKart), typeof(AudioSource), typeof(ParticleControl), typeof(StyleControl));
+		trial.GetComponent<AudioSource>().clip = Clip("eng_bike_large");
+		trial.GetComponent<ParticleControl>().enabled = false;
+		Child(trial.gameObject, "RearWheel", typeof(Rigidbody));
+		Chassis(trial);
+		Effects(trial);
+		Child(go, "ENGINE", typeof(avar), typeof(AudioSource)).GetComponent<AudioSource>().clip = Clip("Engine");
+		Transform dummy = Child(go, "ChestGH", typeof(PilotDummyHelper), typeof(PilotSkeleton));
+		Child(dummy.gameObject, "Rider", typeof(PilotSkeleton), typeof(PilotDummyHelper));
+		return go;
+	}
+
+	// The riderless bike a crash leaves behind.
+	static GameObject CrashedBike ()
+	{
+		GameObject go = Part("Moto_Static", null, typeof(Rigidbody), typeof(MotoSound), typeof(AudioSource));
+		go.GetComponent<AudioSource>().clip = Clip("IdleBike");
+		MotoSound sound = go.GetComponent<MotoSound>();
+		sound.isCrashedBike = true;
+		sound.sndIdleExplodBike = Clip("IdleExplodBike");
+		sound.crashedSound = Clip("Crashed");
+		sound.fadeSound = Clip("Fade");
+		sound.kickSound = Clip("Kick");
+		Transform trial = Child(go, "TRIAL", typeof(StyleControl));
+		Child(trial.gameObject, "Smoke", typeof(ParticleEmitter));
+		return Prefab(go);
+	}
+
+	static void Chassis (Transform trial)
+	{
+		Transform chassis = Child(trial.gameObject, "Chassis");
+		Child(chassis.gameObject, "mass0A");
+		Child(Child(chassis.gameObject, "Heroic Labs").gameObject, "HIGH_POLY_ST", typeof(MeshRenderer), typeof(StyleControl));
+	}
+
+	// The chassis's wheel dust, debris, exhaust smoke and front light, and their sounds.
+	static ParticleControl Effects (Transform trial)
+	{
+		ParticleControl effects = trial.GetComponent<ParticleControl>();
+		trial.GetComponent<AudioSource>().clip = trial.GetComponent<AudioSource>().clip ?? Clip("Wheel");
+		effects.smokeEmitter = Child(trial.gameObject, "Smoke", typeof(ParticleEmitter), typeof(ParticleRenderer)).GetComponent<ParticleEmitter>();
+		effects.bikeParticleEmitter = Child(trial.gameObject, "Dirt", typeof(ParticleEmitter), typeof(ParticleAnimator), typeof(ParticleRenderer), typeof(RecordedParticle)).GetComponent<ParticleEmitter>();
+		effects.dustEmitter = Child(trial.gameObject, "DirtDust", typeof(ParticleEmitter), typeof(ParticleAnimator), typeof(ParticleRenderer), typeof(RecordedParticle)).GetComponent<ParticleEmitter>();
+		effects.frontLight = Child(trial.gameObject, "LightBeam", typeof(Light)).gameObject;
+		effects.wheelSound = Clip("Wheel");
+		effects.flatWheelSound = Clip("FlatWheel");
+		effects.dirtskidSound = Clip("DirtSkid");
+		effects.roadskidSound = Clip("RoadSkid");
+		return effects;
+	}
+
+	// The rider ("Rider", "Rider2"): a ragdoll of jointed bones under "Hips", with the scripts that lean, feel hits and
+	// sound, and the setup node "Chest" that Spawner uses; all on layer 13 (kept from layers 0 and 9 until a crash).
+	static GameObject Rider (Transform trial, GameObject crashed)
+	{
+		GameObject go = Part("Rider", null, typeof(Rigidbody), typeof(RiderAnimControl), typeof(Animation));
+		go.GetComponent<Rigidbody>().useGravity = false;
+		PilotControl setup = Child(go, "Chest", typeof(PilotControl), typeof(PilotSkeleton), typeof(PilotDummyHelper)).GetComponent<PilotControl>();
+		GameObject helmetBody = Child(go, "HelmetBody", typeof(Rigidbody), typeof(SphereCollider)).gameObject;
+		helmetBody.SetActive(false);
+		Rigidbody hips = Bone(go.transform, "Hips", null, typeof(SphereCollider), typeof(PilotCollision));
+		Rigidbody spine = Bone(hips.transform, "Spine", hips, typeof(BoxCollider), typeof(PilotCollision));
+		Transform chest = Child(spine.gameObject, "Chest");
+		Rigidbody neck = Bone(chest, "Neck", spine);
+		Rigidbody head = Bone(neck.transform, "Head", neck, typeof(SphereCollider), typeof(PilotCollision), typeof(PilotHead), typeof(RiderSound), typeof(AudioSource));
+		Child(head.gameObject, "Helmet", typeof(MeshRenderer), typeof(Helmet)).GetComponent<Helmet>().colliders = helmetBody;
+		Child(head.gameObject, "Ponytail", typeof(PonytailFix)).GetComponent<PonytailFix>().toFollow = head.transform;
+		RiderSound sound = head.GetComponent<RiderSound>();
+		sound.painSounds = new AudioClip[] { Clip("Pain") };
+		sound.boneSoundClip = Clip("Bone");
+		sound.coughSound = Clip("Cough");
+
+		RiderAnimControl anim = go.GetComponent<RiderAnimControl>();
+		anim.staticBike = anim.staticGhostBike = crashed;
+		anim.head = head.GetComponent<CharacterJoint>();
+		anim.torso = spine.GetComponent<CharacterJoint>();
+		Rigidbody[] hands = new Rigidbody[2];
+		for (int i = 0; i < 2; i++)
+		{
+			string side = i == 0 ? "Left" : "Right";
+			Rigidbody arm = Bone(chest, side + " Arm", spine, typeof(ShoulderControl));
+			Rigidbody elbow = Bone(arm.transform, side + " Elbow", arm, typeof(ElbowControl));
+			hands[i] = Bone(elbow.transform, side + " Hand", elbow, typeof(BoxCollider));
+			Rigidbody hip = Bone(hips.transform, side + " Hip", hips, typeof(HipControl));
+			Rigidbody knee = Bone(hip.transform, side + " Knee", hip, typeof(KneeControl));
+			arm.GetComponent<ShoulderControl>().shoulderTorque = 1;
+			elbow.GetComponent<ElbowControl>().elbowTorque = 5;
+			hip.GetComponent<HipControl>().hipTorque = 100;
+			knee.GetComponent<KneeControl>().kneeTorque = 50;
+			if (i == 0) { anim.leftArm = Joint(arm); anim.leftElbow = Joint(elbow); anim.leftHip = Joint(hip); anim.leftKnee = Joint(knee); anim.leftHand = hands[i].transform; }
+			else { anim.rightArm = Joint(arm); anim.rightElbow = Joint(elbow); anim.rightHip = Joint(hip); anim.rightKnee = Joint(knee); anim.rightHand = hands[i].transform; }
+		}
+		setup.jointCollArr = new Collider[] { hands[0].GetComponent<Collider>(), hands[1].GetComponent<Collider>() };
+		setup.myMoto = trial;
+		foreach (PilotCollision part in go.GetComponentsInChildren<PilotCollision>())
+		{
+			part.root = go;
+			part.maxMommentum = 500;
+		}
+		foreach (Transform part in go.GetComponentsInChildren<Transform>(true)) part.gameObject.layer = 13;
+		return go;
+	}
+
+	// A bone: a body, jointed to the bone it hangs from (if any).
+	static Rigidbody Bone (Transform parent, string name, Rigidbody from, params Type[] types)
+	{
+		Transform bone = Child(parent.gameObject, name, types);
+		Rigidbody body = bone.gameObject.AddComponent<Rigidbody>();
+		if (from != null) bone.gameObject.AddComponent<CharacterJoint>().connectedBody = from;
+		return body;
+	}
+
+	static CharacterJoint Joint (Rigidbody bone) { return bone.GetComponent<CharacterJoint>(); }
+
+	static AudioClip Clip (string name) { return AudioClip.Create(name, 44100, 1, 44100, false); }
 
 	// "Terrains": TerrainControl with its sky, grounds, winds, birds, posts, goals and obstacle palette, and the four terrains under it.
 	static TerrainControl Terrains ()
@@ -220,5 +439,25 @@ public static class GameScene
 		Transform[] list = new Transform[count];
 		for (int i = 0; i < count; i++) list[i] = Prefab(Part(name + i, tag)).transform;
 		return list;
+	}
+}
+
+// The host's report of the ride: once a second, player 1's bike (position, rear wheel spin, lean), and each crash.
+public class RideLog : MonoBehaviour
+{
+	float next;
+	bool crashed;
+
+	void Update ()
+	{
+		if (GUISettingss.isPilotCrashed && !crashed) Debug.Log("rider 1 crashed");
+		crashed = GUISettingss.isPilotCrashed;
+		GameObject rider = Time.time < next ? null : GameObject.Find("Moto(Clone)/Rider");
+		if (rider == null) return;
+		next = Time.time + 1f;
+		GameObject bike = rider.transform.parent.gameObject;
+		Vector3 p = bike.transform.position;
+		Debug.Log(string.Format(System.Globalization.CultureInfo.InvariantCulture, "bike 1: position {0:0.0} {1:0.0}, rear wheel spin {2:0.00}, lean {3:0.0}",
+			p.x, p.y, bike.GetComponent<Moto2>().rearWheel.angularVelocity.z, bike.transform.eulerAngles.z));
 	}
 }

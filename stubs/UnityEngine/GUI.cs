@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's immediate-mode GUI: each OnGUI pass records the controls drawn; the host queues clicks.
+// Stand-in for UnityEngine's immediate-mode GUI: each OnGUI pass records the controls drawn; the host queues clicks and typed text.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -35,7 +35,7 @@ namespace UnityEngine
 		public delegate void WindowFunction (int id);
 
 		public static List<Control> controls = new List<Control>(), lastPass = new List<Control>();
-		static List<string> clicks = new List<string>();
+		static List<string> clicks = new List<string>(), typed = new List<string>();
 		static GUISkin defaultSkin = new GUISkin(), currentSkin = defaultSkin;
 		public static bool enabled = true;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
@@ -48,8 +48,12 @@ namespace UnityEngine
 		}
 
 		public static void Click (string text) { clicks.Add(text); }
-		internal static void Reset () { clicks.Clear(); controls.Clear(); lastPass.Clear(); enabled = true; skin = null; }
-		internal static void BeginPass () { controls = new List<Control>(); enabled = true; }
+		// Typed text goes to the text fields drawn next, one field each, in the order they are drawn.
+		public static void Type (string text) { typed.Add(text); }
+		internal static void Reset () { clicks.Clear(); typed.Clear(); controls.Clear(); lastPass.Clear(); enabled = true; skin = null; }
+		internal static void BeginPass () { controls = new List<Control>(); }
+		// Each script's OnGUI starts with the GUI state at its defaults.
+		internal static void BeginScript () { enabled = true; skin = null; matrix = Matrix4x4.identity; color = Color.white; }
 		internal static void EndPass ()
 		{
 			lastPass = controls;
@@ -89,6 +93,24 @@ namespace UnityEngine
 			Record("SelectionGrid", rect, string.Join(" | ", texts));
 			for (int i = 0; i < texts.Length; i++) if (Clicked(texts[i])) return i;
 			return selected;
+		}
+		public static bool Toggle (Rect rect, bool value, string text)
+		{
+			Record("Toggle", rect, text + (value ? " [x]" : " [ ]"));
+			return Clicked(text) ? !value : value;
+		}
+		public static string TextField (Rect rect, string text) { return Field("TextField", rect, text, text); }
+		public static string PasswordField (Rect rect, string password, char maskChar) { return Field("PasswordField", rect, password, new string(maskChar, password.Length)); }
+		static string Field (string kind, Rect rect, string text, string shown)
+		{
+			if (enabled && typed.Count > 0)
+			{
+				text = typed[0];
+				typed.RemoveAt(0);
+				Record(kind, rect, kind == "TextField" ? text : new string('*', text.Length));
+			}
+			else Record(kind, rect, shown);
+			return text;
 		}
 		public static Rect Window (int id, Rect rect, WindowFunction func, string text)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's physics: bodies move by velocity and gravity, overlapping collider bounds send trigger and collision messages; queries test the bounds. No contact solving.
+// Stand-in for UnityEngine's physics: bodies move by velocity and gravity, joints break by force, overlapping collider bounds send trigger and collision messages; queries test the bounds. No contact or joint solving.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -115,6 +115,8 @@ namespace UnityEngine
 		{
 			List<Collider> all = new List<Collider>();
 			List<Rigidbody> attached = new List<Rigidbody>();
+			List<Rigidbody> bodies = new List<Rigidbody>();
+			List<Joint> joints = new List<Joint>();
 			int moving = 0;
 			foreach (GameObject go in Engine.AllObjects())
 			{
@@ -122,7 +124,8 @@ namespace UnityEngine
 				foreach (Component k in go.components)
 				{
 					Rigidbody r = k as Rigidbody;
-					if (r != null && !r.isKinematic) Move(r, dt);
+					if (r != null) bodies.Add(r);
+					if (k is Joint) joints.Add((Joint)k);
 					Collider c = k as Collider;
 					if (c == null || !c.enabled) continue;
 					all.Add(c);
@@ -130,6 +133,8 @@ namespace UnityEngine
 					if (attached[attached.Count - 1] != null) moving++;
 				}
 			}
+			Move(bodies, dt);
+			Break(joints, bodies);
 			HashSet<long> now = new HashSet<long>();
 			Bounds[] box = new Bounds[all.Count];
 			if (moving > 0) for (int i = 0; i < all.Count; i++) box[i] = all[i].bounds;
@@ -151,15 +156,47 @@ namespace UnityEngine
 			touching = now;
 		}
 
-		static void Move (Rigidbody r, float dt)
+		// Each body moves in the world by its own velocity: as in the engine, a body below another one in the hierarchy is not
+		// carried along by that one's motion (the poses are worked out first, then set from the top of the hierarchy down).
+		static void Move (List<Rigidbody> all, float dt)
 		{
-			if (r.useGravity) r.velocity += gravity * dt;
-			r.velocity *= Mathf.Clamp01(1f - r.drag * dt);
-			r.angularVelocity *= Mathf.Clamp01(1f - r.angularDrag * dt);
-			if ((r.constraints & RigidbodyConstraints.FreezePositionZ) != 0) r.velocity.z = 0f;
-			r.transform.position += r.velocity * dt;
-			float speed = r.angularVelocity.magnitude;
-			if (speed > 0f) r.transform.rotation = Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, r.angularVelocity / speed) * r.transform.rotation;
+			List<Rigidbody> bodies = all.FindAll(r => !r.isKinematic);
+			bodies.Sort((a, b) => Depth(a.transform) - Depth(b.transform));
+			Vector3[] to = new Vector3[bodies.Count];
+			Quaternion[] turned = new Quaternion[bodies.Count];
+			for (int i = 0; i < bodies.Count; i++)
+			{
+				Rigidbody r = bodies[i];
+				if (r.useGravity) r.velocity += gravity * dt;
+				r.velocity *= Mathf.Clamp01(1f - r.drag * dt);
+				r.angularVelocity *= Mathf.Clamp01(1f - r.angularDrag * dt);
+				if ((r.constraints & RigidbodyConstraints.FreezePositionZ) != 0) r.velocity.z = 0f;
+				to[i] = r.transform.position + r.velocity * dt;
+				float speed = r.angularVelocity.magnitude;
+				turned[i] = speed > 0f ? Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, r.angularVelocity / speed) * r.transform.rotation : r.transform.rotation;
+			}
+			for (int i = 0; i < bodies.Count; i++)
+			{
+				bodies[i].transform.position = to[i];
+				bodies[i].transform.rotation = turned[i];
+			}
+		}
+		static int Depth (Transform t) { int d = 0; for (; t.parent != null; t = t.parent) d++; return d; }
+
+		// A joint breaks when the forces or torques put on its two bodies this step reach its break force or torque: its object
+		// is told OnJointBreak and the joint is removed. Joints pass no force on (no joint solving).
+		static void Break (List<Joint> joints, List<Rigidbody> bodies)
+		{
+			foreach (Joint j in joints)
+			{
+				Rigidbody own = j.GetComponent<Rigidbody>(), other = j.connectedBody;
+				float force = (own != null ? own.pushed : 0f) + (other != null ? other.pushed : 0f);
+				float torque = (own != null ? own.twisted : 0f) + (other != null ? other.twisted : 0f);
+				if (!Object.Alive(j) || (force < j.breakForce && torque < j.breakTorque)) continue;
+				j.gameObject.SendMessage("OnJointBreak", force, SendMessageOptions.DontRequireReceiver);
+				Engine.DestroyNow(j);
+			}
+			foreach (Rigidbody r in bodies) r.pushed = r.twisted = 0f;
 		}
 
 		static void Touch (Collider a, Collider b, string phase)

@@ -16,13 +16,19 @@ namespace UnityEngine
 		public RigidbodyInterpolation interpolation;
 		public CollisionDetectionMode collisionDetectionMode;
 
+		// What forces and torques the scripts put on the body this step came to (as forces), for the joints on it.
+		internal float pushed, twisted;
+
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		public void AddForce (Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce (Vector3 force, ForceMode mode)
 		{
-			if (!isKinematic) velocity += Change(force, mode);
+			if (isKinematic) return;
+			Vector3 change = Change(force, mode);
+			velocity += change;
+			pushed += change.magnitude * mass / Time.fixedDeltaTime;
 		}
 
 		// The body's inertia is taken as its mass about every axis.
@@ -30,7 +36,9 @@ namespace UnityEngine
 		public void AddTorque (Vector3 torque, ForceMode mode)
 		{
 			if (isKinematic) return;
-			angularVelocity += Change(torque, mode);
+			Vector3 change = Change(torque, mode);
+			angularVelocity += change;
+			twisted += change.magnitude * mass / Time.fixedDeltaTime;
 			if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
 		}
 

@@ -1,0 +1,115 @@
+using UnityEngine;
+using Xunit;
+
+// Forward is clockwise as the camera sees it (the bike rides towards +x): a negative turn about z.
+public class BikeTests
+{
+	// The Game scene in a game mode, run until the bikes are there and their scripts have started.
+	static void Spawn (int mode)
+	{
+		Play.Fresh();
+		GUISettingss.gameMode = mode;
+		GUISettingss.multiplayer = mode != 0;
+		Play.Start("Game");
+		Assert.True(Play.Until(() => GameObject.Find(mode == 0 ? "Moto(Clone)/Rider" : "Moto2/Rider") != null, 120));
+		for (int i = 0; i < 10; i++) Engine.Frame();
+	}
+
+	// Then until each player's camera has flown in, so that the bikes may be ridden.
+	static void Ride (int mode)
+	{
+		Spawn(mode);
+		Assert.True(Play.Until(() => GUISettingss.isCameraReady && (mode == 0 || GUISettingss.isCameraReady2), 900));
+	}
+
+	static Rigidbody Part (string path) { return GameObject.Find(path).GetComponent<Rigidbody>(); }
+
+	static void Hold (string axis, float value, int frames)
+	{
+		Input.SetAxis(axis, value);
+		for (int i = 0; i < frames; i++) Engine.Frame();
+	}
+
+	[Fact]
+	public void AccelerationSpinsTheRearWheelForwardAndBrakeStopsIt ()
+	{
+		Ride(0);
+		Rigidbody wheel = Part("Moto(Clone)/TRIAL/RearWheel");
+		Hold("Acceleration", 1, 10);
+		Assert.True(wheel.angularVelocity.z < -1);
+		Hold("Acceleration", 0, 0);
+		Hold("Brake", 1, 3);
+		Assert.Equal(0f, wheel.angularVelocity.magnitude);
+	}
+
+	// The stand-in's joints pass no force on, so the limbs turn and the bike they hold does not.
+	[Fact]
+	public void BodyLeanTurnsTheRidersLimbsForwardOrBack ()
+	{
+		Ride(0);
+		Rigidbody left = Part("Moto(Clone)/Rider/Hips/Left Hip/Left Knee"), right = Part("Moto(Clone)/Rider/Hips/Right Hip/Right Knee");
+		Hold("Body Lean", 1, 10);
+		Assert.True(left.angularVelocity.z < 0 && right.angularVelocity.z < 0);
+		Hold("Body Lean", -1, 20);
+		Assert.True(left.angularVelocity.z > 0 && right.angularVelocity.z > 0);
+	}
+
+	[Fact]
+	public void AHardHitCrashesTheRiderAndTheSpawnerBringsANewBikeAtTheCheckpoint ()
+	{
+		Spawn(0);
+		GameObject bike = GameObject.Find("Moto(Clone)");
+		RiderAnimControl rider = bike.transform.Find("Rider").GetComponent<RiderAnimControl>();
+		GameObject barrel = new GameObject("Barrel", typeof(BoxCollider), typeof(Rigidbody));
+		barrel.layer = 8;
+		barrel.transform.position = bike.transform.Find("Rider/Hips/Spine").position;
+		barrel.GetComponent<Rigidbody>().mass = 50;
+		barrel.GetComponent<Rigidbody>().velocity = new Vector3(-40, 0, 0);
+		Assert.True(Play.Until(() => rider.isCrashed && GUISettingss.isPilotCrashed, 5));
+		Assert.Null(rider.transform.parent);
+		Assert.True(Play.Until(() => bike.GetComponents<ConfigurableJoint>().Length == 0, 5));
+
+		Assert.True(Play.Until(() => GameObject.Find("Moto(Clone)/Rider") != null, 60));
+		Transform next = GameObject.Find("Moto(Clone)/Rider").transform.parent;
+		Assert.NotEqual(bike, next.gameObject);
+		Assert.True((next.position - GUISettingss.checkpoint).magnitude < 1);
+		Assert.True(Play.Until(() => !GUISettingss.isPilotCrashed && !rider && !bike, 60));
+	}
+
+	// This Linux player sets no pad layout of its own; the desktop one maps pad B to throttle and A to brake.
+	[Fact]
+	public void APadButtonThroughInputManagerDrivesAsItsKeyDoes ()
+	{
+		InputManager.SetXBoxPad();
+		Ride(0);
+		Rigidbody wheel = Part("Moto(Clone)/TRIAL/RearWheel");
+		Input.SetHeld("button:joystick button 1 - 1", true);
+		Hold("Acceleration", 0, 10);
+		Assert.True(wheel.angularVelocity.z < -1);
+		Input.SetHeld("button:joystick button 1 - 1", false);
+		Input.SetHeld("button:joystick button 0 - 1", true);
+		Hold("Brake", 0, 3);
+		Assert.Equal(0f, wheel.angularVelocity.magnitude);
+	}
+
+	[Fact]
+	public void InGameMode2EachBikeReadsItsOwnPlayersAxes ()
+	{
+		try
+		{
+			Ride(2);
+			Rigidbody one = Part("Moto(Clone)/TRIAL/RearWheel"), two = Part("Moto2/TRIAL/RearWheel");
+			Hold("Acceleration 2", 1, 10);
+			Assert.True(two.angularVelocity.z < -1);
+			Assert.Equal(0f, one.angularVelocity.magnitude);
+			Hold("Acceleration 2", 0, 0);
+			Hold("Acceleration", 1, 10);
+			Assert.True(one.angularVelocity.z < -1);
+		}
+		finally
+		{
+			GUISettingss.gameMode = 0;
+			GUISettingss.multiplayer = false;
+		}
+	}
+}
