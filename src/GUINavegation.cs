@@ -607,6 +607,7 @@ public class GUINavegation : MonoBehaviour
 		PlayerPrefs.SetInt("NavigationBar", GUISettingss.showNavBar == false ? 0 : 1);
 
 		PlayerPrefs.SetInt("GameMode", GUISettingss.gameMode);
+		PlayerPrefs.SetInt("Language", GUISettingss.defaultLanguage);
 		
 		PlayerPrefs.SetInt("Pilot1", GUISettingss.pilot[0]);
 		PlayerPrefs.SetInt("Pilot2", GUISettingss.pilot[1]);

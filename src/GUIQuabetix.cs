@@ -797,13 +797,13 @@ public class GUIQuabetix : MonoBehaviour
 				if (invited==samesender && newtext.Substring(0,3) == GUIQuabetix.protocol && newtext.IndexOf("invitation to " + username) > -1)
 				{
 					errorstring = invited + " " + LanguageManager.GetText("SentInvitationDiffGame");
-					StartCoroutine(SendMsg(GUIQuabetix.protocol + " " + " Invitation denied from " + username + " to " + samesender));
+					StartCoroutine(SendMsg(GUIQuabetix.protocol + " Invitation denied from " + username + " to " + samesender));
 					invited = string.Empty;
 					StartCoroutine(FadeMessage());
 				}
 				if ((invited != samesender && invited != string.Empty) || ((invitedby != samesender) && invitedby != string.Empty))
 					if (newtext.Substring(0,3) == GUIQuabetix.protocol && newtext.IndexOf("invitation to " + username) > -1)
-						StartCoroutine(SendMsg(GUIQuabetix.protocol + " " + " Invitation denied from " + username + " to " + samesender));
+						StartCoroutine(SendMsg(GUIQuabetix.protocol + " Invitation denied from " + username + " to " + samesender));
 				if (newtext.Substring(0,3) != GUIQuabetix.protocol && newtext.IndexOf("invitation to " + username) > -1)
 				{
 					StartCoroutine(SendMsg(newtext.Substring(0,3) + " Different protocols from " + username + " to " + samesender));

@@ -451,7 +451,7 @@ public class PlayIntroSound : MonoBehaviour
 			else
 			Application.LoadLevel("Game");
 		}
-		if (Time.time>15*Time.timeScale && Splash.copyDone)
+		if (Time.timeSinceLevelLoad>15*Time.timeScale && Splash.copyDone)
 		{
 			if (!GUIAbout.unlocked)
 			if (((PlayIntroSound.theemail).Length)>6)

@@ -29,11 +29,13 @@ public class TrackDownloader : MonoBehaviour
 		public void Awake()
 		{
 				// Static flag lets only the first instance fetch lists; later copies return
-				// without becoming the instance.
+				// without becoming the instance. The first one is kept across scene loads, so
+				// its fetch goes on and later scenes still reach it.
 				if (loadedOnce)
 						return;
 				loadedOnce = true;
 				instance = this;
+				DontDestroyOnLoad(gameObject);
 				StartCoroutine(GetTracks());
 		}
 
@@ -87,7 +89,7 @@ public class TrackDownloader : MonoBehaviour
 
 						// The first file holds the base address; tracks.txt and every .trk file
 						// are fetched relative to it.
-						trackPath = page.text;
+						trackPath = page.text.Trim();
 						page = new WWW(trackPath + "tracks.txt");
 						yield return page;
 						if (!string.IsNullOrEmpty(page.error) || page.text.Contains("</")) {
@@ -161,7 +163,7 @@ public class TrackDownloader : MonoBehaviour
 						
 				} else {
 
-						trackPathPS3 = page.text;
+						trackPathPS3 = page.text.Trim();
 						page = new WWW(trackPathPS3+ "tracks.txt");
 						yield return page;
 						if (!string.IsNullOrEmpty(page.error) || page.text.Contains("</")) {

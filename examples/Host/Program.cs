@@ -23,6 +23,8 @@ public static class Program
 		Engine.Reset();
 		Engine.RegisterScene("Intro", IntroScene.Build);
 		Engine.RegisterScene("Game", GameScene.Build);
+		Engine.RegisterScene("Settings", SettingsScene.Build);
+		Engine.RegisterScene("About", AboutScene.Build);
 		Engine.sceneLoaded = name => Console.WriteLine("scene: " + name);
 		Engine.LoadScene(scene);
 	}
@@ -42,6 +44,7 @@ public static class Program
 					for (int i = int.Parse(w[1]); i > 0; i--) Engine.Frame();
 					break;
 				case "click": GUI.Click(rest); break;
+				case "type": GUI.Type(rest); break;
 				case "axis": Input.SetAxis(string.Join(" ", w, 1, w.Length - 2), float.Parse(w[w.Length - 1])); break;
 				case "button": Input.SetHeld("button:" + string.Join(" ", w, 1, w.Length - 2), w[w.Length - 1] == "down"); break;
 				case "key": Input.SetHeld("key:" + Input.KeyName(string.Join(" ", w, 1, w.Length - 2)), w[w.Length - 1] == "down"); break;
