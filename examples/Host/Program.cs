@@ -10,11 +10,22 @@ public static class Program
 	{
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		// --serve <folder>: the game's web servers run in this process, serving that folder, at GAME_SERVERS' port if it names one.
+		int serve = Array.IndexOf(args, "--serve");
+		if (serve >= 0)
+		{
+			Uri at;
+			int port = Uri.TryCreate(Environment.GetEnvironmentVariable("GAME_SERVERS"), UriKind.Absolute, out at) ? at.Port : 0;
+			Environment.SetEnvironmentVariable("GAME_SERVERS", Servers.GameServers.Start(args[serve + 1], port));
+			Console.WriteLine("servers: " + Environment.GetEnvironmentVariable("GAME_SERVERS"));
+			args = args[..serve];
+		}
 		string scene = args.Length > 0 ? args[0] : "Intro";
 		string[] script = args.Length > 1 ? File.ReadAllLines(args[1]) : new string[] { "wait 1200" };
 		Start(scene);
 		Run(script);
 		Engine.Quit();
+		if (serve >= 0) Servers.GameServers.Stop();
 		return 0;
 	}
 

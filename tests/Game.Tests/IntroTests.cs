@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using UnityScript.Lang;
 using Xunit;
@@ -56,5 +57,21 @@ public class IntroTests
 		Assert.Equal(3, GUISettingss.pilot[1]);
 		Assert.Equal(2, GUISettingss.trackTimeList.length);
 		Assert.Equal("Custom Hills|12.25", GUISettingss.trackTimeList[1]);
+	}
+
+	[Fact]
+	public void EachStartLogsItsEventsInTheLogsFolder ()
+	{
+		Play.Fresh();
+		Play.Start("Intro");
+		Engine.Frame();
+		string log = Analytiks.logspath + Analytiks.separator + Analytiks.logDate + ".log";
+		string[] lines = File.ReadAllLines(log);
+		Play.Start("Intro");
+		Engine.Frame();
+		string[] more = File.ReadAllLines(log);
+		Assert.Equal(lines.Length + 2, more.Length);
+		Assert.EndsWith("Start Game", more[more.Length - 2]);
+		Assert.Contains("Device", more[more.Length - 1]);
 	}
 }
