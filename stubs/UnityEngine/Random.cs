@@ -5,8 +5,8 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		// A fixed seed keeps runs repeatable.
-		static System.Random generator = new System.Random(0);
+		// A fixed seed keeps runs repeatable; GAME_SEED gives another one (e.g. to two games on one machine).
+		static System.Random generator = new System.Random(int.TryParse(System.Environment.GetEnvironmentVariable("GAME_SEED"), out int seed) ? seed : 0);
 
 		// 0..1, both ends included.
 		public static float value { get { return (float)(generator.Next(0x1000001) / (double)0x1000000); } }
