@@ -60,8 +60,8 @@ public class EndSensor : MonoBehaviour
 			}
 		}
         
-		// After a restart clears isEndReached, isEnded is cleared too, re-arming the sensor.
-		if (!GUISettingss.isEndReached && isEnded && GUISettingss.isCameraReady) {
+		// After a restart clears isEndReached and the finished bike is gone, isEnded is cleared too, re-arming the sensor.
+		if (!GUISettingss.isEndReached && isEnded && GUISettingss.isCameraReady && moto == null) {
 			isEnded = false;
 		}
         

@@ -1,65 +1,55 @@
 // The Game scene's builder: the objects that the Game scene's scripts look up or are handed.
 using System;
-using System.Collections;
 using UnityEngine;
 
 public static class GameScene
 {
 	public static void Build ()
 	{
-		// As the level's start does: the round begins afresh.
-		GUISettingss.isOnReplay = GUISettingss.isEndReached = false;
-		GUISettingss.isPlayStarted = GUISettingss.isPlayStarted2 = GUISettingss.isCameraReady = GUISettingss.isCameraReady2 = false;
-		GUISettingss.isPilotCrashed = GUISettingss.isPilot2Crashed = false;
+		GameObject listener = Part("Listener", null, typeof(AudioListener));
+		GameObject camera = View("Main Camera", "MainCamera", listener);
+		if (GUISettingss.gameMode != 0) View("Main Camera2", null, listener);
+		// The terrains before the level: it builds the chosen track on them as it starts.
+		Terrains();
 		GameObject manager = new GameObject("Manager");
 		Recorder recorder = manager.AddComponent<Recorder>();
 		manager.AddComponent<RideLog>();
-		GameObject listener = Part("Listener", null, typeof(AudioListener));
-		View("Main Camera", "MainCamera", listener);
-		if (GUISettingss.gameMode != 0) View("Main Camera2", null, listener);
-		TerrainControl terrains = Terrains();
-		terrains.StartCoroutine(LoadDefaultTrack(terrains, Spawners(recorder)));
-	}
+		LevelControl level = manager.AddComponent<LevelControl>();
+		level.mainCamera = camera;
+		level.startingPoint = GameObject.Find("StartPoint").transform;
+		level.endPoint = GameObject.Find("EndPoint").transform;
+		level.spawners = Spawners(recorder);
+		level.staticObjCollector = Part("StaticObjects", null).transform;
+		level.staticPosts = Part("StaticPosts", null).transform;
+		level.dynamicObjCollector = Part("DynamicObjects", null).transform;
+		level.mainLight = Part("Main Light", null, typeof(Light));
+		level.secondaryLight = Part("Secondary Light", null, typeof(Light));
+		// The built-in tracks, in the list's order.
+		level.trialTracks = new TextAsset[GUISettingss.trackList.Length];
+		for (int i = 0; i < level.trialTracks.Length; i++)
+			level.trialTracks[i] = (TextAsset)Resources.Load("Tracks/" + GUISettingss.trackList[i].Replace(' ', '_'));
 
-	// Until the level loads tracks: the default built-in track's line and terrain, once the scene's scripts have started;
-	// then the spawners start at the line's start and the play begins, as the level's SetPoints does.
-	static IEnumerator LoadDefaultTrack (TerrainControl terrains, Spawner[] spawners)
-	{
-		yield return null;
-		// As the level loads a built-in track.
-		Track track = new Track("01 - Basics_Bumps", ((TextAsset)Resources.Load("Tracks/01_-_Basics_Bumps")).bytes);
-		track.trackType = 0;
-		track.LoadOnlineTrack();
-		GUISettingss.currentTrackPoints = track.trackLine;
-		terrains.ActivateTerrain(track.terrainIndex);
-
-		GUISettingss.canPlay = true;
-		Vector3 start = track.trackLine[0];
-		GUISettingss.checkpoint = GUISettingss.checkpoint2 = new Vector3(start.x - 100, start.y + 2, 0);
-		GUISettingss.checkpointR = GUISettingss.checkpointR2 = Quaternion.identity;
-		foreach (Spawner spawner in spawners)
-		{
-			spawner.Begin();
-			yield return new WaitForSeconds(0.15f);
-		}
-		Camera.main.transform.position = new Vector3(0, 0, GUISettingss.maxCamPosZ);
-		yield return new WaitForSeconds(0.2f);
-		GUISettingss.isPlayStarted = true;
-		GUISettingss.isPlayStarted2 = GUISettingss.multiplayer;
+		// The screen: the HUD and end screen, the bar, the trial check, the video capture and the pad cursor.
+		GameObject gui = Part("GUI", null, typeof(GameGUI), typeof(GUINavegation), typeof(LockControl), typeof(VideoControl), typeof(GUIMouse));
+		gui.GetComponent<GameGUI>().stars = new Texture2D[5];
+		gui.GetComponent<GUIMouse>().cursor = new Texture2D(32, 32);
+		gui.GetComponent<GUIMouse>().cursor3D = Part("Cursor3D", null);
+		Part("TrackDownloader", null, typeof(TrackDownloader));
 	}
 
 	// A player's camera; both tell the one listener where to be.
-	static void View (string name, string tag, GameObject listener)
+	static GameObject View (string name, string tag, GameObject listener)
 	{
 		GameObject go = Part(name, tag, typeof(Camera), typeof(AudioSource), typeof(GameCamera));
 		go.GetComponent<AudioSource>().clip = Clip("CameraSound");
 		go.GetComponent<GameCamera>().audioListen = listener;
+		return go;
 	}
 
 	// The spawners in the level's order (player 1, then player 2 when two play), with the prefabs they and the riders
 	// make: the static copy at bikes[0] and the bike for each bike choice after it, the riders by their Resources names,
 	// the riderless bike a crash leaves (which the replay shows again too).
-	static Spawner[] Spawners (Recorder recorder)
+	internal static Spawner[] Spawners (Recorder recorder)
 	{
 		GameObject crashed = CrashedBike();
 		recorder.staticBikes = new GameObject[] { crashed, crashed };
@@ -81,11 +71,12 @@ public static class GameScene
 		return spawners;
 	}
 
-	// The bike ("Moto"): the body, whose two joints take hold of the rider's hands, the chassis ("TRIAL") with its wheels
-	// and effects, the camera's collider box and the centre-of-mass markers; its bike parts are on layer 9.
+	// The bike ("Moto"): the body, whose box a checkpoint knows it by and whose two joints take hold of the rider's hands,
+	// the chassis ("TRIAL") with its wheels and effects, the camera's collider box and the centre-of-mass markers; its bike
+	// parts are on layer 9.
 	static GameObject Bike ()
 	{
-		GameObject go = Part("Moto", null, typeof(Rigidbody), typeof(Moto2), typeof(AudioSource), typeof(ConfigurableJoint), typeof(ConfigurableJoint));
+		GameObject go = Part("Moto", null, typeof(Rigidbody), typeof(BoxCollider), typeof(Moto2), typeof(AudioSource), typeof(ConfigurableJoint), typeof(ConfigurableJoint));
 		foreach (ConfigurableJoint joint in go.GetComponents<ConfigurableJoint>()) joint.breakForce = 20000;
 		Transform box = Child(go, "Colliders", typeof(BoxCollider));
 		box.gameObject.layer = 9;
@@ -246,7 +237,7 @@ public static class GameScene
 	static AudioClip Clip (string name) { return AudioClip.Create(name, 44100, 1, 44100, false); }
 
 	// "Terrains": TerrainControl with its sky, grounds, winds, birds, posts, goals and obstacle palette, and the four terrains under it.
-	static TerrainControl Terrains ()
+	internal static TerrainControl Terrains ()
 	{
 		GameObject go = new GameObject("Terrains");
 		SkyGroundControl sky = go.AddComponent<SkyGroundControl>();
@@ -261,7 +252,10 @@ public static class GameScene
 		control.birds = new GameObject[4];
 		for (int i = 0; i < 4; i++) control.birds[i] = Prefab(Part("Bird" + i, "Bird", typeof(AudioSource)));
 		control.starterPoint = Prefab(Part("StartGoal", "StartEnd"));
-		control.enderPoint = Prefab(Part("EndGoal", "StartEnd"));
+		// The finish: its sensor ends the track as the rider comes near it.
+		GameObject goal = Part("EndGoal", "StartEnd", typeof(AudioSource), typeof(EndSensor));
+		goal.GetComponent<EndSensor>().endSound = Clip("End");
+		control.enderPoint = Prefab(goal);
 		Child(Part("StartPoint", null), "StartFlag", typeof(MeshRenderer));
 		Child(Part("EndPoint", null), "EndFlag", typeof(MeshRenderer));
 		GameObject post = Part("LightPost", "Tree");
@@ -274,13 +268,13 @@ public static class GameScene
 		control.obstaclesMaterials = Materials("Obstacle", 4);
 		control.obstacleSounds = new AudioClip[4];
 		for (int i = 0; i < 4; i++) control.obstacleSounds[i] = AudioClip.Create("ObstacleSound" + i, 44100, 1, 44100, false);
-		// The palette holds the pieces the built-in tracks name, by their index: Ramp-0, Block-1, Plank-2, Barrel-3.
-		string[] pieces = { "Ramp", "Block", "Plank", "Barrel" };
+		// The palette holds the pieces the built-in tracks name, by their index: Ramp-0, Block-1, Plank-2, Barrel-3, Checkpoint-4.
+		string[] pieces = { "Ramp", "Block", "Plank", "Barrel", "Checkpoint" };
 		control.obstaclesTerrain = new GameObject[pieces.Length];
 		control.imagesTerrain = new Texture2D[pieces.Length];
 		for (int i = 0; i < pieces.Length; i++)
 		{
-			control.obstaclesTerrain[i] = Prefab(Part(pieces[i], null));
+			control.obstaclesTerrain[i] = Piece(pieces[i]);
 			control.imagesTerrain[i] = new Texture2D(64, 64);
 		}
 
@@ -292,6 +286,28 @@ public static class GameScene
 		PhysicMaterial ground = new PhysicMaterial();
 		control.terrains = new GameObject[] { Mountain(go, cubeCol, ground), Desert(go, cubeCol, ground), Path(go, cubeCol, ground), Wood(go, cubeCol, ground) };
 		return control;
+	}
+
+	// A track piece, tagged for the level's reset and on layer 8 with its box: the body ("Obstacle"), the selection box, and
+	// the post ("Anchor/Column1/Column") that holds a static piece.
+	static GameObject Piece (string name)
+	{
+		GameObject go = Part(name, "TrackObject", typeof(BoxCollider), typeof(TrackElementControl));
+		go.layer = 8;
+		Child(go, "Obstacle", typeof(MeshFilter), typeof(MeshRenderer));
+		Child(go, "CubeSelect", typeof(MeshRenderer));
+		Transform column = Child(Child(go, "Anchor").gameObject, "Column1", typeof(MeshFilter), typeof(MeshRenderer));
+		Child(column.gameObject, "Column", typeof(MeshFilter), typeof(MeshRenderer));
+		if (name == "Checkpoint")
+		{
+			// Its box is the trigger that the rider passes through; it lights up and sounds.
+			go.GetComponent<BoxCollider>().isTrigger = true;
+			Checkpoint check = go.AddComponent<Checkpoint>();
+			check.onMesh = Child(go, "On", typeof(MeshRenderer)).gameObject;
+			check.checkSound = Clip("Check");
+			go.AddComponent<AudioSource>();
+		}
+		return Prefab(go);
 	}
 
 	// The terrains' sizes suit the tracks' lines of about a hundred points 40 apart, smoothed to twice as many: the chain's

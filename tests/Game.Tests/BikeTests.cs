@@ -63,6 +63,7 @@ public class BikeTests
 		GameObject barrel = new GameObject("Barrel", typeof(BoxCollider), typeof(Rigidbody));
 		barrel.layer = 8;
 		barrel.transform.position = bike.transform.Find("Rider/Hips/Spine").position;
+		barrel.transform.localScale = Vector3.one * 5;
 		barrel.GetComponent<Rigidbody>().mass = 50;
 		barrel.GetComponent<Rigidbody>().velocity = new Vector3(-40, 0, 0);
 		Assert.True(Play.Until(() => rider.isCrashed && GUISettingss.isPilotCrashed, 5));

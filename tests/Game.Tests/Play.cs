@@ -14,6 +14,9 @@ static class Play
 		Environment.SetEnvironmentVariable("GAME_DATA", dir);
 		Environment.SetEnvironmentVariable("GAME_SERVERS", null);
 		Engine.Reset();
+		// Each test starts on the default built-in track, whatever an earlier one chose.
+		GUISettingss.trackType = 0;
+		GUISettingss.trackName = "01 - Basics_Bumps";
 	}
 
 	public static void Start (string scene) { Program.Start(scene); }

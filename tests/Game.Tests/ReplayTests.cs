@@ -10,6 +10,9 @@ public class ReplayTests
 	{
 		Play.Fresh();
 		Play.Start("Game");
+		// The box alone: the level (which records the ride itself) and the bar (which speeds time up) are kept from starting.
+		GameObject.Find("Manager").GetComponent<LevelControl>().enabled = false;
+		GameObject.Find("GUI").GetComponent<GUINavegation>().enabled = false;
 		rec = Recorder.Instance;
 		Transform box = new GameObject("Box").transform;
 		rec.RegisterRecordedObject(box, "Box", false, false);

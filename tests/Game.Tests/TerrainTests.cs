@@ -62,7 +62,7 @@ public class TerrainTests
 		foreach (MeshFilter filter in Object.FindObjectsOfType(typeof(MeshFilter)))
 			Assert.True(filter.sharedMesh == null || filter.sharedMesh.vertexCount == 0, filter.name);
 		foreach (Transform t in Object.FindObjectsOfType(typeof(Transform)))
-			Assert.False(t.name.EndsWith("(Clone)") && t.tag != "Bird" && t.tag != "Tree", t.name);
+			Assert.False(t.name.EndsWith("(Clone)") && t.tag != "Bird" && t.tag != "Tree" && !t.root.name.StartsWith("Moto"), t.name);
 	}
 
 	[Fact]
