@@ -17,6 +17,9 @@ static class Play
 		// Each test starts on the default built-in track, whatever an earlier one chose.
 		GUISettingss.trackType = 0;
 		GUISettingss.trackName = "01 - Basics_Bumps";
+		// A new program has no track downloader yet: the first one made fetches the online list.
+		foreach (string name in new[] { "loadedOnce", "instance" })
+			typeof(TrackDownloader).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}
 
 	public static void Start (string scene) { Program.Start(scene); }

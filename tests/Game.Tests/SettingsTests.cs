@@ -1,0 +1,108 @@
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class SettingsTests
+{
+	static Vector3[] LineOf (string file)
+	{
+		Track track = new Track(file, ((TextAsset)Resources.Load("Tracks/" + file)).bytes);
+		track.trackType = 0;
+		Assert.True(track.LoadOnlineTrack());
+		return track.trackLine;
+	}
+
+	// A folder the web servers' stand-in serves: one online track and one answered with a page.
+	static string ServeOnlineTracks ()
+	{
+		string folder = Path.Combine(System.Environment.GetEnvironmentVariable("GAME_DATA"), "served");
+		Directory.CreateDirectory(Path.Combine(folder, "tracks"));
+		File.WriteAllBytes(Path.Combine(folder, "tracks", "Big_Hill.trk"), ((TextAsset)Resources.Load("Tracks/02_-_Rolling_Hills")).bytes);
+		File.WriteAllText(Path.Combine(folder, "tracks", "Broken.trk"), "<html><head></head><body>Not Found</body></html>");
+		System.Environment.SetEnvironmentVariable("GAME_SERVERS", Servers.GameServers.Start(folder, 0));
+		return folder;
+	}
+
+	[Fact]
+	public void APickedTrackIsTheOneTheGamePlays ()
+	{
+		Play.Fresh();
+		Play.Start("Settings");
+		Engine.Frame();
+		GUI.Click("Original");
+		Engine.Frame();
+		GUI.Click("02 - Rolling_Hills");
+		Engine.Frame();
+		GUI.Click("Game");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GUISettingss.isTerrainLoaded, 60));
+		Assert.Equal(LineOf("02_-_Rolling_Hills"), GUISettingss.currentTrackPoints);
+	}
+
+	[Fact]
+	public void AnOptionChangedThereSurvivesARestart ()
+	{
+		Play.Fresh();
+		Play.Start("Settings");
+		Engine.Frame();
+		Assert.False(GUISettingss.nightMode);
+		GUI.Click("Night Mode");
+		Engine.Frame();
+		Engine.Quit();
+		GUISettingss.nightMode = false;
+		Play.Start("Intro");
+		Engine.Frame();
+		Assert.True(GUISettingss.nightMode);
+	}
+
+	[Fact]
+	public void AnOnlineTrackDownloadsThenLoadsWithTheServerGoneAndAPageCountsAsNoTrack ()
+	{
+		Play.Fresh();
+		ServeOnlineTracks();
+		try
+		{
+			Play.Start("Settings");
+			Assert.True(Play.Until(() => TrackDownloader.GetInstance().isListLoaded, 200));
+			Assert.Equal(new[] { "Big Hill", "Broken" }, GUISettingss.onlineTrackList);
+			GUI.Click("Online");
+			Engine.Frame();
+			GUI.Click("Broken");
+			Assert.True(Play.Until(() => GUISettingss.isOnlineTrackLoaded, 60));
+			Assert.NotEqual("Broken", GUISettingss.track.trackName);
+			GUI.Click("Big Hill");
+			Assert.True(Play.Until(() => GUISettingss.isOnlineTrackLoaded && GUISettingss.track.trackName == "Big Hill", 60));
+		}
+		finally { Servers.GameServers.Stop(); }
+
+		System.Environment.SetEnvironmentVariable("GAME_SERVERS", null);
+		Play.Start("Game");
+		Assert.True(Play.Until(() => GUISettingss.isTerrainLoaded, 60));
+		Assert.Equal("Game", Application.loadedLevelName);
+		Assert.Equal(LineOf("02_-_Rolling_Hills"), GUISettingss.currentTrackPoints);
+	}
+
+	[Fact]
+	public void ARatingPostedMovesTheAverageAndMarksTheTrackRated ()
+	{
+		Play.Fresh();
+		ServeOnlineTracks();
+		try
+		{
+			GUISettingss.trackType = 1;
+			GUISettingss.trackName = "Big Hill";
+			Play.Start("Game");
+			GameGUI gui = (GameGUI)Object.FindObjectOfType(typeof(GameGUI));
+			FieldInfo rating = typeof(GameGUI).GetField("rating", BindingFlags.NonPublic | BindingFlags.Instance);
+			Assert.True(Play.Until(() => GUISettingss.isTerrainLoaded, 200));
+			gui.StartCoroutine(gui.SetRating(4));
+			Engine.Frame();
+			Assert.Equal(4f, rating.GetValue(gui));
+			Assert.Equal("Big Hill", GUISettingss.ratedTracks[GUISettingss.ratedTracks.length - 1]);
+			gui.StartCoroutine(gui.SetRating(2));
+			Engine.Frame();
+			Assert.Equal(3f, rating.GetValue(gui));
+		}
+		finally { Servers.GameServers.Stop(); }
+	}
+}
