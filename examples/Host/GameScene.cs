@@ -35,6 +35,15 @@ public static class GameScene
 		gui.GetComponent<GUIMouse>().cursor = new Texture2D(32, 32);
 		gui.GetComponent<GUIMouse>().cursor3D = Part("Cursor3D", null);
 		Part("TrackDownloader", null, typeof(TrackDownloader));
+
+		// The ad billboard: its second material shows the ad.
+		GameObject billboard = Part("Billboard", null, typeof(MeshRenderer), typeof(BoxCollider), typeof(AdLoader));
+		billboard.GetComponent<Renderer>().materials = Materials("Billboard", 2);
+		// The VR rig (it switches itself off unless GUISettingss.vr): the slide camera and what follows it.
+		GameObject rig = Part("VR Camera", null, typeof(Camera), typeof(VRCameraSlide));
+		rig.GetComponent<VRCameraSlide>().centerCamera = rig.GetComponent<Camera>();
+		Part("VR Follower", null, typeof(MeshRenderer), typeof(FollowVRCamera)).GetComponent<FollowVRCamera>().OVRCamera = rig.transform;
+		Part("VR Vertical", null, typeof(FollowVRVertical)).GetComponent<FollowVRVertical>().OVRCamera = rig.transform;
 	}
 
 	// A player's camera; both tell the one listener where to be.
