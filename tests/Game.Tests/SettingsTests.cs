@@ -35,7 +35,9 @@ public class SettingsTests
 		GUI.Click("02 - Rolling_Hills");
 		Engine.Frame();
 		GUI.Click("Game");
-		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GUISettingss.isTerrainLoaded, 60));
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Game", 60));
+		// The level builds the track as it starts.
+		Engine.Frame();
 		Assert.Equal(LineOf("02_-_Rolling_Hills"), GUISettingss.currentTrackPoints);
 	}
 
@@ -77,7 +79,7 @@ public class SettingsTests
 
 		System.Environment.SetEnvironmentVariable("GAME_SERVERS", null);
 		Play.Start("Game");
-		Assert.True(Play.Until(() => GUISettingss.isTerrainLoaded, 60));
+		Engine.Frame();
 		Assert.Equal("Game", Application.loadedLevelName);
 		Assert.Equal(LineOf("02_-_Rolling_Hills"), GUISettingss.currentTrackPoints);
 	}
