@@ -67,9 +67,9 @@ public class EditHelper : MonoBehaviour {
 					GameObject go = (GameObject)GameObject.Instantiate(selectedObjects[i]);
 					go.SetActive(false);
 					
-					// Clones drop the numeric suffix after the last '-' and stay inactive so they
-					// are not found as track objects.
-					go.name = go.name.Substring(0, go.name.LastIndexOf("-")+1);
+					// Clones keep the piece's name and stay inactive so they are not found as track
+					// objects.
+					go.name = selectedObjects[i].name;
 					
 					copyObjects.Add(go);
 				}
@@ -89,8 +89,9 @@ public class EditHelper : MonoBehaviour {
 					GUIEditor.numOfObjects++;
 					
 					// Each pasted piece gets a fresh number from GUIEditor.numOfObjects so names
-					// stay distinct.
-					go.name = go.name.Substring(0, go.name.LastIndexOf("-")+1)+GUIEditor.numOfObjects.ToString();
+					// stay distinct; what follows the number ("*extra") is kept.
+					string head = copyObjects[i].name.Split('*')[0];
+					go.name = head.Substring(0, head.LastIndexOf("-")+1)+GUIEditor.numOfObjects.ToString()+copyObjects[i].name.Substring(head.Length);
 					
 					go.SetActive(true);
 

@@ -404,7 +404,7 @@ public class LevelControl : MonoBehaviour
 		mainCamera.transform.position = new Vector3(0,0, GUISettingss.maxCamPosZ);
 		
 		yield return new WaitForSeconds(0.2f);
-		GUISettingss.isPlayStarted = true;
+		if (Application.loadedLevelName == "Game") GUISettingss.isPlayStarted = true;
 		if(GUISettingss.multiplayer)
 			GUISettingss.isPlayStarted2 = true;
 	}

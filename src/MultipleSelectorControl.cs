@@ -41,7 +41,6 @@ public class MultipleSelectorControl : MonoBehaviour
 	/// </summary>
 	public virtual void Update ()
 	{
-        Debug.Log("Update");
 		// Grouping applies only when two or more objects are selected. With one or none selected,
 		// the collider is removed below.
 		canMove = (EditHelper.selectedObjects.Count > 1);

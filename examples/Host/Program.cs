@@ -35,6 +35,7 @@ public static class Program
 		Engine.RegisterScene("Intro", IntroScene.Build);
 		Engine.RegisterScene("Game", GameScene.Build);
 		Engine.RegisterScene("Settings", SettingsScene.Build);
+		Engine.RegisterScene("Editor", EditorScene.Build);
 		Engine.RegisterScene("About", AboutScene.Build);
 		Engine.sceneLoaded = name => Console.WriteLine("scene: " + name);
 		Engine.LoadScene(scene);

@@ -1,0 +1,149 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class EditorTests
+{
+	// The Editor scene, with the track it opens with (the default built-in one: Ramp-0-1, Block-1-2, Checkpoint-4-3)
+	// taken for editing and the instructions closed.
+	static void Open ()
+	{
+		Play.Fresh();
+		Play.Start("Editor");
+		Assert.True(Play.Until(() => GUISettingss.lineEnded && GUISettingss.isTerrainLoaded && Play.Shown("Close"), 50));
+		Click("Close");
+	}
+
+	static void Click (string text)
+	{
+		GUI.Click(text);
+		Engine.Frame();
+	}
+
+	// The mouse over a point of the drawing plane (z 0), the button held or not, for one frame.
+	static void Mouse (float x, float y, bool down)
+	{
+		Vector3 at = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
+		Mouse(new Vector3(at.x, at.y, 0), down);
+	}
+
+	static void Mouse (Vector3 pixel, bool down)
+	{
+		Input.mousePosition = pixel;
+		Input.SetHeld("key:mouse 0", down);
+		Engine.Frame();
+	}
+
+	static void Keys (string key)
+	{
+		Input.SetHeld("key:left ctrl", true);
+		Input.SetHeld("key:" + key, true);
+		Engine.Frame();
+		Input.SetHeld("key:" + key, false);
+		Input.SetHeld("key:left ctrl", false);
+		Engine.Frame();
+	}
+
+	static List<GameObject> Pieces ()
+	{
+		return new List<GameObject>(GameObject.FindGameObjectsWithTag("TrackObject"));
+	}
+
+	[Fact]
+	public void DrawingALineGivesASmoothedLineFromStartToEndWithinTheHeightLimitsAndRefusesPointsBehindOrTooHigh ()
+	{
+		Open();
+		Click("New Track");
+		GUISettingss.currentTrackPoints = new Vector3[0];
+		// (-1100, 600) is behind the last point and (-500, 1200) above the line's height limit: both are refused.
+		float[,] drawn = { {-1500, 0}, {-1000, 300}, {-1100, 600}, {-500, 1200}, {0, -200}, {500, 100}, {1500, 0} };
+		for (int i = 0; i < drawn.GetLength(0); i++)
+			Mouse(drawn[i, 0], drawn[i, 1], true);
+		Mouse(1500, 0, false);
+		Assert.True(Play.Until(() => GUISettingss.currentTrackPoints.Length > 0, 10));
+
+		Vector3[] line = GUISettingss.currentTrackPoints;
+		Assert.True(GUISettingss.lineEnded);
+		Assert.Equal(GameObject.Find("StartPoint").transform.position, line[0]);
+		Assert.Equal(GameObject.Find("EndPoint").transform.position, line[line.Length - 1]);
+		for (int i = 1; i < line.Length; i++)
+		{
+			Assert.Equal(40f, line[i].x - line[i - 1].x, 2);
+			Assert.InRange(line[i].y, -200.01f, 300.01f);
+			Assert.InRange(Mathf.Abs(line[i].y), 0, GUISettingss.maxLineHeight);
+		}
+		// The peak drawn at (-1000, 300) is averaged with its neighbours.
+		Vector3 peak = System.Array.Find(line, p => p.x == -1000);
+		Assert.InRange(peak.y, 200, 299);
+		Assert.False(GameObject.Find("Line").GetComponent<LineTracer>().IsValidPoint(new Vector3(line[line.Length - 2].x - 100, 0, 0)));
+	}
+
+	[Fact]
+	public void APlacedPieceSavedAndLoadedAgainComesBackWithItsNamePlaceRotationScaleAndBehaviour ()
+	{
+		Open();
+		Assert.Equal(3, GUIEditor.numOfObjects);
+		Mouse(300, 500, false);
+		Click("Plank");
+		Click("Rotate Left");
+		Click("Resize");
+		Click("Static/Dynamic");
+		Click("Save Track");
+		GUI.Type("Test Track");
+		Click("Save");
+		Assert.Contains("Test Track", GUISettingss.customTrackList);
+
+		Click("New Track");
+		Click("Load Track");
+		Click("Test Track");
+		Assert.True(Play.Until(() => GUISettingss.lineEnded && GUIEditor.numOfObjects == 4, 10));
+		Assert.Equal(4, Pieces().Count);
+		GameObject plank = Pieces().Find(go => go.name == "Plank-2-4");
+		Assert.Equal(300f, plank.transform.position.x, 2);
+		Assert.Equal(500f, plank.transform.position.y, 2);
+		Assert.Equal(22.5f, plank.transform.eulerAngles.z, 2);
+		Assert.Equal(100f, plank.transform.localScale.x);
+		Assert.False(plank.GetComponent<TrackElementControl>().isDynamic);
+	}
+
+	[Fact]
+	public void CopyAndPasteGivesTheCopyANewSerialAndKeepsWhatFollowsItInTheName ()
+	{
+		Open();
+		Mouse(300, 500, false);
+		Click("Block");
+		Assert.Equal("Block-1-4", EditHelper.selectedObjects[0].name);
+		Keys("c");
+		Keys("v");
+		Assert.Equal("Block-1-5", EditHelper.selectedObjects[0].name);
+		Assert.Equal(300f, EditHelper.selectedObjects[0].transform.position.x, 2);
+		Assert.Equal(500f, EditHelper.selectedObjects[0].transform.position.y, 2);
+		Assert.NotNull(GameObject.Find("Block-1-4"));
+
+		// A mill's mode follows its serial ("*mode", ChangeObstacleBehavior) and is kept.
+		EditHelper.selectedObjects[0].name = "Block-1-5*1";
+		Keys("c");
+		Keys("v");
+		Assert.Equal("Block-1-6*1", EditHelper.selectedObjects[0].name);
+		Assert.Equal(6, GUIEditor.numOfObjects);
+	}
+
+	[Fact]
+	public void DroppingASelectedPieceOnTheBarDeletesTheWholeSelection ()
+	{
+		Open();
+		Assert.Equal(3, Pieces().Count);
+		// A box dragged on the board around the whole track selects its three pieces.
+		Mouse(-1800, 800, true);
+		Mouse(2200, -800, true);
+		Mouse(2200, -800, false);
+		Assert.Equal(3, EditHelper.selectedObjects.Count);
+
+		Mouse(1440, 15, true);
+		Mouse(new Vector3(500, 50, 0), true);
+		Mouse(new Vector3(500, 50, 0), false);
+		Engine.Frame();
+		Assert.Empty(Pieces());
+		Assert.Empty(EditHelper.selectedObjects);
+	}
+}
