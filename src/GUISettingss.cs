@@ -108,7 +108,7 @@ public class GUISettingss : MonoBehaviour
 	[NonSerialized]
 	public static string[] trackTypes = new string[] {"Original", "Online", "Custom", "PS3"};
 	[NonSerialized]
-	public static string[] trackList = new string[] {"01 - Basics_Bumps", "02 - Rolling_Hills", "03 - Big_Steps"};
+	public static string[] trackList = new string[] {"01 - Basics_Bumps", "02 - Rolling_Hills", "03 - Big_Steps", "04 - Trap_Alley"};
 	[NonSerialized]
 	public static string[] onlineTrackList = new string[0];
 	[NonSerialized]

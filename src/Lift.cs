@@ -108,7 +108,7 @@ public class Lift : MonoBehaviour
 						&& collision.gameObject.layer!=12) {
 			
 			// Only bodies above the lift's local height trigger it.
-			if (!(myTransform.InverseTransformPoint(collision.gameObject.transform.position).y <= myTransform.localPosition.y)) {
+			if (!(transform.InverseTransformPoint(collision.gameObject.transform.position).y <= transform.localPosition.y)) {
 				isWaiting = true;
 				isSounding = false;
 				offsetTime = Time.time;

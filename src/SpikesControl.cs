@@ -54,7 +54,7 @@ public class SpikesControl : MonoBehaviour
 			
 			if(!GUISettingss.isPilotCrashed && !Moto2.rearPopped && other.gameObject.name.Contains("Rear")){
 				Moto2.rearPopped=true; 
-				(other as CapsuleCollider).radius *= .8f;
+				(other as SphereCollider).radius *= .8f;
 				myAudio.PlayOneShot(popSound, GUISettingss.volumeFX);
 				other.GetComponent<Rigidbody>().angularDrag = 10;
 				
@@ -74,7 +74,7 @@ public class SpikesControl : MonoBehaviour
 			
 			if(!GUISettingss.isPilot2Crashed && !Moto2.rearPopped2 && other.gameObject.name.Contains("Rear")){
 				Moto2.rearPopped2=true; 
-				(other as CapsuleCollider).radius *= .8f;
+				(other as SphereCollider).radius *= .8f;
 				myAudio.PlayOneShot(popSound, GUISettingss.volumeFX);
 				other.GetComponent<Rigidbody>().angularDrag = 10;
 				

@@ -115,7 +115,7 @@ public static class GameScene
 		Moto2 moto = go.GetComponent<Moto2>();
 		moto.rearWheel = rear.GetComponent<Rigidbody>();
 		moto.frontWheel = front.GetComponent<Rigidbody>();
-		moto.centerOfMass = Child(go, "CenterOfMass");
+		moto.centerOfMass = Child(go, "COM");
 		moto.riderCenterOfMass = Child(go, "RiderCenterOfMass");
 		moto.smokeEmmiter = Effects(trial).smokeEmitter;
 		moto.sndStartBike = Clip("StartBike");
@@ -277,8 +277,11 @@ public static class GameScene
 		control.obstaclesMaterials = Materials("Obstacle", 4);
 		control.obstacleSounds = new AudioClip[4];
 		for (int i = 0; i < 4; i++) control.obstacleSounds[i] = AudioClip.Create("ObstacleSound" + i, 44100, 1, 44100, false);
-		// The palette holds the pieces the built-in tracks name, by their index: Ramp-0, Block-1, Plank-2, Barrel-3, Checkpoint-4.
-		string[] pieces = { "Ramp", "Block", "Plank", "Barrel", "Checkpoint" };
+		// The palette holds the pieces the built-in tracks name, by their index: Ramp-0, Block-1, Plank-2, Barrel-3, Checkpoint-4,
+		// then the traps: Explosive-5 (a bar), Mine-6 (a gate), Spikes-7, Gas-8, Guillotine-9, Flipper-10, Lift-11, Elevator-12,
+		// Mill-13, Tesla-14, Trailer-15, Treadmill-16, Spotlight-17.
+		string[] pieces = { "Ramp", "Block", "Plank", "Barrel", "Checkpoint", "Explosive", "Mine", "Spikes", "Gas", "Guillotine", "Flipper",
+			"Lift", "Elevator", "Mill", "Tesla", "Trailer", "Treadmill", "Spotlight" };
 		control.obstaclesTerrain = new GameObject[pieces.Length];
 		control.imagesTerrain = new Texture2D[pieces.Length];
 		for (int i = 0; i < pieces.Length; i++)
@@ -316,7 +319,144 @@ public static class GameScene
 			check.checkSound = Clip("Check");
 			go.AddComponent<AudioSource>();
 		}
+		Trap(go, go.transform.Find("Obstacle").gameObject);
 		return Prefab(go);
+	}
+
+	// A trap's moving parts and scripts, on the body ("Obstacle") or on a part under it, where each script looks for its
+	// piece's scale (two levels up). The stand-in solves no joints: the parts that a joint would hold get no gravity and some drag.
+	static void Trap (GameObject piece, GameObject body)
+	{
+		switch (piece.name)
+		{
+		case "Explosive":
+		case "Mine":
+			// A bar blows up as both wheels touch it, a gate as anything but layer 10 does; the blast pushes what is near. Their
+			// names keep their bodies out of the level's merged static mesh.
+			Add(body, typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource), typeof(Detonator), typeof(DetonatorForce));
+			Still(body);
+			if (piece.name == "Explosive")
+			{
+				BarDetonator bar = body.AddComponent<BarDetonator>();
+				bar.sndExplosion = Clip("Explosion");
+				bar.obstacleSound = Clip("BarHit");
+				bar.otherRenderers = new Renderer[0];
+				Transform parts = Child(body, "Collider");
+				for (int i = 1; i <= 2; i++) Child(parts.gameObject, "Part" + i, typeof(BoxCollider));
+			}
+			else
+			{
+				ElementDetonator element = body.AddComponent<ElementDetonator>();
+				element.sndExplosion = Clip("Explosion");
+				element.otherRenderers = new Renderer[0];
+			}
+			break;
+		case "Spikes":
+			Add(body, typeof(BoxCollider), typeof(AudioSource));
+			body.GetComponent<BoxCollider>().isTrigger = true;
+			body.AddComponent<SpikesControl>().popSound = Clip("Pop");
+			break;
+		case "Gas":
+			// On the pieces' layer: the rider's layer (13) meets no layer 0 body.
+			body.layer = 8;
+			Add(body, typeof(BoxCollider), typeof(AudioSource));
+			body.GetComponent<BoxCollider>().isTrigger = true;
+			body.AddComponent<GasControl>().gasEmiters = new ParticleEmitter[] { Child(body, "Gas", typeof(ParticleEmitter)).GetComponent<ParticleEmitter>() };
+			break;
+		case "Guillotine":
+			// The blade hangs 4 sizes up and falls 3.1 of them.
+			Guillotine blade = Moving(body, "Blade", typeof(ConfigurableJoint)).AddComponent<Guillotine>();
+			blade.transform.localScale = new Vector3(1, 0.5f, 0.2f);
+			blade.fallForce = 2000;
+			blade.upForce = 500;
+			blade.waitTime = 0.5f;
+			blade.risingSound = Clip("Rising");
+			break;
+		case "Flipper":
+			Flipper flipper = Moving(body, "Paddle", typeof(HingeJoint)).AddComponent<Flipper>();
+			flipper.transform.localScale = new Vector3(1, 0.2f, 0.2f);
+			flipper.GetComponent<AudioSource>().clip = Clip("Flip");
+			flipper.pushTorque = 50;
+			flipper.delayTime = 0.2f;
+			flipper.waitTime = 0.5f;
+			break;
+		case "Lift":
+			Lift lift = Moving(body, "Platform", typeof(ConfigurableJoint)).AddComponent<Lift>();
+			lift.transform.localScale = new Vector3(1, 0.2f, 1);
+			lift.pushForce = 500;
+			lift.delayTime = 0.2f;
+			lift.waitTime = 1;
+			lift.upListSound = Clip("LiftUp");
+			lift.downLiftSound = Clip("LiftDown");
+			break;
+		case "Elevator":
+			Elevator elevator = Moving(body, "Platform", typeof(ConfigurableJoint)).AddComponent<Elevator>();
+			elevator.transform.localScale = new Vector3(1, 0.2f, 1);
+			elevator.force = 0.5f;
+			elevator.waitTime = 1;
+			break;
+		case "Mill":
+			// Its mode (swinging, or turning either way) comes from the piece's name after "*".
+			GameObject mill = Moving(body, "Blades", typeof(HingeJoint), typeof(MillController));
+			mill.transform.localScale = new Vector3(0.2f, 2, 0.2f);
+			Child(mill, "Hinge", typeof(AudioSource), typeof(HingeSound));
+			break;
+		case "Tesla":
+			// The coil charges, then zaps the bike near it: the arc turns its engine off (then on).
+			GameObject spark = Child(body, "Spark", typeof(AudioSource), typeof(ParticleEmitter), typeof(TeslaCoil)).gameObject;
+			TeslaCoil coil = spark.GetComponent<TeslaCoil>();
+			coil.endLight = Child(body, "EndLight", typeof(Light)).GetComponent<Light>();
+			coil.zigs = 20;
+			coil.chargeTime = 1;
+			coil.maxDistance = 200;
+			coil.shotTime = 1;
+			coil.zapSound = Clip("Zap");
+			break;
+		case "Trailer":
+			Add(body, typeof(Rigidbody));
+			Still(body);
+			GameObject wheel = Moving(body, "Wheel", typeof(HingeJoint), typeof(TrailerControl));
+			wheel.GetComponent<AudioSource>().clip = Clip("Trailer");
+			break;
+		case "Treadmill":
+			// The belt's texture runs; its rollers turn, the driven one by torque, and sound.
+			body.AddComponent<AudioSource>();
+			GameObject belt = Child(body, "Belt", typeof(MeshRenderer), typeof(TreadmillTexture)).gameObject;
+			belt.GetComponent<Renderer>().material = new Material();
+			Child(belt, "Rodillo 1", typeof(MeshRenderer), typeof(ThreadmillControl));
+			GameObject roller = Moving(belt, "Rodillo 2", typeof(HingeJoint), typeof(ThreadmillControl), typeof(RollerSound));
+			roller.transform.localScale = new Vector3(0.2f, 0.2f, 1);
+			break;
+		case "Spotlight":
+			// A turning lamp: its beam shows at night, its strobe flickers.
+			GameObject lamp = Child(body, "Lamp", typeof(Rotate)).gameObject;
+			lamp.GetComponent<Rotate>().rotationspeed = new Vector3(0, 90, 0);
+			Child(lamp, "Beam", typeof(Light), typeof(SimpleSpotlight));
+			Child(lamp, "Strobe", typeof(Light), typeof(StrobeLight));
+			break;
+		}
+		// The moving parts hang clear of the ground and of the piece's box (set once they are in: a new child keeps its world pose).
+		if (piece.name == "Guillotine") body.transform.localPosition = new Vector3(0, 4, 0);
+		if (piece.name == "Flipper" || piece.name == "Lift" || piece.name == "Elevator") body.transform.localPosition = new Vector3(0, 0.7f, 0);
+	}
+
+	// A moving part: a body with its box, its sound and its joint, that a joint would hold.
+	static GameObject Moving (GameObject parent, string name, params Type[] types)
+	{
+		GameObject go = Child(parent, name, typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource), typeof(MeshRenderer)).gameObject;
+		Add(go, types);
+		Still(go);
+		go.GetComponent<Rigidbody>().drag = 5;
+		return go;
+	}
+
+	static void Add (GameObject go, params Type[] types) { foreach (Type t in types) go.AddComponent(t); }
+
+	// A body that stays put (kinematic, no gravity) until its script lets it go.
+	static void Still (GameObject go)
+	{
+		go.GetComponent<Rigidbody>().isKinematic = true;
+		go.GetComponent<Rigidbody>().useGravity = false;
 	}
 
 	// The terrains' sizes suit the tracks' lines of about a hundred points 40 apart, smoothed to twice as many: the chain's

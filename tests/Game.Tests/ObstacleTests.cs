@@ -1,0 +1,94 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The traps of the built-in "04 - Trap_Alley" track, each piece placed from the track file: the rider (the bike moved onto
+// a piece) sets them off, and the moving ones run their cycle. Each test puts the chosen track back to the default one.
+public class ObstacleTests : IDisposable
+{
+	public void Dispose ()
+	{
+		GUISettingss.trackType = 0;
+		GUISettingss.trackName = "01 - Basics_Bumps";
+	}
+
+	// The Game scene on the trap track, one player, run until the bike is out and the clock runs.
+	static void Ride ()
+	{
+		Play.Fresh();
+		GUISettingss.gameMode = 0;
+		GUISettingss.multiplayer = false;
+		GUISettingss.trackTimeList = new UnityScript.Lang.Array();
+		GUISettingss.trackName = "04 - Trap_Alley";
+		GUISettingss.listIndex = 3;
+		Play.Start("Game");
+		Assert.True(Play.Until(() => GUISettingss.isCameraReady && GUISettingss.isPlayStarted && GameObject.Find("Moto(Clone)/Rider") != null, 300));
+	}
+
+	static Transform Bike () { return GameObject.Find("Moto(Clone)").transform; }
+
+	static Transform Piece (string name) { return GameObject.Find(name).transform; }
+
+	// The bike put on a piece, and its wheels (the stand-in holds no body up, so they hang below) on the piece's body.
+	static void Onto (string name, float up)
+	{
+		Bike().position = Piece(name).position + new Vector3(0, up, 0);
+		foreach (string wheel in new[] { "Manubrio/FrontWheel", "RearWheel" })
+			GameObject.Find("Moto(Clone)/TRIAL/" + wheel).transform.position = Piece(name).position;
+	}
+
+	[Fact]
+	public void SpikesPopTheTyresTheyTouchAndAMineThatTheRiderHitsBlowsUpAndPushesHim ()
+	{
+		Ride();
+		SphereCollider front = GameObject.Find("Moto(Clone)/TRIAL/Manubrio/FrontWheel").GetComponent<SphereCollider>();
+		float radius = front.radius;
+		Onto("Spikes-7-3", 5);
+		Assert.True(Play.Until(() => Moto2.frontPopped && Moto2.rearPopped, 3));
+		Assert.Equal(radius * 0.85f, front.radius, 3);
+		Assert.Equal(500f, front.GetComponent<Rigidbody>().angularDrag);
+
+		// The blast throws the rider's hips away from the mine, much harder than a step of gravity would.
+		Transform mine = Piece("Mine-6-2").Find("Obstacle");
+		RiderAnimControl rider = GameObject.Find("Moto(Clone)/Rider").GetComponent<RiderAnimControl>();
+		Rigidbody hips = rider.transform.Find("Hips").GetComponent<Rigidbody>();
+		Onto("Mine-6-2", 5);
+		Vector3 before = hips.velocity;
+		Assert.True(Play.Until(() => !mine.GetComponent<Renderer>().enabled, 3));
+		Assert.True(rider.isCrashed);
+		Assert.Equal(8, mine.gameObject.layer);
+		Vector3 push = hips.velocity - before;
+		Assert.True(push.magnitude > 20f && Vector3.Dot(push, hips.position - mine.position) > 0f);
+	}
+
+	[Fact]
+	public void GasKillsARiderWhoStaysInIt ()
+	{
+		Ride();
+		RiderAnimControl rider = GameObject.Find("Moto(Clone)/Rider").GetComponent<RiderAnimControl>();
+		Transform head = rider.head.transform;
+		Transform gas = Piece("Gas-8-4");
+		Onto("Gas-8-4", 0);
+		head.position = gas.position;
+		Play.Until(() => false, 10);
+		Assert.False(rider.isCrashed);
+		Assert.True(Play.Until(() => { head.position = gas.position; return rider.isCrashed && rider.isSuicide; }, 30));
+	}
+
+	[Fact]
+	public void TheGuillotineFallsAndRisesTheFlipperSwingsAndTheMillTurnsInItsNamedMode ()
+	{
+		Ride();
+		Transform blade = Piece("Guillotine-9-5").Find("Obstacle/Blade");
+		Assert.True(Play.Until(() => blade.localPosition.y < -3f, 100));
+		Assert.True(Play.Until(() => blade.localPosition.y > -0.2f, 100));
+
+		Transform mill = Piece("Mill-13-9*1").Find("Obstacle/Blades");
+		Assert.True(mill.GetComponent<Rigidbody>().angularVelocity.z > 0f && !mill.GetComponent<Rigidbody>().useGravity);
+
+		Transform paddle = Piece("Flipper-10-6").Find("Obstacle/Paddle");
+		Quaternion rest = paddle.rotation;
+		Onto("Flipper-10-6", 20);
+		Assert.True(Play.Until(() => paddle.GetComponent<Rigidbody>().angularVelocity.z < 0f && paddle.rotation != rest, 60));
+	}
+}
