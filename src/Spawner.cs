@@ -26,6 +26,10 @@ public class Spawner : MonoBehaviour
     Vector3 dir;
     public int myID;
     public bool isGhost;
+    // Online, player 1's bike has a copy made over the network that follows it; the other game finds that copy
+    // as "Moto_TRS(Clone)2", its opponent.
+    public GameObject networkBike;
+    Transform myNetworkBike;
     float offsetTime;
     bool hasStarted;
     bool isRestart;
@@ -35,6 +39,12 @@ public class Spawner : MonoBehaviour
 
     public virtual void Update()
     {
+        if (myNetworkBike != null && myBike != null)
+        {
+            myNetworkBike.position = myBike.transform.position;
+            myNetworkBike.rotation = myBike.transform.rotation;
+        }
+
         // Old objects are taken from the dump list one per frame: each is moved up to y 10000
         // before Destroy, so it leaves the scene at once even though the destroy is deferred.
         if (dump != null && dump.length > 0)
@@ -604,6 +614,12 @@ public class Spawner : MonoBehaviour
         hasStarted = false;
     }
     
+    public virtual void OnNetworkLoadedLevel()
+    {
+        if (GUIQuabetix.loggedin && myID == 1 && !isGhost)
+            myNetworkBike = (Network.Instantiate(networkBike, transform.position, transform.rotation, 0) as GameObject).transform;
+    }
+
     public virtual void SetLayerRecursively(GameObject obj, int newLayer)
     {
         obj.layer = newLayer;

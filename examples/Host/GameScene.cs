@@ -68,6 +68,12 @@ public static class GameScene
 		Resources.Register("Rider", rider);
 		Resources.Register("Rider2", rider);
 		Resources.Register("Moto_Static", copy);
+		// Player 1's bike's copy in an online game, made over the network: its view sends where it is, the opponent's
+		// copy is smoothed, and its body takes the bike body's pose.
+		GameObject networkBike = Part("Moto_TRS", null, typeof(NetworkView), typeof(ClientSmoother));
+		networkBike.GetComponent<NetworkView>().observed = networkBike.transform;
+		Child(networkBike, "TRIAL", typeof(Replicator));
+		Resources.Register("Moto_TRS", networkBike);
 		GameObject[] bikes = { copy, bike, bike };
 		Spawner[] spawners = new Spawner[GUISettingss.gameMode != 0 ? 2 : 1];
 		for (int i = 0; i < spawners.Length; i++)
@@ -76,6 +82,7 @@ public static class GameScene
 			spawners[i].myID = i + 1;
 			spawners[i].bikes = spawners[i].ghostBikes = bikes;
 			spawners[i].timeBeforeRestart = 0.1f;
+			spawners[i].networkBike = networkBike;
 		}
 		return spawners;
 	}

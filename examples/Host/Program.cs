@@ -55,6 +55,13 @@ public static class Program
 				case "wait":
 					for (int i = int.Parse(w[1]); i > 0; i--) Engine.Frame();
 					break;
+				// Another game on this machine answers in its own time: frames run until a control's text holds the text,
+				// for a minute at most.
+				case "until":
+					System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+					while (!GUI.lastPass.Exists(c => c.text.Contains(rest)) && clock.Elapsed.TotalSeconds < 60) Engine.Frame();
+					if (clock.Elapsed.TotalSeconds >= 60) Console.WriteLine("until: no " + rest);
+					break;
 				case "click": GUI.Click(rest); break;
 				case "type": GUI.Type(rest); break;
 				case "axis": Input.SetAxis(string.Join(" ", w, 1, w.Length - 2), float.Parse(w[w.Length - 1])); break;

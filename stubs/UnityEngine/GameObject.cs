@@ -124,6 +124,8 @@ namespace UnityEngine
 
 		public static GameObject Find (string name)
 		{
+			// No name (a script's string field not set yet) finds nothing.
+			if (name == null) return null;
 			string[] parts = name.TrimStart('/').Split('/');
 			foreach (GameObject go in Engine.AllObjects())
 			{

@@ -43,8 +43,10 @@ namespace UnityEngine
 	}
 
 	// The server listens on 127.0.0.1 and every client is one TCP connection to it. A frame on the wire is
-	// an int32 length, then: view path, RPC name (BinaryWriter strings), mode byte, argument count byte,
-	// and each argument as a tag byte ('s' string, 'i' int, 'f' float, 'b' int32 length + bytes) and its value.
+	// an int32 length, then a kind byte and: for 'r' (an RPC) view path, RPC name (BinaryWriter strings), mode
+	// byte, argument count byte, and each argument as a tag byte ('s' string, 'i' int, 'f' float, 'b' int32
+	// length + bytes) and its value; for 'n' (Network.Instantiate) the prefab's name, position, rotation, view
+	// count and each view's id; for 'v' (a view's observed transform) the view's id, position and rotation.
 	// Sockets are read on background threads; everything they bring is handled on the main thread, in
 	// order, by the engine's networkStep, and waits while isMessageQueueRunning is false.
 	public static class Network
@@ -66,7 +68,7 @@ namespace UnityEngine
 		static List<byte[]> buffered = new List<byte[]>();
 		static ConcurrentQueue<Message> inbox = new ConcurrentQueue<Message>();
 		static HashSet<int> mutedGroups = new HashSet<int>();
-		static int localPort, levelPrefix;
+		static int localPort, levelPrefix, lastViewID;
 		static string localGuid = Environment.ProcessId.ToString();
 
 		public static bool isServer { get { return listener != null; } }
@@ -148,6 +150,25 @@ namespace UnityEngine
 		// While a group's sending is off, RPCs of its views are not sent (local calls still happen).
 		public static void SetSendingEnabled (int group, bool enabled) { if (enabled) mutedGroups.Remove(group); else mutedGroups.Add(group); }
 		public static void SetLevelPrefix (int prefix) { levelPrefix = prefix; }
+
+		// The copy made here is this player's; the others make theirs from the prefab that the host registered
+		// under the same name, and each view keeps one id on every side.
+		public static Object Instantiate (Object prefab, Vector3 position, Quaternion rotation, int group)
+		{
+			GameObject copy = (GameObject)Object.Instantiate(prefab, position, rotation);
+			NetworkView[] views = copy.GetComponentsInChildren<NetworkView>();
+			BinaryWriter w = Frame('n');
+			w.Write(prefab.name);
+			Write(w, position, rotation);
+			w.Write((byte)views.Length);
+			foreach (NetworkView view in views)
+			{
+				view.id = localGuid + ":" + (++lastViewID);
+				w.Write(view.id);
+			}
+			if (!mutedGroups.Contains(group)) Relay(null, ((MemoryStream)w.BaseStream).ToArray(), true);
+			return copy;
+		}
 
 		// A new connection: the server sends it the buffered RPCs. Its callback is queued before its reader
 		// starts, so it comes before anything the connection brings.
@@ -232,6 +253,20 @@ namespace UnityEngine
 				else if (m.frame != null) Receive(m.peer, m.frame);
 				else Broadcast(m.callback, m.value);
 			}
+			if (peers.Count == 0) return;
+			// Each view of this player's own that watches a transform sends where it is, when that changed.
+			foreach (NetworkView view in Object.FindObjectsOfType(typeof(NetworkView)))
+			{
+				Transform t = view.observed as Transform;
+				if (!view.isMine || view.id == null || t == null || mutedGroups.Contains(view.group)) continue;
+				if (t.position == view.sentPosition && t.rotation == view.sentRotation) continue;
+				view.sentPosition = t.position;
+				view.sentRotation = t.rotation;
+				BinaryWriter w = Frame('v');
+				w.Write(view.id);
+				Write(w, t.position, t.rotation);
+				Relay(null, ((MemoryStream)w.BaseStream).ToArray(), false);
+			}
 		}
 
 		static void Broadcast (string message, object value)
@@ -249,8 +284,7 @@ namespace UnityEngine
 			}
 			if (!mutedGroups.Contains(view.group))
 			{
-				MemoryStream data = new MemoryStream();
-				BinaryWriter w = new BinaryWriter(data);
+				BinaryWriter w = Frame('r');
 				w.Write(Path(view.gameObject.transform));
 				w.Write(name);
 				w.Write((byte)mode);
@@ -263,24 +297,74 @@ namespace UnityEngine
 					else if (arg is byte[]) { w.Write((byte)'b'); w.Write(((byte[])arg).Length); w.Write((byte[])arg); }
 					else throw new ArgumentException("RPC argument of type " + (arg == null ? "null" : arg.GetType().Name) + " can't be sent");
 				}
-				Relay(null, data.ToArray(), mode);
+				Relay(null, ((MemoryStream)w.BaseStream).ToArray(), true);
 			}
 			if (mode == RPCMode.AllBuffered) Call(view.gameObject, name, args);
 		}
 
-		// Sends a frame to every peer but its sender; the server keeps buffered ones for later clients.
-		static void Relay (Peer from, byte[] frame, RPCMode mode)
+		static BinaryWriter Frame (char kind)
+		{
+			BinaryWriter w = new BinaryWriter(new MemoryStream());
+			w.Write((byte)kind);
+			return w;
+		}
+
+		static void Write (BinaryWriter w, Vector3 p, Quaternion q)
+		{
+			foreach (float f in new float[] { p.x, p.y, p.z, q.x, q.y, q.z, q.w }) w.Write(f);
+		}
+
+		// Sends a frame to every peer but its sender; the server keeps buffered ones (every RPC mode here is
+		// one) for later clients.
+		static void Relay (Peer from, byte[] frame, bool buffer)
 		{
 			foreach (Peer p in peers) if (p != from) Write(p, frame);
-			if (listener != null && (mode == RPCMode.OthersBuffered || mode == RPCMode.AllBuffered)) buffered.Add(frame);
+			if (listener != null && buffer) buffered.Add(frame);
 		}
 
 		static void Receive (Peer from, byte[] frame)
 		{
 			BinaryReader r = new BinaryReader(new MemoryStream(frame));
+			char kind = (char)r.ReadByte();
+			if (listener != null) Relay(from, frame, kind != 'v');
+			if (kind == 'n') Instantiated(r);
+			else if (kind == 'v') Moved(r);
+			else Called(r);
+		}
+
+		// Another player's Network.Instantiate: the copy here is not this player's.
+		static void Instantiated (BinaryReader r)
+		{
+			Object prefab = Resources.Load(r.ReadString());
+			Vector3 position = new Vector3(r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
+			Quaternion rotation = new Quaternion(r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
+			NetworkView[] views = ((GameObject)Object.Instantiate(prefab, position, rotation)).GetComponentsInChildren<NetworkView>();
+			int count = r.ReadByte();
+			for (int i = 0; i < count && i < views.Length; i++)
+			{
+				views[i].id = r.ReadString();
+				views[i].isMine = false;
+			}
+		}
+
+		static void Moved (BinaryReader r)
+		{
+			string id = r.ReadString();
+			foreach (NetworkView view in Object.FindObjectsOfType(typeof(NetworkView)))
+			{
+				Transform t = view.observed as Transform;
+				if (view.id != id || t == null) continue;
+				t.position = new Vector3(r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
+				t.rotation = new Quaternion(r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
+				return;
+			}
+		}
+
+		static void Called (BinaryReader r)
+		{
 			string path = r.ReadString();
 			string name = r.ReadString();
-			RPCMode mode = (RPCMode)r.ReadByte();
+			r.ReadByte(); // the mode: every one here is buffered
 			object[] args = new object[r.ReadByte()];
 			for (int i = 0; i < args.Length; i++)
 			{
@@ -292,7 +376,6 @@ namespace UnityEngine
 					default: args[i] = r.ReadBytes(r.ReadInt32()); break;
 				}
 			}
-			if (listener != null) Relay(from, frame, mode);
 			// The view is the one at the same hierarchy path; if its object is named differently on this
 			// side, the view whose scripts have that RPC.
 			GameObject target = null;
@@ -337,9 +420,13 @@ namespace UnityEngine
 	public class NetworkView : Behaviour
 	{
 		public int group;
+		public Component observed;
+		internal string id;
+		internal Vector3 sentPosition;
+		internal Quaternion sentRotation;
 
-		// Nothing is instantiated over the network, so every view is this player's own.
-		public bool isMine { get { return true; } }
+		// A view of the scene or of this player's Network.Instantiate is this player's own.
+		public bool isMine { get; internal set; } = true;
 
 		public void RPC (string name, RPCMode mode, params object[] args) { Network.Send(this, name, mode, args); }
 	}

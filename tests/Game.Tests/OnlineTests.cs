@@ -152,7 +152,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void ATrackSentByRpcReachesTheOtherGameAndItsHashThenMatches ()
+	public void ATrackSentByRpcMatchesItsHashAndEachGameSeesTheOthersBikeWin ()
 	{
 		Play.Fresh();
 		string servers = Serve();
@@ -168,14 +168,11 @@ public class OnlineTests
 			LogIn();
 			Assert.NotEqual(Builtin("01_-_Basics_Bumps").HashCode, GUISettingss.track.HashCode);
 
-			// It logs in, picks this game's player in its list and invites them to its track, the first built-in one.
+			// It logs in, picks this game's player in its list and invites them to its track, the first built-in one;
+			// in the game, once its HUD shows, it puts its bike past the end.
 			string script = Path.Combine(other, "invite.txt");
-			// Frames run faster than the lobby answers, so the clicks repeat until the list shows the player;
-			// once invited, the Invite button gives way to Cancel Invitation.
-			List<string> lines = new List<string> { "wait 30", "click Login" };
-			for (int i = 0; i < 20; i++)
-				lines.AddRange(new[] { "wait 3000", "click " + GUIQuabetix.username, "wait 1", "click Invite" });
-			lines.AddRange(new[] { "wait 20000", "quit" });
+			string[] lines = { "wait 30", "click Login", "until " + GUIQuabetix.username, "click " + GUIQuabetix.username, "wait 1", "click Invite",
+				"until Wins:", "wait 900", "move Moto(Clone) 100000 0 0", "wait 20000", "quit" };
 			File.WriteAllLines(script, lines);
 			ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet");
 			start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
@@ -201,6 +198,12 @@ public class OnlineTests
 			Assert.True(Within(() => Application.loadedLevelName == "Game" && GUISettingss.isTerrainLoaded, 30));
 			Assert.Equal(Builtin("01_-_Basics_Bumps").trackLine, GUISettingss.currentTrackPoints);
 			Assert.True(Within(() => { lock (printed) return printed.Contains("scene: Game"); }, 30), Said(printed));
+
+			// Each game's bike has a copy in the other game: this one finds the other's and hears that the other is
+			// ready; the other's rider past the end wins here too.
+			Assert.True(Within(() => GameObject.Find("Moto_TRS(Clone)2") != null && GUISettingss.isCameraReady2, 30), Said(printed));
+			Assert.True(Within(() => Play.Shown(inviter + "\nWins: 1"), 60), Said(printed));
+			Assert.Equal(2, EndSensor.winner);
 		}
 		finally
 		{
