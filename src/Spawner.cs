@@ -589,6 +589,9 @@ public class Spawner : MonoBehaviour
             GUISettingss.isPilotCrashed = false;
         else
             GUISettingss.isPilot2Crashed = false;
+        // Online, the opponent's game hears that this rider is back, as it heard of the crash.
+        if (GUIQuabetix.loggedin)
+            GUIQuabetix.instance.SendBirth();
     }
 
     /// <summary>

@@ -169,10 +169,10 @@ public class OnlineTests
 			Assert.NotEqual(Builtin("01_-_Basics_Bumps").HashCode, GUISettingss.track.HashCode);
 
 			// It logs in, picks this game's player in its list and invites them to its track, the first built-in one;
-			// in the game, once its HUD shows, it puts its bike past the end.
+			// in the game, once its HUD shows, its rider retires and, born again, is put past the end.
 			string script = Path.Combine(other, "invite.txt");
 			string[] lines = { "wait 30", "click Login", "until " + GUIQuabetix.username, "click " + GUIQuabetix.username, "wait 1", "click Invite",
-				"until Wins:", "wait 900", "move Moto(Clone) 100000 0 0", "wait 20000", "quit" };
+				"until Wins:", "wait 900", "button Retire down", "wait 2", "button Retire up", "wait 60", "move Moto(Clone) 100000 0 0", "wait 20000", "quit" };
 			File.WriteAllLines(script, lines);
 			ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet");
 			start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
@@ -200,8 +200,9 @@ public class OnlineTests
 			Assert.True(Within(() => { lock (printed) return printed.Contains("scene: Game"); }, 30), Said(printed));
 
 			// Each game's bike has a copy in the other game: this one finds the other's and hears that the other is
-			// ready; the other's rider past the end wins here too.
+			// ready, that its rider died and was born again; the other's rider past the end then wins here too.
 			Assert.True(Within(() => GameObject.Find("Moto_TRS(Clone)2") != null && GUISettingss.isCameraReady2, 30), Said(printed));
+			Assert.True(Within(() => GUISettingss.isPilot2Crashed, 60), Said(printed));
 			Assert.True(Within(() => Play.Shown(inviter + "\nWins: 1"), 60), Said(printed));
 			Assert.Equal(2, EndSensor.winner);
 		}
