@@ -226,7 +226,8 @@ namespace UnityEngine
 			c.collider = other;
 			c.rigidbody = other.attachedRigidbody;
 			Rigidbody mine = self.attachedRigidbody;
-			c.relativeVelocity = (mine != null ? mine.velocity : Vector3.zero) - (c.rigidbody != null ? c.rigidbody.velocity : Vector3.zero);
+			// The other's velocity less this one's: an approach along the normal (which points at this collider) is positive.
+			c.relativeVelocity = (c.rigidbody != null ? c.rigidbody.velocity : Vector3.zero) - (mine != null ? mine.velocity : Vector3.zero);
 			ContactPoint p = new ContactPoint();
 			Vector3 centre = self.bounds.center;
 			p.point = other.bounds.ClosestPoint(centre);
