@@ -62,6 +62,22 @@ public class ObstacleTests : IDisposable
 	}
 
 	[Fact]
+	public void AHardKnockOnTheExplosiveBarSoundsItAndASoftOneDoesNot ()
+	{
+		Ride();
+		AudioSource bar = Piece("Explosive-5-1").Find("Obstacle").GetComponent<AudioSource>();
+		int sounded = bar.oneShots;
+		foreach (float speed in new[] { 5f, 40f })
+		{
+			Rigidbody rock = new GameObject("Rock", typeof(Rigidbody), typeof(BoxCollider)).GetComponent<Rigidbody>();
+			rock.transform.position = bar.transform.position + new Vector3(0, 5, 0);
+			rock.velocity = new Vector3(0, -speed, 0);
+			Play.Until(() => bar.oneShots > sounded, 30);
+			Assert.Equal(speed > 10f, bar.oneShots > sounded);
+		}
+	}
+
+	[Fact]
 	public void GasKillsARiderWhoStaysInIt ()
 	{
 		Ride();
