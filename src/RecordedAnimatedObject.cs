@@ -8,9 +8,9 @@ using System.Collections.Generic;
 [System.Serializable]
 public class RecordedAnimatedObject : MonoBehaviour
 {
-	private AudioClip[] clips;
-	private float volume = 1;
-	private AudioSource myAudio;
+	protected AudioClip[] clips;
+	protected float volume = 1;
+	protected AudioSource myAudio;
 	private List<float> times = new List<float>();
 	private List<int> clipIndexes = new List<int>();
 	private List<float> pitches = new List<float>();
