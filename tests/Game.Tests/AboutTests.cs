@@ -53,7 +53,6 @@ public class AboutTests
 		}
 		finally
 		{
-			GUISettingss.multiplayer = false;
 			System.Environment.SetEnvironmentVariable("PATH", path);
 			Servers.GameServers.Stop();
 		}

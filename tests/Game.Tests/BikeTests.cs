@@ -96,21 +96,13 @@ public class BikeTests
 	[Fact]
 	public void InGameMode2EachBikeReadsItsOwnPlayersAxes ()
 	{
-		try
-		{
-			Ride(2);
-			Rigidbody one = Part("Moto(Clone)/TRIAL/RearWheel"), two = Part("Moto2/TRIAL/RearWheel");
-			Hold("Acceleration 2", 1, 10);
-			Assert.True(two.angularVelocity.z < -1);
-			Assert.Equal(0f, one.angularVelocity.magnitude);
-			Hold("Acceleration 2", 0, 0);
-			Hold("Acceleration", 1, 10);
-			Assert.True(one.angularVelocity.z < -1);
-		}
-		finally
-		{
-			GUISettingss.gameMode = 0;
-			GUISettingss.multiplayer = false;
-		}
+		Ride(2);
+		Rigidbody one = Part("Moto(Clone)/TRIAL/RearWheel"), two = Part("Moto2/TRIAL/RearWheel");
+		Hold("Acceleration 2", 1, 10);
+		Assert.True(two.angularVelocity.z < -1);
+		Assert.Equal(0f, one.angularVelocity.magnitude);
+		Hold("Acceleration 2", 0, 0);
+		Hold("Acceleration", 1, 10);
+		Assert.True(one.angularVelocity.z < -1);
 	}
 }

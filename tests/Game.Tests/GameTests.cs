@@ -4,23 +4,13 @@ using UnityEngine;
 using Xunit;
 
 // The Game scene: the chosen track loads, the clock runs to the finish and keeps the best time, the replay, checkpoints,
-// the bar; and the rules of a track file. Each test puts the chosen track back to the default one.
-public class GameTests : IDisposable
+// the bar; and the rules of a track file.
+public class GameTests
 {
-	public void Dispose ()
-	{
-		GUISettingss.trackType = 0;
-		GUISettingss.trackName = "01 - Basics_Bumps";
-	}
-
 	// The Game scene on the default built-in track, one player, no best times yet, run until its scripts have started.
 	static void Open ()
 	{
 		Play.Fresh();
-		GUISettingss.gameMode = 0;
-		GUISettingss.multiplayer = false;
-		GUISettingss.trackTimeList = new UnityScript.Lang.Array();
-		new GameTests().Dispose();
 		Play.Start("Game");
 		Engine.Frame();
 	}

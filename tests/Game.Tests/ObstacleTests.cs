@@ -1,24 +1,14 @@
-using System;
 using UnityEngine;
 using Xunit;
 
 // The traps of the built-in "04 - Trap_Alley" track, each piece placed from the track file: the rider (the bike moved onto
-// a piece) sets them off, and the moving ones run their cycle. Each test puts the chosen track back to the default one.
-public class ObstacleTests : IDisposable
+// a piece) sets them off, and the moving ones run their cycle.
+public class ObstacleTests
 {
-	public void Dispose ()
-	{
-		GUISettingss.trackType = 0;
-		GUISettingss.trackName = "01 - Basics_Bumps";
-	}
-
 	// The Game scene on the trap track, one player, run until the bike is out and the clock runs.
 	static void Ride ()
 	{
 		Play.Fresh();
-		GUISettingss.gameMode = 0;
-		GUISettingss.multiplayer = false;
-		GUISettingss.trackTimeList = new UnityScript.Lang.Array();
 		GUISettingss.trackName = "04 - Trap_Alley";
 		GUISettingss.listIndex = 3;
 		Play.Start("Game");

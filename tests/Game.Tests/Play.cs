@@ -14,9 +14,12 @@ static class Play
 		Environment.SetEnvironmentVariable("GAME_DATA", dir);
 		Environment.SetEnvironmentVariable("GAME_SERVERS", null);
 		Engine.Reset();
-		// Each test starts on the default built-in track, whatever an earlier one chose.
+		// Each test starts on the default built-in track, one player and no best times, whatever an earlier one chose.
 		GUISettingss.trackType = 0;
 		GUISettingss.trackName = "01 - Basics_Bumps";
+		GUISettingss.gameMode = 0;
+		GUISettingss.multiplayer = false;
+		GUISettingss.trackTimeList = new UnityScript.Lang.Array();
 		// A new program has no track downloader yet: the first one made fetches the online list.
 		foreach (string name in new[] { "loadedOnce", "instance" })
 			typeof(TrackDownloader).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
