@@ -65,6 +65,17 @@ public class OnlineTests
 		Assert.StartsWith("Trial", GUIQuabetix.username);
 	}
 
+	// Logged in, with another lobby client in the room: each sees the other in its list (this game right after a poll).
+	static Friend LogInBesideAFriend (string servers)
+	{
+		LogIn();
+		Friend friend = new Friend(servers, "Friend");
+		friend.Post(null);
+		Assert.True(Play.Until(() => Listed("Friend"), 300));
+		Assert.True(friend.Sees(GUIQuabetix.username));
+		return friend;
+	}
+
 	// Frames until the condition holds, while another process answers in its own time; false after that many seconds.
 	static bool Within (Func<bool> done, int seconds)
 	{
@@ -120,11 +131,7 @@ public class OnlineTests
 		friendsGame.Start();
 		try
 		{
-			LogIn();
-			Friend friend = new Friend(servers, "Friend");
-			friend.Post(null);
-			Assert.True(Play.Until(() => Listed("Friend"), 300));
-			Assert.True(friend.Sees(GUIQuabetix.username));
+			Friend friend = LogInBesideAFriend(servers);
 
 			// An invitation to the first built-in track from a game on this machine.
 			friend.Post("005 0 0 invitation to " + GUIQuabetix.username + " withpublicip 127.0.0.1 andlocalip 127.0.0.1 natstatus D");
@@ -224,12 +231,8 @@ public class OnlineTests
 		string servers = Serve();
 		try
 		{
-			LogIn();
-			Friend friend = new Friend(servers, "Friend");
-			friend.Post(null);
 			// Right after a poll of the room, so that none is under way while logging out.
-			Assert.True(Play.Until(() => Listed("Friend"), 300));
-			Assert.True(friend.Sees(GUIQuabetix.username));
+			Friend friend = LogInBesideAFriend(servers);
 			string name = GUIQuabetix.username;
 
 			GUI.Click("Logout");
