@@ -68,6 +68,8 @@ namespace UnityEngine
 		static List<byte[]> buffered = new List<byte[]>();
 		static ConcurrentQueue<Message> inbox = new ConcurrentQueue<Message>();
 		static HashSet<int> mutedGroups = new HashSet<int>();
+		// The views made by Network.Instantiate, here or by another player: only they have an id to send their transform by.
+		static List<NetworkView> synced = new List<NetworkView>();
 		static int localPort, levelPrefix, lastViewID;
 		static string localGuid = Environment.ProcessId.ToString();
 
@@ -166,6 +168,7 @@ namespace UnityEngine
 				view.id = localGuid + ":" + (++lastViewID);
 				w.Write(view.id);
 			}
+			synced.AddRange(views);
 			if (!mutedGroups.Contains(group)) Relay(null, ((MemoryStream)w.BaseStream).ToArray(), true);
 			return copy;
 		}
@@ -255,10 +258,11 @@ namespace UnityEngine
 			}
 			if (peers.Count == 0) return;
 			// Each view of this player's own that watches a transform sends where it is, when that changed.
-			foreach (NetworkView view in Object.FindObjectsOfType(typeof(NetworkView)))
+			synced.RemoveAll(view => !Object.Alive(view) || !Object.Alive(view.gameObject));
+			foreach (NetworkView view in synced)
 			{
 				Transform t = view.observed as Transform;
-				if (!view.isMine || view.id == null || t == null || mutedGroups.Contains(view.group)) continue;
+				if (!view.isMine || t == null || mutedGroups.Contains(view.group)) continue;
 				if (t.position == view.sentPosition && t.rotation == view.sentRotation) continue;
 				view.sentPosition = t.position;
 				view.sentRotation = t.rotation;
@@ -344,16 +348,17 @@ namespace UnityEngine
 			{
 				views[i].id = r.ReadString();
 				views[i].isMine = false;
+				synced.Add(views[i]);
 			}
 		}
 
 		static void Moved (BinaryReader r)
 		{
 			string id = r.ReadString();
-			foreach (NetworkView view in Object.FindObjectsOfType(typeof(NetworkView)))
+			foreach (NetworkView view in synced)
 			{
 				Transform t = view.observed as Transform;
-				if (view.id != id || t == null) continue;
+				if (view.id != id || t == null || !Object.Alive(view.gameObject)) continue;
 				t.position = new Vector3(r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
 				t.rotation = new Quaternion(r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
 				return;
