@@ -57,10 +57,10 @@ public class GUIAbout : MonoBehaviour
 			Application.OpenURL("http://www.downloads.example/" + PlayIntroSound.gameNameURL + "/");
 	}
 
-	// The key code a licence for this email and product needs.
+	// Stand-in for the maker's key algorithm, which is not in this code: it gives no code a user can
+	// type, so no entered key code matches and the licence check stays in force.
 	public static string generatePassword (string email, string product)
 	{
-		string hash = Md5.Md5Sum((email ?? string.Empty).Trim().ToLowerInvariant() + ":" + product).ToUpperInvariant();
-		return hash.Substring(0, 4) + "-" + hash.Substring(4, 4) + "-" + hash.Substring(8, 4) + "-" + hash.Substring(12, 4) + "-" + hash.Substring(16, 4);
+		return null;
 	}
 }
