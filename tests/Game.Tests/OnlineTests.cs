@@ -202,7 +202,10 @@ public class OnlineTests
 			// The hashes differ, so the inviter sends its track; this game takes it and both load the Game scene on it.
 			Assert.True(Within(() => GUIQuabetix.trackReceived, 30), Said(printed));
 			Assert.Equal(Builtin("01_-_Basics_Bumps").HashCode, GUISettingss.track.HashCode);
-			Assert.True(Within(() => Application.loadedLevelName == "Game" && GUISettingss.isTerrainLoaded, 30));
+			// The flags are an earlier scene's until the Game scene's LevelControl has started, a frame after the load.
+			Assert.True(Within(() => Application.loadedLevelName == "Game", 30));
+			Engine.Frame();
+			Assert.True(GUISettingss.isTerrainLoaded);
 			Assert.Equal(Builtin("01_-_Basics_Bumps").trackLine, GUISettingss.currentTrackPoints);
 			Assert.True(Within(() => { lock (printed) return printed.Contains("scene: Game"); }, 30), Said(printed));
 

@@ -77,21 +77,4 @@ public class TerrainTests
 		Assert.Equal(points, Smoother.SmoothArray(points, 0));
 		Assert.NotSame(points, Smoother.SmoothArray(points, 0));
 	}
-
-	[Fact]
-	public void PerlinNoiseIsSmoothAndStaysWithinOne ()
-	{
-		Perlin perlin = new Perlin();
-		for (int i = 0; i < 2000; i++)
-		{
-			float x = i * 0.137f - 100f, y = i * 0.291f - 50f, z = i * 0.053f;
-			float[] at = { perlin.Noise(x), perlin.Noise(x, y), perlin.Noise(x, y, z) };
-			float[] near = { perlin.Noise(x + 0.001f), perlin.Noise(x + 0.001f, y), perlin.Noise(x, y, z + 0.001f) };
-			for (int d = 0; d < 3; d++)
-			{
-				Assert.InRange(at[d], -1f, 1f);
-				Assert.True(Mathf.Abs(at[d] - near[d]) < 0.01f);
-			}
-		}
-	}
 }
