@@ -25,7 +25,8 @@ public static class Program
 		Start(scene);
 		Run(script);
 		Engine.Quit();
-		if (serve >= 0) Servers.GameServers.Stop();
+		// The servers are not closed: closing answers the requests still open with an empty success, while the
+		// process's end cuts them, so a game still polling sees an error.
 		return 0;
 	}
 
@@ -41,6 +42,18 @@ public static class Program
 		Engine.LoadScene(scene);
 	}
 
+	// While the game talks to another game (a lobby session or a peer connection), a frame takes no less time than
+	// the real time it stands for (the game's own waits are that time times Time.timeScale), so both games' waits
+	// mean the same time.
+	public static void Frame ()
+	{
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		Engine.Frame();
+		double rest = Engine.frameStep - clock.Elapsed.TotalSeconds;
+		if ((GUIQuabetix.loggedin || Network.isServer || Network.isClient) && rest > 0)
+			System.Threading.Thread.Sleep(TimeSpan.FromSeconds(rest));
+	}
+
 	// Runs the input script, one command a line; returns false at "quit".
 	public static bool Run (string[] script)
 	{
@@ -53,13 +66,13 @@ public static class Program
 			switch (w[0])
 			{
 				case "wait":
-					for (int i = int.Parse(w[1]); i > 0; i--) Engine.Frame();
+					for (int i = int.Parse(w[1]); i > 0; i--) Frame();
 					break;
 				// Another game on this machine answers in its own time: frames run until a control's text holds the text,
 				// for a minute at most.
 				case "until":
 					System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-					while (!GUI.lastPass.Exists(c => c.text.Contains(rest)) && clock.Elapsed.TotalSeconds < 60) Engine.Frame();
+					while (!GUI.lastPass.Exists(c => c.text.Contains(rest)) && clock.Elapsed.TotalSeconds < 60) Frame();
 					if (clock.Elapsed.TotalSeconds >= 60) Console.WriteLine("until: no " + rest);
 					break;
 				case "click": GUI.Click(rest); break;

@@ -83,7 +83,7 @@ public class OnlineTests
 		while (!done())
 		{
 			if (clock.Elapsed.TotalSeconds > seconds) return false;
-			Engine.Frame();
+			Program.Frame();
 		}
 		return true;
 	}
