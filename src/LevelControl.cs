@@ -217,7 +217,8 @@ public class LevelControl : MonoBehaviour
 		GUISettingss.isTerrainLoaded = true;
 		isReadyToPlay = true;
 		GUISettingss.blockSize = 160;
-		MergeMeshes();
+		if(Application.loadedLevelName == "Game")
+			MergeMeshes();
 	}
 
 	public virtual IEnumerator LoadTrack( ) {

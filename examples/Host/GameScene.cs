@@ -49,7 +49,7 @@ public static class GameScene
 	// A player's camera; both tell the one listener where to be.
 	static GameObject View (string name, string tag, GameObject listener)
 	{
-		GameObject go = Part(name, tag, typeof(Camera), typeof(AudioSource), typeof(GameCamera));
+		GameObject go = Part(name, tag, typeof(Camera), typeof(AudioSource), typeof(GameCamera), typeof(Recorderator));
 		go.GetComponent<AudioSource>().clip = Clip("CameraSound");
 		go.GetComponent<GameCamera>().audioListen = listener;
 		return go;
@@ -96,7 +96,6 @@ public static class GameScene
 		foreach (ConfigurableJoint joint in go.GetComponents<ConfigurableJoint>()) joint.breakForce = 20000;
 		Transform box = Child(go, "Colliders", typeof(BoxCollider));
 		box.gameObject.layer = 9;
-		box.localPosition = new Vector3(0, 1.5f, 0);
 		Transform trial = Child(go, "TRIAL", typeof(Rigidbody), typeof(SimpleKart), typeof(MassReferenceFix), typeof(AudioSource), typeof(ParticleControl), typeof(StyleControlBike));
 		trial.GetComponent<StyleControlBike>().styles = Materials("Bike", 1);
 		Transform rear = Child(trial.gameObject, "RearWheel", typeof(Rigidbody), typeof(SphereCollider), typeof(BackWheel));

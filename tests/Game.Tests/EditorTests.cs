@@ -128,6 +128,34 @@ public class EditorTests
 		Assert.Equal(6, GUIEditor.numOfObjects);
 	}
 
+	// A test ride ends by itself once the bike has fallen under the ground.
+	[Fact]
+	public void ATestRideEndsOnceTheBikeIsUnderTheGround ()
+	{
+		Open();
+		Click("Test Ride");
+		Assert.True(Play.Until(() => GUISettingss.isGhostByke && Play.Shown("Stop Ride"), 5));
+		Assert.True(Play.Until(() => Play.Shown("Test Ride"), 300));
+		Assert.False(GUISettingss.isGhostByke);
+	}
+
+	// Pasted in the editor, each copy of a selection of several stands where its piece stands.
+	[Fact]
+	public void CopyAndPasteOfTheWholeTrackPutsEachCopyOnItsPiece ()
+	{
+		Open();
+		int errors = Debug.errorCount;
+		List<GameObject> pieces = Pieces();
+		Keys("a");
+		Keys("c");
+		Keys("v");
+		Assert.Equal(6, Pieces().Count);
+		Assert.Equal(3, EditHelper.selectedObjects.Count);
+		foreach (GameObject copy in EditHelper.selectedObjects)
+			Assert.Contains(pieces, p => p != copy && Vector3.Distance(p.transform.position, copy.transform.position) < 0.01f);
+		Assert.Equal(errors, Debug.errorCount);
+	}
+
 	[Fact]
 	public void DroppingASelectedPieceOnTheBarDeletesTheWholeSelection ()
 	{
