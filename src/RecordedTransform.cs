@@ -86,6 +86,16 @@ public class RecordedTransform : MonoBehaviour
 		}
 	}
 
+	// A respawned part goes on with the recording of the part it replaces.
+	public virtual void Continue (RecordedTransform from)
+	{
+		if (times.Count > 0)
+			return;
+		times.AddRange(from.times);
+		positions.AddRange(from.positions);
+		rotations.AddRange(from.rotations);
+	}
+
 	// Physics and sound are handed back when the recording is dropped for a new run.
 	private void Hold ()
 	{

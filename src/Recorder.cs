@@ -174,6 +174,24 @@ public class Recorder : MonoBehaviour
 	}
 
 	/// <summary>
+	/// A respawn: each recorded part of the new bike or rider goes on with the recording of the part at
+	/// the same path in the one it replaces, so the replay shows the whole run.
+	/// </summary>
+	public virtual void KeepRecording (GameObject from, GameObject to)
+	{
+		foreach (RecordedTransform old in from.GetComponentsInChildren<RecordedTransform>()) {
+			string path = string.Empty;
+			for (Transform t = old.transform; t != from.transform; t = t.parent)
+				path = t.name + (path == string.Empty ? path : "/" + path);
+			Transform part = path == string.Empty ? to.transform : to.transform.Find(path);
+			if (part == null)
+				continue;
+			RegisterRecordedObject(part, old.GetType().ToString(), old.isLocal, old.holdBody);
+			part.GetComponent<RecordedTransform>().Continue(old);
+		}
+	}
+
+	/// <summary>
 	/// A crash of player 1: the riderless bike (model, style) left at position and rotation, which
 	/// the replay shows again at the same time; isGhost puts it on the ghost collision layers.
 	/// </summary>

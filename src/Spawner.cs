@@ -159,9 +159,9 @@ public class Spawner : MonoBehaviour
         GameObject rider;
         if (!isGhost) rider = GameObject.Instantiate(Resources.Load(riderName)) as GameObject;
         else rider = GameObject.Instantiate(Resources.Load(riderName)) as GameObject;
-        // The previous bike and rider leave through the dump.
-        if (myRider != null) dump.Add(myRider);
-        if (myBike != null) dump.Add(myBike);
+        // The previous bike and rider leave through the dump; the new ones go on with their recording.
+        if (myRider != null) { Recorder.Instance.KeepRecording(myRider, rider); dump.Add(myRider); }
+        if (myBike != null) { Recorder.Instance.KeepRecording(myBike, bikeGO); dump.Add(myBike); }
         myRider = rider;
         myBike = bikeGO;
         if (myID == 1) rider.tag = "Player";

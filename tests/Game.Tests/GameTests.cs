@@ -117,6 +117,30 @@ public class GameTests
 		Assert.Equal(check.position.x, Bike().position.x);
 	}
 
+	// The bike born again at a checkpoint goes on with the recording of the one before, and the camera has its own: the
+	// replay shows the whole run from the start, seen as it was.
+	[Fact]
+	public void AReplayAfterARestartAtACheckpointShowsTheWholeRunAndTheCamera ()
+	{
+		Ride();
+		for (int i = 0; i < 30; i++) Engine.Frame();
+		Transform check = GameObject.Find("Checkpoint-4-3").transform;
+		Bike().position = check.position + new Vector3(0, 5, 0);
+		Assert.True(Play.Until(() => GUISettingss.checkpoint == check.position, 3));
+		Transform old = Bike();
+		Input.SetHeld("button:Restart", true);
+		Engine.Frame();
+		Input.SetHeld("button:Restart", false);
+		Assert.True(Play.Until(() => !old && GameObject.Find("Moto(Clone)/Rider") != null, 10));
+		Finish(20);
+		float cameraAtEnd = Camera.main.transform.position.x;
+		GUI.Click("Replay");
+		Assert.True(Play.Until(() => Recorder.Instance.IsPlayback, 20));
+		Engine.Frame();
+		Assert.True(Bike().position.x < check.position.x - 100, Bike().position + " " + check.position);
+		Assert.True(Camera.main.transform.position.x < cameraAtEnd - 100, Camera.main.transform.position + " " + cameraAtEnd);
+	}
+
 	[Fact]
 	public void TheBarsSettingsButtonLoadsTheSettings ()
 	{
