@@ -8,7 +8,14 @@ public static class GameScene
 	{
 		GameObject listener = Part("Listener", null, typeof(AudioListener));
 		GameObject camera = View("Main Camera", "MainCamera", listener);
-		if (GUISettingss.gameMode != 0) View("Main Camera2", null, listener);
+		// The second player's view is drawn into a texture that the bar shows on its half of the screen.
+		RenderTexture secondView = new RenderTexture(Screen.width, Screen.height, 24);
+		secondView.name = "SecondView";
+		if (GUISettingss.gameMode != 0)
+		{
+			GameObject camera2 = View("Main Camera2", null, listener);
+			camera2.GetComponent<Camera>().targetTexture = camera2.GetComponent<GameCamera>().rendTexture = secondView;
+		}
 		// The terrains before the level: it builds the chosen track on them as it starts.
 		Terrains();
 		GameObject manager = new GameObject("Manager");
@@ -31,7 +38,13 @@ public static class GameScene
 
 		// The screen: the HUD and end screen, the bar, the trial check, the video capture and the pad cursor.
 		GameObject gui = Part("GUI", null, typeof(GameGUI), typeof(GUINavegation), typeof(LockControl), typeof(VideoControl), typeof(GUIMouse));
-		gui.GetComponent<GameGUI>().stars = new Texture2D[5];
+		GameGUI hud = gui.GetComponent<GameGUI>();
+		hud.stars = new Texture2D[5];
+		hud.emptystar = Texture("EmptyStar");
+		hud.halfstar = Texture("HalfStar");
+		hud.fullstar = Texture("FullStar");
+		hud.guiNav = gui.GetComponent<GUINavegation>();
+		hud.guiNav.rendTexture = secondView;
 		gui.GetComponent<GUIMouse>().cursor = new Texture2D(32, 32);
 		gui.GetComponent<GUIMouse>().cursor3D = Part("Cursor3D", null);
 		Part("TrackDownloader", null, typeof(TrackDownloader));
@@ -569,6 +582,13 @@ public static class GameScene
 		m.name = name;
 		m.SetTexture("_BlendMap", new Texture2D(256, 256));
 		return m;
+	}
+
+	static Texture2D Texture (string name)
+	{
+		Texture2D image = new Texture2D(32, 32);
+		image.name = name;
+		return image;
 	}
 
 	static Material[] Materials (string name, int count)

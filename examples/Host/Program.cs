@@ -75,7 +75,11 @@ public static class Program
 					while (!GUI.lastPass.Exists(c => c.text.Contains(rest)) && clock.Elapsed.TotalSeconds < 60) Frame();
 					if (clock.Elapsed.TotalSeconds >= 60) Console.WriteLine("until: no " + rest);
 					break;
-				case "click": GUI.Click(rest); break;
+				// "click #N <text>": the N-th of the controls showing that text.
+				case "click":
+					if (w.Length > 1 && w[1].StartsWith("#")) GUI.Click(rest.Substring(w[1].Length).Trim(), int.Parse(w[1].Substring(1)));
+					else GUI.Click(rest);
+					break;
 				case "type": GUI.Type(rest); break;
 				case "axis": Input.SetAxis(string.Join(" ", w, 1, w.Length - 2), float.Parse(w[w.Length - 1])); break;
 				case "button": Input.SetHeld("button:" + string.Join(" ", w, 1, w.Length - 2), w[w.Length - 1] == "down"); break;

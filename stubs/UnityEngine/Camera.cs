@@ -10,6 +10,7 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
 		public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
+		public RenderTexture targetTexture;
 
 		// The first enabled camera tagged "MainCamera".
 		public static Camera main

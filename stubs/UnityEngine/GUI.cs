@@ -36,6 +36,9 @@ namespace UnityEngine
 
 		public static List<Control> controls = new List<Control>(), lastPass = new List<Control>();
 		static List<string> clicks = new List<string>(), typed = new List<string>();
+		// A click on the n-th of several controls showing the same text, and how many of each text this pass has drawn.
+		static List<KeyValuePair<string, int>> nthClicks = new List<KeyValuePair<string, int>>();
+		static Dictionary<string, int> drawn = new Dictionary<string, int>();
 		static GUISkin defaultSkin = new GUISkin(), currentSkin = defaultSkin;
 		public static bool enabled = true;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
@@ -48,17 +51,20 @@ namespace UnityEngine
 		}
 
 		public static void Click (string text) { clicks.Add(text); }
+		public static void Click (string text, int n) { nthClicks.Add(new KeyValuePair<string, int>(text, n)); }
 		// Typed text goes to the text fields drawn next, one field each, in the order they are drawn.
 		public static void Type (string text) { typed.Add(text); }
-		internal static void Reset () { clicks.Clear(); typed.Clear(); controls.Clear(); lastPass.Clear(); enabled = true; skin = null; }
-		internal static void BeginPass () { controls = new List<Control>(); }
+		internal static void Reset () { clicks.Clear(); nthClicks.Clear(); typed.Clear(); controls.Clear(); lastPass.Clear(); enabled = true; skin = null; }
+		internal static void BeginPass () { controls = new List<Control>(); drawn.Clear(); }
 		// Each script's OnGUI starts with the GUI state at its defaults.
 		internal static void BeginScript () { enabled = true; skin = null; matrix = Matrix4x4.identity; color = Color.white; }
 		internal static void EndPass ()
 		{
 			lastPass = controls;
 			foreach (string text in clicks) Debug.Log("click: no control \"" + text + "\"");
+			foreach (KeyValuePair<string, int> click in nthClicks) Debug.Log("click: no control " + click.Value + " \"" + click.Key + "\"");
 			clicks.Clear();
+			nthClicks.Clear();
 		}
 
 		static void Record (string kind, Rect rect, string text)
@@ -69,6 +75,15 @@ namespace UnityEngine
 		}
 		static bool Clicked (string text)
 		{
+			int n;
+			drawn.TryGetValue(text, out n);
+			drawn[text] = ++n;
+			int nth = nthClicks.FindIndex(c => c.Key == text && c.Value == n);
+			if (enabled && nth >= 0)
+			{
+				nthClicks.RemoveAt(nth);
+				return true;
+			}
 			if (!enabled || !clicks.Contains(text)) return false;
 			clicks.Remove(text);
 			return true;

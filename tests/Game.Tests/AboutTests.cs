@@ -73,6 +73,7 @@ public class AboutTests
 		GUISettingss.vr = true;
 		try
 		{
+			int errors = Debug.errorCount;
 			Play.Start("Game");
 			Transform rig = GameObject.Find("VR Camera").transform;
 			Assert.True(Play.Until(() => GUISettingss.isPlayStarted && GameObject.Find("Moto(Clone)/Colliders") != null, 300));
@@ -81,6 +82,8 @@ public class AboutTests
 			Assert.True(rig.position.x < x);
 			// The follower takes the rig's place of the frame before.
 			Assert.InRange(GameObject.Find("VR Follower").transform.position.x, rig.position.x, x);
+			// The screen draws its bar for the headset too.
+			Assert.Equal(errors, Debug.errorCount);
 		}
 		finally { GUISettingss.vr = false; }
 	}

@@ -93,10 +93,13 @@ public class BikeTests
 		Assert.Equal(0f, wheel.angularVelocity.magnitude);
 	}
 
+	// The second player's camera draws into the texture that the screen shows on its half.
 	[Fact]
-	public void InGameMode2EachBikeReadsItsOwnPlayersAxes ()
+	public void InGameMode2EachBikeReadsItsOwnPlayersAxesAndTheSecondViewShows ()
 	{
 		Ride(2);
+		Assert.Contains(GUI.lastPass, c => c.kind == "Texture" && c.text == "SecondView");
+		Assert.Equal("SecondView", GameObject.Find("Main Camera2").GetComponent<Camera>().targetTexture.name);
 		Rigidbody one = Part("Moto(Clone)/TRIAL/RearWheel"), two = Part("Moto2/TRIAL/RearWheel");
 		Hold("Acceleration 2", 1, 10);
 		Assert.True(two.angularVelocity.z < -1);

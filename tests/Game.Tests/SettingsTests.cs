@@ -100,6 +100,7 @@ public class SettingsTests
 			gui.StartCoroutine(gui.SetRating(4));
 			Engine.Frame();
 			Assert.Equal(4f, rating.GetValue(gui));
+			Assert.Equal(new[] { "FullStar", "FullStar", "FullStar", "FullStar", "EmptyStar" }, System.Array.ConvertAll(gui.stars, star => star.name));
 			Assert.Equal("Big Hill", GUISettingss.ratedTracks[GUISettingss.ratedTracks.length - 1]);
 			gui.StartCoroutine(gui.SetRating(2));
 			Engine.Frame();
