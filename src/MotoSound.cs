@@ -88,8 +88,8 @@ public class MotoSound : MonoBehaviour {
 	public void Update () {
 		myAudio.volume = GUISettingss.volumeFX;
 		
-		//Recorder Fix
-		if(isInGame && Recorder.Instance.IsRestart) {
+		//Recorder Fix: a crashed bike records nothing (Start makes no list for it)
+		if(isInGame && !isCrashedBike && Recorder.Instance.IsRestart) {
 			timesSoundedArray.Clear();
 			timesSoundedArray.Add(new QuickMotoSoundData(0,0,0));
 						

@@ -6,8 +6,11 @@ public static class GameScene
 {
 	public static void Build ()
 	{
-		GameObject listener = Part("Listener", null, typeof(AudioListener));
+		// The listener and its ambient sound: it rides with the camera of one player; the views of two place it between them.
+		GameObject listener = Part("Listener", null, typeof(AudioListener), typeof(AudioSource), typeof(ListenerController));
+		Loop(listener, "Ambience");
 		GameObject camera = View("Main Camera", "MainCamera", listener);
+		if (GUISettingss.gameMode == 0) listener.transform.parent = camera.transform;
 		// The second player's view is drawn into a texture that the bar shows on its half of the screen.
 		RenderTexture secondView = new RenderTexture(Screen.width, Screen.height, 24);
 		secondView.name = "SecondView";
@@ -264,6 +267,13 @@ public static class GameScene
 
 	static AudioClip Clip (string name) { return AudioClip.Create(name, 44100, 1, 44100, false); }
 
+	// A looping sound: the source's blank clip.
+	static void Loop (GameObject go, string name)
+	{
+		go.GetComponent<AudioSource>().clip = Clip(name);
+		go.GetComponent<AudioSource>().loop = true;
+	}
+
 	// "Terrains": TerrainControl with its sky, grounds, winds, birds, posts, goals and obstacle palette, and the four terrains under it.
 	internal static TerrainControl Terrains ()
 	{
@@ -325,7 +335,7 @@ public static class GameScene
 	{
 		GameObject go = Part(name, "TrackObject", typeof(BoxCollider), typeof(TrackElementControl));
 		go.layer = 8;
-		Child(go, "Obstacle", typeof(MeshFilter), typeof(MeshRenderer));
+		GameObject body = Child(go, "Obstacle", typeof(MeshFilter), typeof(MeshRenderer)).gameObject;
 		Child(go, "CubeSelect", typeof(MeshRenderer));
 		Transform column = Child(Child(go, "Anchor").gameObject, "Column1", typeof(MeshFilter), typeof(MeshRenderer));
 		Child(column.gameObject, "Column", typeof(MeshFilter), typeof(MeshRenderer));
@@ -338,7 +348,15 @@ public static class GameScene
 			check.checkSound = Clip("Check");
 			go.AddComponent<AudioSource>();
 		}
-		Trap(go, go.transform.Find("Obstacle").gameObject);
+		// An ordinary piece's body sounds when hit hard (its box inside the piece's, which the editor's mouse picks); the
+		// plank's body is let go as play starts.
+		if (Array.IndexOf(new[] { "Ramp", "Block", "Plank", "Barrel" }, name) >= 0)
+		{
+			Add(body, typeof(BoxCollider), typeof(AudioSource), typeof(SoundController));
+			body.GetComponent<BoxCollider>().size = new Vector3(0.9f, 0.9f, 0.9f);
+		}
+		if (name == "Plank") Add(body, typeof(Rigidbody), typeof(PlankControl));
+		Trap(go, body);
 		return Prefab(go);
 	}
 
@@ -386,6 +404,8 @@ public static class GameScene
 			// The blade hangs 4 sizes up and falls 3.1 of them.
 			Guillotine blade = Moving(body, "Blade", typeof(ConfigurableJoint)).AddComponent<Guillotine>();
 			blade.transform.localScale = new Vector3(1, 0.5f, 0.2f);
+			// Layer 12 kills the rider it touches.
+			blade.gameObject.layer = 12;
 			blade.fallForce = 2000;
 			blade.upForce = 500;
 			blade.waitTime = 0.5f;
@@ -412,13 +432,14 @@ public static class GameScene
 			Elevator elevator = Moving(body, "Platform", typeof(ConfigurableJoint)).AddComponent<Elevator>();
 			elevator.transform.localScale = new Vector3(1, 0.2f, 1);
 			elevator.force = 0.5f;
+			Loop(elevator.gameObject, "Elevator");
 			elevator.waitTime = 1;
 			break;
 		case "Mill":
 			// Its mode (swinging, or turning either way) comes from the piece's name after "*".
 			GameObject mill = Moving(body, "Blades", typeof(HingeJoint), typeof(MillController));
 			mill.transform.localScale = new Vector3(0.2f, 2, 0.2f);
-			Child(mill, "Hinge", typeof(AudioSource), typeof(HingeSound));
+			Loop(Child(mill, "Hinge", typeof(AudioSource), typeof(HingeSound)).gameObject, "Hinge");
 			break;
 		case "Tesla":
 			// The coil charges, then zaps the bike near it: the arc turns its engine off (then on).
@@ -442,9 +463,11 @@ public static class GameScene
 			body.AddComponent<AudioSource>();
 			GameObject belt = Child(body, "Belt", typeof(MeshRenderer), typeof(TreadmillTexture)).gameObject;
 			belt.GetComponent<Renderer>().material = new Material();
+			belt.GetComponent<TreadmillTexture>().movSpeed = 1;
 			Child(belt, "Rodillo 1", typeof(MeshRenderer), typeof(ThreadmillControl));
 			GameObject roller = Moving(belt, "Rodillo 2", typeof(HingeJoint), typeof(ThreadmillControl), typeof(RollerSound));
 			roller.transform.localScale = new Vector3(0.2f, 0.2f, 1);
+			Loop(roller, "Roller");
 			break;
 		case "Spotlight":
 			// A turning lamp: its beam shows at night, its strobe flickers.
@@ -539,7 +562,9 @@ public static class GameScene
 		t.decorations = Prefabs("Pine", 3, "Tree");
 		t.rock = Rock();
 		t.waterfall = Prefab(Part("Waterfall", "TerrainObject", typeof(ParticleSystem), typeof(MeshRenderer))).transform;
-		t.retainer = Prefab(Part("Retainer", "TerrainObject", typeof(AudioSource), typeof(PauseScript))).transform;
+		GameObject retainer = Part("Retainer", "TerrainObject", typeof(AudioSource), typeof(PauseScript));
+		Loop(retainer, "Retainer");
+		t.retainer = Prefab(retainer).transform;
 		return go;
 	}
 
@@ -557,6 +582,9 @@ public static class GameScene
 		t.cubeFullElement = Pillar("CubeFullElement");
 		t.rampElement = Prefab(Part("RampElement", "TerrainObject", typeof(MeshFilter), typeof(MeshRenderer)));
 		t.zeppelin = Prefab(Part("Zeppelin", "TerrainObject", typeof(ZepAnimator))).transform;
+		// A cloud drifting across the sky.
+		t.clouds = new Transform[] { Child(go, "Cloud", typeof(MeshRenderer), typeof(CloudAnimator)) };
+		t.clouds[0].position = new Vector3(0, 3000, 5000);
 		return go;
 	}
 

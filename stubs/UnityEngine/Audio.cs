@@ -33,7 +33,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (playing && !loop && (clip == null || time >= clip.length)) playing = false;
+				if (playing && !loop && (clip == null || time >= clip.length)) { playing = false; offset = 0f; }
 				return playing;
 			}
 		}
@@ -42,7 +42,8 @@ namespace UnityEngine
 			get { return playing ? offset + (Time.unscaledTime - startedAt) * Mathf.Abs(pitch) : offset; }
 			set { offset = value; startedAt = Time.unscaledTime; }
 		}
-		public void Play () { playing = true; time = 0f; }
+		// Plays from the time set (0 after a stop or the clip's end).
+		public void Play () { playing = true; time = offset; }
 		public void Stop () { playing = false; offset = 0f; }
 		public void Pause () { offset = time; playing = false; }
 		public void PlayOneShot (AudioClip clip) { oneShots++; }

@@ -75,6 +75,16 @@ public class BikeTests
 		Assert.NotEqual(bike, next.gameObject);
 		Assert.True((next.position - GUISettingss.checkpoint).magnitude < 1);
 		Assert.True(Play.Until(() => !GUISettingss.isPilotCrashed && !rider && !bike, 60));
+
+		// The crashed bike stays where it fell; a finish and the end screen's Restart start the run again without a fault.
+		int errors = Debug.errorCount;
+		Assert.True(Play.Until(() => GUISettingss.isCameraReady, 300));
+		GameObject.Find("Moto(Clone)").transform.position = GameObject.Find("EndPoint").transform.position + new Vector3(90, 0, 0);
+		Assert.True(Play.Until(() => Play.Shown("Restart"), 30));
+		GUI.Click("Restart");
+		Assert.True(Play.Until(() => !GUISettingss.isEndReached, 10));
+		for (int i = 0; i < 5; i++) Engine.Frame();
+		Assert.Equal(errors, Debug.errorCount);
 	}
 
 	// This Linux player sets no pad layout of its own; the desktop one maps pad B to throttle and A to brake.

@@ -141,6 +141,18 @@ public class GameTests
 		Assert.True(Camera.main.transform.position.x < cameraAtEnd - 100, Camera.main.transform.position + " " + cameraAtEnd);
 	}
 
+	// An ordinary piece sounds when something hits it hard.
+	[Fact]
+	public void AHardKnockOnABlockSoundsIt ()
+	{
+		Ride();
+		AudioSource block = GameObject.Find("Block-1-2").transform.Find("Obstacle").GetComponent<AudioSource>();
+		Rigidbody rock = new GameObject("Rock", typeof(Rigidbody), typeof(BoxCollider)).GetComponent<Rigidbody>();
+		rock.transform.position = block.transform.position + new Vector3(0, 30, 0);
+		rock.velocity = new Vector3(0, -40, 0);
+		Assert.True(Play.Until(() => block.oneShots > 0, 30));
+	}
+
 	[Fact]
 	public void TheBarsSettingsButtonLoadsTheSettings ()
 	{

@@ -82,12 +82,14 @@ public class ObstacleTests
 	}
 
 	[Fact]
-	public void TheGuillotineFallsAndRisesTheFlipperSwingsAndTheMillTurnsInItsNamedMode ()
+	public void TheGuillotineFallsRisesAndKillsTheFlipperSwingsAndTheMillTurnsInItsNamedMode ()
 	{
 		Ride();
 		Transform blade = Piece("Guillotine-9-5").Find("Obstacle/Blade");
 		Assert.True(Play.Until(() => blade.localPosition.y < -3f, 100));
 		Assert.True(Play.Until(() => blade.localPosition.y > -0.2f, 100));
+		RiderAnimControl rider = GameObject.Find("Moto(Clone)/Rider").GetComponent<RiderAnimControl>();
+		Assert.True(Play.Until(() => { rider.head.transform.position = blade.position; return rider.isCrashed; }, 5));
 
 		Transform mill = Piece("Mill-13-9*1").Find("Obstacle/Blades");
 		Assert.True(mill.GetComponent<Rigidbody>().angularVelocity.z > 0f && !mill.GetComponent<Rigidbody>().useGravity);
