@@ -308,9 +308,9 @@ public static class GameScene
 		for (int i = 0; i < 4; i++) control.obstacleSounds[i] = AudioClip.Create("ObstacleSound" + i, 44100, 1, 44100, false);
 		// The palette holds the pieces the built-in tracks name, by their index: Ramp-0, Block-1, Plank-2, Barrel-3, Checkpoint-4,
 		// then the traps: Explosive-5 (a bar), Mine-6 (a gate), Spikes-7, Gas-8, Guillotine-9, Flipper-10, Lift-11, Elevator-12,
-		// Mill-13, Tesla-14, Trailer-15, Treadmill-16, Spotlight-17.
+		// Mill-13, Tesla-14, Trailer-15, Treadmill-16, Spotlight-17, and the Bridge-18.
 		string[] pieces = { "Ramp", "Block", "Plank", "Barrel", "Checkpoint", "Explosive", "Mine", "Spikes", "Gas", "Guillotine", "Flipper",
-			"Lift", "Elevator", "Mill", "Tesla", "Trailer", "Treadmill", "Spotlight" };
+			"Lift", "Elevator", "Mill", "Tesla", "Trailer", "Treadmill", "Spotlight", "Bridge" };
 		control.obstaclesTerrain = new GameObject[pieces.Length];
 		control.imagesTerrain = new Texture2D[pieces.Length];
 		for (int i = 0; i < pieces.Length; i++)
@@ -333,12 +333,8 @@ public static class GameScene
 	// the post ("Anchor/Column1/Column") that holds a static piece.
 	static GameObject Piece (string name)
 	{
-		GameObject go = Part(name, "TrackObject", typeof(BoxCollider), typeof(TrackElementControl));
-		go.layer = 8;
-		GameObject body = Child(go, "Obstacle", typeof(MeshFilter), typeof(MeshRenderer)).gameObject;
-		Child(go, "CubeSelect", typeof(MeshRenderer));
-		Transform column = Child(Child(go, "Anchor").gameObject, "Column1", typeof(MeshFilter), typeof(MeshRenderer));
-		Child(column.gameObject, "Column", typeof(MeshFilter), typeof(MeshRenderer));
+		GameObject go = End(name);
+		GameObject body = go.transform.Find("Obstacle").gameObject;
 		if (name == "Checkpoint")
 		{
 			// Its box is the trigger that the rider passes through; it lights up and sounds.
@@ -356,8 +352,53 @@ public static class GameScene
 			body.GetComponent<BoxCollider>().size = new Vector3(0.9f, 0.9f, 0.9f);
 		}
 		if (name == "Plank") Add(body, typeof(Rigidbody), typeof(PlankControl));
+		if (name == "Bridge") Bridge(go);
 		Trap(go, body);
 		return Prefab(go);
+	}
+
+	static GameObject End (string name)
+	{
+		GameObject go = Part(name, "TrackObject", typeof(BoxCollider), typeof(TrackElementControl));
+		go.layer = 8;
+		Child(go, "Obstacle", typeof(MeshFilter), typeof(MeshRenderer));
+		Child(go, "CubeSelect", typeof(MeshRenderer));
+		Transform column = Child(Child(go, "Anchor").gameObject, "Column1", typeof(MeshFilter), typeof(MeshRenderer));
+		Child(column.gameObject, "Column", typeof(MeshFilter), typeof(MeshRenderer));
+		return go;
+	}
+
+	// A bridge: this end and its other end ("Ex-Bridge_Out", under it until placed), each a connecting piece with its base,
+	// the two casters that look for ground along the span and a body that turns to face the other end; the builder hangs
+	// jointed planks from point A, on this end's body, to point B, on the other's.
+	static void Bridge (GameObject go)
+	{
+		GameObject other = End("Ex-Bridge_Out");
+		other.transform.parent = go.transform;
+		// The builder waits for the editor's first placing (or the level's, which builds once).
+		BridgeBuilder builder = go.AddComponent<BridgeBuilder>();
+		builder.enabled = false;
+		Transform[] points = new Transform[2];
+		GameObject[] ends = { go, other };
+		for (int i = 0; i < 2; i++)
+		{
+			Child(ends[i], "Base", typeof(MeshRenderer));
+			TrackElementControl end = ends[i].GetComponent<TrackElementControl>();
+			end.isConnecting = true;
+			end.canRotatePiece = false;
+			end.circleDistanceMin = 104;
+			end.circleDistanceMax = 520;
+			end.builder = builder;
+			end.casters = new Transform[] { Child(ends[i], "Caster1"), Child(ends[i], "Caster2") };
+			Transform hold = Child(ends[i], "Hold", typeof(Rigidbody));
+			Still(hold.gameObject);
+			points[i] = Child(hold.gameObject, "Point");
+		}
+		builder.pointA = points[0];
+		builder.pointB = points[1];
+		builder.anchorA = Child(go, "AnchorA");
+		builder.anchorB = Child(other, "AnchorB");
+		builder.refPlank = Prefab(Part("BridgePlank", null, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshRenderer)));
 	}
 
 	// A trap's moving parts and scripts, on the body ("Obstacle") or on a part under it, where each script looks for its

@@ -106,6 +106,27 @@ public class EditorTests
 		Assert.False(plank.GetComponent<TrackElementControl>().isDynamic);
 	}
 
+	// A bridge placed in the editor keeps its other end's place in its name; the level puts that end back and hangs the
+	// planks between the two.
+	[Fact]
+	public void ABridgePlacedAndSavedHangsItsPlanksBetweenItsEndsInTheGame ()
+	{
+		Open();
+		Mouse(300, 500, false);
+		Click("Bridge");
+		Mouse(300, 500, true);
+		Mouse(300, 500, false);
+		Assert.StartsWith("Bridge-18-4*404*", EditHelper.selectedObjects[0].name);
+		Click("Save Track");
+		GUI.Type("Bridge Track");
+		Click("Save");
+
+		Play.Start("Game");
+		Assert.True(Play.Until(() => GameObject.Find("BridgePlank(Clone)") != null, 300));
+		Assert.Equal(404f, GameObject.Find("Ex-Bridge_Out").transform.position.x, 2);
+		Assert.Equal(3, System.Array.FindAll(Object.FindObjectsOfType(typeof(GameObject)), o => o.name == "BridgePlank(Clone)").Length);
+	}
+
 	[Fact]
 	public void CopyAndPasteGivesTheCopyANewSerialAndKeepsWhatFollowsItInTheName ()
 	{
