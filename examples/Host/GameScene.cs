@@ -113,7 +113,7 @@ public static class GameScene
 		Transform box = Child(go, "Colliders", typeof(BoxCollider));
 		box.gameObject.layer = 9;
 		Transform trial = Child(go, "TRIAL", typeof(Rigidbody), typeof(SimpleKart), typeof(MassReferenceFix), typeof(AudioSource), typeof(ParticleControl), typeof(StyleControlBike));
-		trial.GetComponent<StyleControlBike>().styles = Materials("Bike", 1);
+		trial.GetComponent<StyleControlBike>().styles = Materials("Bike", 3);
 		Transform rear = Child(trial.gameObject, "RearWheel", typeof(Rigidbody), typeof(SphereCollider), typeof(BackWheel));
 		Transform bars = Child(trial.gameObject, "Manubrio");
 		Transform front = Child(bars.gameObject, "FrontWheel", typeof(Rigidbody), typeof(SphereCollider), typeof(FrontWheel));
@@ -209,6 +209,8 @@ public static class GameScene
 		GameObject go = Part("Rider", null, typeof(Rigidbody), typeof(RiderAnimControl), typeof(Animation));
 		go.GetComponent<Rigidbody>().useGravity = false;
 		PilotControl setup = Child(go, "Chest", typeof(PilotControl), typeof(PilotSkeleton), typeof(PilotDummyHelper)).GetComponent<PilotControl>();
+		// Its looks, under the node whose RiderAnimControl the Spawner restyles.
+		Looks("Looks").transform.parent = setup.transform;
 		GameObject helmetBody = Child(go, "HelmetBody", typeof(Rigidbody), typeof(SphereCollider)).gameObject;
 		helmetBody.SetActive(false);
 		Rigidbody hips = Bone(go.transform, "Hips", null, typeof(SphereCollider), typeof(PilotCollision));
@@ -251,6 +253,26 @@ public static class GameScene
 			part.maxMommentum = 500;
 		}
 		foreach (Transform part in go.GetComponentsInChildren<Transform>(true)) part.gameObject.layer = 13;
+		return go;
+	}
+
+	// A rider's looks, with as many choices as the Settings screen offers: the suit's three styles, and the four helmets (the
+	// hair shows without one), each in three styles.
+	internal static GameObject Looks (string name)
+	{
+		GameObject go = Part(name, null, typeof(MeshRenderer), typeof(StyleControlPilot), typeof(StyleControlHelmet));
+		go.GetComponent<Renderer>().material = new Material();
+		StyleControlPilot suit = go.GetComponent<StyleControlPilot>();
+		suit.styles1 = Materials("Suit", 3);
+		suit.styles2 = Materials("Gloves", 3);
+		StyleControlHelmet helmets = go.GetComponent<StyleControlHelmet>();
+		helmets.ponytail = Child(go, "Hair", typeof(MeshRenderer)).gameObject;
+		helmets.helmets = new GameObject[4];
+		for (int i = 0; i < 4; i++) helmets.helmets[i] = Child(go, "Helmet" + (i + 1), typeof(MeshRenderer)).gameObject;
+		helmets.styles1 = Materials("HelmetA", 3);
+		helmets.styles2 = Materials("HelmetB", 3);
+		helmets.styles3 = Materials("HelmetC", 3);
+		helmets.styles4 = Materials("HelmetD", 3);
 		return go;
 	}
 

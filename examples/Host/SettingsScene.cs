@@ -1,4 +1,4 @@
-// The Settings scene's builder: the settings screen with the navigation bar, the lobby (kept into the Game it starts) and the track downloader.
+// The Settings scene's builder: the settings screen with the navigation bar, the lobby (kept into the Game it starts), the track downloader and the rider preview.
 using UnityEngine;
 
 public static class SettingsScene
@@ -13,5 +13,14 @@ public static class SettingsScene
 		lobby.AddComponent<GUIQuabetix>();
 		lobby.AddComponent<NetworkLevelLoad>();
 		new GameObject("TrackDownloader").AddComponent<TrackDownloader>();
+		// The preview of player 1's rider: four riders around a turntable, one for each rider choice, in the chosen looks.
+		SpinnerPilots spinner = new GameObject("Pilots").AddComponent<SpinnerPilots>();
+		spinner.Pilots = new GameObject[4];
+		for (int i = 0; i < 4; i++)
+		{
+			spinner.Pilots[i] = GameScene.Looks("Pilot" + (i + 1));
+			spinner.Pilots[i].transform.parent = spinner.transform;
+			spinner.Pilots[i].transform.localRotation = Quaternion.Euler(0, -90 * i, 0);
+		}
 	}
 }

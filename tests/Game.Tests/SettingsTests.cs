@@ -57,6 +57,37 @@ public class SettingsTests
 		Assert.True(GUISettingss.nightMode);
 	}
 
+	static string Look (string path) { return GameObject.Find(path).GetComponent<Renderer>().material.name; }
+
+	// The looks chosen on the screen: the preview turns to the chosen rider and wears them, and so do the bike and the rider
+	// in the game.
+	[Fact]
+	public void TheChosenLooksShowInThePreviewAndInTheGame ()
+	{
+		Play.Fresh();
+		Play.Start("Settings");
+		Engine.Frame();
+		foreach (string choice in new[] { "Rider 3", "Helmet 3", "Rider Style 3", "Bike Style 3", "Helmet Style 2" })
+		{
+			GUI.Click(choice);
+			Engine.Frame();
+		}
+		Engine.Frame();
+		Assert.Equal(180f, GameObject.Find("Pilots").transform.localEulerAngles.y, 1);
+		Assert.Equal("Suit2", Look("Pilots/Pilot1"));
+		Assert.Equal("HelmetC1", Look("Pilots/Pilot1/Helmet3"));
+		Assert.False(GameObject.Find("Pilots/Pilot1").transform.Find("Helmet1").gameObject.activeSelf);
+
+		GUI.Click("Game");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Game", 60));
+		Assert.True(Play.Until(() => GameObject.Find("Moto(Clone)/Rider") != null, 120));
+		for (int i = 0; i < 10; i++) Engine.Frame();
+		Assert.Equal("Bike2", Look("Moto(Clone)/TRIAL/Chassis/Heroic Labs/HIGH_POLY_ST"));
+		Assert.Equal("Suit2", Look("Moto(Clone)/Rider/Chest/Looks"));
+		Assert.Equal("HelmetC1", Look("Moto(Clone)/Rider/Chest/Looks/Helmet3"));
+		Assert.False(GameObject.Find("Moto(Clone)/Rider/Chest/Looks").transform.Find("Helmet1").gameObject.activeSelf);
+	}
+
 	[Fact]
 	public void AnOnlineTrackDownloadsThenLoadsWithTheServerGoneAndAPageCountsAsNoTrack ()
 	{
