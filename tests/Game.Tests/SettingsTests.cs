@@ -88,6 +88,27 @@ public class SettingsTests
 		Assert.False(GameObject.Find("Moto(Clone)/Rider/Chest/Looks").transform.Find("Helmet1").gameObject.activeSelf);
 	}
 
+	// The language chosen on the screen shows at once and in the game.
+	[Fact]
+	public void TheChosenLanguageShowsInTheGame ()
+	{
+		Play.Fresh();
+		int language = GUISettingss.defaultLanguage;
+		try
+		{
+			Play.Start("Settings");
+			Engine.Frame();
+			GUI.Click("French");
+			Engine.Frame();
+			Engine.Frame();
+			Assert.True(Play.Shown("Langue"));
+			GUI.Click("Jouer");
+			Assert.True(Play.Until(() => Application.loadedLevelName == "Game", 60));
+			Assert.True(Play.Until(() => Play.Shown("Temps : 00:00:00"), 30));
+		}
+		finally { GUISettingss.defaultLanguage = language; }
+	}
+
 	[Fact]
 	public void AnOnlineTrackDownloadsThenLoadsWithTheServerGoneAndAPageCountsAsNoTrack ()
 	{
