@@ -277,25 +277,36 @@ public class GUISettingss : MonoBehaviour
 
 	private void PickTrack (int type, int index)
 	{
+		int oldType = trackType, oldIndex = listIndex;
+		string oldName = trackName;
+		Track old = track;
 		trackType = type;
 		listIndex = index;
 		trackName = TrackNames(type)[index];
 		if (!LoadSelectedTrack() && type == 1 && TrackDownloader.GetInstance() != null)
-			StartCoroutine(DownloadTrack());
+			StartCoroutine(DownloadTrack(oldType, oldIndex, oldName, old));
 	}
 
-	// An online track not kept yet is fetched now; the bar waits for it.
-	private IEnumerator DownloadTrack ()
+	// An online track not kept yet is fetched now; the bar waits for it. One that does not load is not chosen: the
+	// choice before it comes back.
+	private IEnumerator DownloadTrack (int oldType, int oldIndex, string oldName, Track old)
 	{
 		TrackDownloader downloader = TrackDownloader.GetInstance();
 		string name = trackName;
 		isOnlineTrackLoaded = false;
 		yield return StartCoroutine(downloader.DownloadTrack(name.Replace(' ', '_')));
-		if (!downloader.errorLoading && name == trackName && trackType == 1)
+		if (name == trackName && trackType == 1)
 		{
-			Track online = new Track(name, downloader.trackData);
-			if (online.LoadOnlineTrack())
+			Track online = downloader.errorLoading ? null : new Track(name, downloader.trackData);
+			if (online != null && online.LoadOnlineTrack())
 				track = online;
+			else
+			{
+				trackType = oldType;
+				listIndex = oldIndex;
+				trackName = oldName;
+				track = old;
+			}
 		}
 		isOnlineTrackLoaded = true;
 	}

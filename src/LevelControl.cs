@@ -255,6 +255,9 @@ public class LevelControl : MonoBehaviour
 				if(track.LoadOfflineTrack()){
 					RecreateScene();
 				}else{
+					// The track's address comes with the online list: wait for it, as the Settings screen does.
+					while(!TrackDownloader.GetInstance().isListLoaded)
+						yield return null;
 					StartCoroutine(TrackDownloader.GetInstance().DownloadTrack( trackname ));
 					while(!TrackDownloader.GetInstance().isTrackLoaded){
 						if(TrackDownloader.GetInstance().errorLoading){

@@ -10,6 +10,7 @@ public static class IntroScene
 		sound.clip = AudioClip.Create("IntroSound", 44100 * 3, 1, 44100, false);
 		PlayIntroSound play = intro.AddComponent<PlayIntroSound>();
 		play.appStore = AppStore.quabetix;
+		play.VR = System.Environment.GetEnvironmentVariable("GAME_VR") == "1";
 		intro.AddComponent<Analytiks>();
 		intro.AddComponent<Splash>();
 		intro.AddComponent<LanguageManager>();

@@ -30,6 +30,14 @@ namespace UnityEngine
 		public static string dataPath { get { return Folder("Data"); } }
 		public static string persistentDataPath { get { return Folder("Persistent"); } }
 
+		// The user's home is under the persistent data too, with its Documents folder (Environment's Personal, under which
+		// the Linux player keeps its logs and ads).
+		internal static void SetHome ()
+		{
+			Environment.SetEnvironmentVariable("HOME", persistentDataPath);
+			Directory.CreateDirectory(Path.Combine(persistentDataPath, "Documents"));
+		}
+
 		public static void LoadLevel (string name) { Engine.RequestLoad(name); }
 		public static void OpenURL (string url) { Console.WriteLine("OpenURL: " + url); }
 	}

@@ -1,4 +1,6 @@
-// Stands in for Boo.Lang.Builtins: shell runs a program and returns what it printed.
+// Stands in for Boo.Lang.Builtins: shell runs a program and returns what it printed; where there is no such program, it prints
+// what it would run, as Application.OpenURL does.
+using System.ComponentModel;
 using System.Diagnostics;
 
 namespace Boo.Lang
@@ -11,10 +13,16 @@ namespace Boo.Lang
 			info.UseShellExecute = false;
 			info.RedirectStandardOutput = true;
 			info.CreateNoWindow = true;
-			using (Process process = Process.Start(info)) {
-				string output = process.StandardOutput.ReadToEnd();
-				process.WaitForExit();
-				return output;
+			try {
+				using (Process process = Process.Start(info)) {
+					string output = process.StandardOutput.ReadToEnd();
+					process.WaitForExit();
+					return output;
+				}
+			}
+			catch (Win32Exception) {
+				System.Console.WriteLine("shell: " + filename + " " + arguments);
+				return string.Empty;
 			}
 		}
 	}

@@ -122,8 +122,10 @@ public class SettingsTests
 			GUI.Click("Online");
 			Engine.Frame();
 			GUI.Click("Broken");
+			Engine.Frame();
 			Assert.True(Play.Until(() => GUISettingss.isOnlineTrackLoaded, 60));
 			Assert.NotEqual("Broken", GUISettingss.track.trackName);
+			Assert.NotEqual("Broken", GUISettingss.trackName);
 			GUI.Click("Big Hill");
 			Assert.True(Play.Until(() => GUISettingss.isOnlineTrackLoaded && GUISettingss.track.trackName == "Big Hill", 60));
 		}
@@ -143,12 +145,15 @@ public class SettingsTests
 		ServeOnlineTracks();
 		try
 		{
+			// Started straight on an online track not kept yet: it downloads once the online list is in.
 			GUISettingss.trackType = 1;
 			GUISettingss.trackName = "Big Hill";
 			Play.Start("Game");
+			Engine.Frame();
 			GameGUI gui = (GameGUI)Object.FindObjectOfType(typeof(GameGUI));
 			FieldInfo rating = typeof(GameGUI).GetField("rating", BindingFlags.NonPublic | BindingFlags.Instance);
 			Assert.True(Play.Until(() => GUISettingss.isTerrainLoaded, 200));
+			Assert.Equal(LineOf("02_-_Rolling_Hills"), GUISettingss.currentTrackPoints);
 			gui.StartCoroutine(gui.SetRating(4));
 			Engine.Frame();
 			Assert.Equal(4f, rating.GetValue(gui));
