@@ -318,6 +318,12 @@ namespace UnityEngine
 			foreach (float f in new float[] { p.x, p.y, p.z, q.x, q.y, q.z, q.w }) w.Write(f);
 		}
 
+		static void Read (BinaryReader r, out Vector3 p, out Quaternion q)
+		{
+			p = new Vector3(r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
+			q = new Quaternion(r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
+		}
+
 		// Sends a frame to every peer but its sender; the server keeps buffered ones (every RPC mode here is
 		// one) for later clients.
 		static void Relay (Peer from, byte[] frame, bool buffer)
@@ -340,8 +346,9 @@ namespace UnityEngine
 		static void Instantiated (BinaryReader r)
 		{
 			Object prefab = Resources.Load(r.ReadString());
-			Vector3 position = new Vector3(r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
-			Quaternion rotation = new Quaternion(r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
+			Vector3 position;
+			Quaternion rotation;
+			Read(r, out position, out rotation);
 			NetworkView[] views = ((GameObject)Object.Instantiate(prefab, position, rotation)).GetComponentsInChildren<NetworkView>();
 			int count = r.ReadByte();
 			for (int i = 0; i < count && i < views.Length; i++)
@@ -355,12 +362,15 @@ namespace UnityEngine
 		static void Moved (BinaryReader r)
 		{
 			string id = r.ReadString();
+			Vector3 position;
+			Quaternion rotation;
+			Read(r, out position, out rotation);
 			foreach (NetworkView view in synced)
 			{
 				Transform t = view.observed as Transform;
 				if (view.id != id || t == null || !Object.Alive(view.gameObject)) continue;
-				t.position = new Vector3(r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
-				t.rotation = new Quaternion(r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
+				t.position = position;
+				t.rotation = rotation;
 				return;
 			}
 		}
