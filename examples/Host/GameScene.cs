@@ -351,8 +351,7 @@ public static class GameScene
 		return control;
 	}
 
-	// A track piece, tagged for the level's reset and on layer 8 with its box: the body ("Obstacle"), the selection box, and
-	// the post ("Anchor/Column1/Column") that holds a static piece.
+	// A track piece of the palette, with the scripts and parts its name calls for.
 	static GameObject Piece (string name)
 	{
 		GameObject go = End(name);
@@ -379,6 +378,8 @@ public static class GameScene
 		return Prefab(go);
 	}
 
+	// A piece (or a bridge's other end), tagged for the level's reset and on layer 8 with its box: the body ("Obstacle"), the
+	// selection box, and the post ("Anchor/Column1/Column") that holds a static piece.
 	static GameObject End (string name)
 	{
 		GameObject go = Part(name, "TrackObject", typeof(BoxCollider), typeof(TrackElementControl));

@@ -79,7 +79,7 @@ public class BikeTests
 		// The crashed bike stays where it fell; a finish and the end screen's Restart start the run again without a fault.
 		int errors = Debug.errorCount;
 		Assert.True(Play.Until(() => GUISettingss.isCameraReady, 300));
-		GameObject.Find("Moto(Clone)").transform.position = GameObject.Find("EndPoint").transform.position + new Vector3(90, 0, 0);
+		Assert.True(Play.Finish());
 		Assert.True(Play.Until(() => Play.Shown("Restart"), 30));
 		GUI.Click("Restart");
 		Assert.True(Play.Until(() => !GUISettingss.isEndReached, 10));

@@ -24,13 +24,11 @@ public class GameTests
 
 	static Transform Bike () { return GameObject.Find("Moto(Clone)").transform; }
 
-	// Rides a while, then to the finish: the end sensor stands on the end goal, 100 beyond the line's end, and counts the
-	// rider 20 before it.
+	// Rides a while, then to the finish.
 	static void Finish (int frames)
 	{
 		for (int i = 0; i < frames; i++) Engine.Frame();
-		Bike().position = GameObject.Find("EndPoint").transform.position + new Vector3(90, 0, 0);
-		Assert.True(Play.Until(() => GUISettingss.isEndReached, 5));
+		Assert.True(Play.Finish());
 		Engine.Frame();
 	}
 
@@ -38,9 +36,7 @@ public class GameTests
 	public void TheChosenTrackLoadsItsLineAndPiecesAndTheBikeStartsBeforeTheLine ()
 	{
 		Open();
-		Track track = new Track("file", ((TextAsset)Resources.Load("Tracks/01_-_Basics_Bumps")).bytes);
-		track.trackType = 0;
-		Assert.True(track.LoadOnlineTrack());
+		Track track = Play.Builtin("01_-_Basics_Bumps");
 		Vector3[] line = track.trackLine;
 		Assert.Equal(line, GUISettingss.currentTrackPoints);
 		Assert.Equal(line[0], GameObject.Find("StartPoint").transform.position);

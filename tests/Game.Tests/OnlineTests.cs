@@ -96,14 +96,6 @@ public class OnlineTests
 
 	static bool Listed (string name) { return Array.IndexOf(GUIQuabetix.friendslist, name) >= 0; }
 
-	static Track Builtin (string file)
-	{
-		Track track = new Track(file, ((TextAsset)Resources.Load("Tracks/" + file)).bytes);
-		track.trackType = 0;
-		Assert.True(track.LoadOnlineTrack());
-		return track;
-	}
-
 	// Leaves no connection, no login and no paused network queue to the next test.
 	static void Cleanup ()
 	{
@@ -173,7 +165,7 @@ public class OnlineTests
 		try
 		{
 			LogIn();
-			Assert.NotEqual(Builtin("01_-_Basics_Bumps").HashCode, GUISettingss.track.HashCode);
+			Assert.NotEqual(Play.Builtin("01_-_Basics_Bumps").HashCode, GUISettingss.track.HashCode);
 
 			// It logs in, picks this game's player in its list and invites them to its track, the first built-in one;
 			// in the game, once its HUD shows, its rider retires and, born again, is put past the end.
@@ -201,12 +193,12 @@ public class OnlineTests
 
 			// The hashes differ, so the inviter sends its track; this game takes it and both load the Game scene on it.
 			Assert.True(Within(() => GUIQuabetix.trackReceived, 30), Said(printed));
-			Assert.Equal(Builtin("01_-_Basics_Bumps").HashCode, GUISettingss.track.HashCode);
+			Assert.Equal(Play.Builtin("01_-_Basics_Bumps").HashCode, GUISettingss.track.HashCode);
 			// The flags are an earlier scene's until the Game scene's LevelControl has started, a frame after the load.
 			Assert.True(Within(() => Application.loadedLevelName == "Game", 30));
 			Engine.Frame();
 			Assert.True(GUISettingss.isTerrainLoaded);
-			Assert.Equal(Builtin("01_-_Basics_Bumps").trackLine, GUISettingss.currentTrackPoints);
+			Assert.Equal(Play.Builtin("01_-_Basics_Bumps").trackLine, GUISettingss.currentTrackPoints);
 			Assert.True(Within(() => { lock (printed) return printed.Contains("scene: Game"); }, 30), Said(printed));
 
 			// Each game's bike has a copy in the other game: this one finds the other's and hears that the other is

@@ -27,6 +27,23 @@ static class Play
 
 	public static void Start (string scene) { Program.Start(scene); }
 
+	// A built-in track as the game reads it from its file.
+	public static Track Builtin (string file)
+	{
+		Track track = new Track(file, ((TextAsset)Resources.Load("Tracks/" + file)).bytes);
+		track.trackType = 0;
+		Assert.True(track.LoadOnlineTrack());
+		return track;
+	}
+
+	// The player's bike put at the finish: the end sensor stands on the end goal, 100 beyond the line's end, and counts the
+	// rider 20 before it. True once the finish is reached.
+	public static bool Finish ()
+	{
+		GameObject.Find("Moto(Clone)").transform.position = GameObject.Find("EndPoint").transform.position + new Vector3(90, 0, 0);
+		return Until(() => GUISettingss.isEndReached, 5);
+	}
+
 	// Runs frames until the condition holds; false when it never did.
 	public static bool Until (Func<bool> done, int frames)
 	{

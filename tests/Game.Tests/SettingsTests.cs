@@ -5,14 +5,6 @@ using Xunit;
 
 public class SettingsTests
 {
-	static Vector3[] LineOf (string file)
-	{
-		Track track = new Track(file, ((TextAsset)Resources.Load("Tracks/" + file)).bytes);
-		track.trackType = 0;
-		Assert.True(track.LoadOnlineTrack());
-		return track.trackLine;
-	}
-
 	// A folder the web servers' stand-in serves: one online track and one answered with a page.
 	static string ServeOnlineTracks ()
 	{
@@ -38,7 +30,7 @@ public class SettingsTests
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Game", 60));
 		// The level builds the track as it starts.
 		Engine.Frame();
-		Assert.Equal(LineOf("02_-_Rolling_Hills"), GUISettingss.currentTrackPoints);
+		Assert.Equal(Play.Builtin("02_-_Rolling_Hills").trackLine, GUISettingss.currentTrackPoints);
 	}
 
 	[Fact]
@@ -135,7 +127,7 @@ public class SettingsTests
 		Play.Start("Game");
 		Engine.Frame();
 		Assert.Equal("Game", Application.loadedLevelName);
-		Assert.Equal(LineOf("02_-_Rolling_Hills"), GUISettingss.currentTrackPoints);
+		Assert.Equal(Play.Builtin("02_-_Rolling_Hills").trackLine, GUISettingss.currentTrackPoints);
 	}
 
 	[Fact]
@@ -153,7 +145,7 @@ public class SettingsTests
 			GameGUI gui = (GameGUI)Object.FindObjectOfType(typeof(GameGUI));
 			FieldInfo rating = typeof(GameGUI).GetField("rating", BindingFlags.NonPublic | BindingFlags.Instance);
 			Assert.True(Play.Until(() => GUISettingss.isTerrainLoaded, 200));
-			Assert.Equal(LineOf("02_-_Rolling_Hills"), GUISettingss.currentTrackPoints);
+			Assert.Equal(Play.Builtin("02_-_Rolling_Hills").trackLine, GUISettingss.currentTrackPoints);
 			gui.StartCoroutine(gui.SetRating(4));
 			Engine.Frame();
 			Assert.Equal(4f, rating.GetValue(gui));
