@@ -143,6 +143,8 @@ public static class GameScene
 		moto.sndStartBike = Clip("StartBike");
 		moto.sndRunningBike = Clip("RunningBike");
 		moto.sndFadeBike = Clip("FadeBike");
+		// The engine's source loops: Moto2 starts the running sound once and keeps it while the throttle is held.
+		go.GetComponent<AudioSource>().loop = true;
 		moto.fireworks = new Transform[] { Prefab(Part("Firework", null, typeof(FireworkControl), typeof(ParticleEmitter), typeof(AudioSource))).transform };
 		return Prefab(go);
 	}
@@ -384,7 +386,8 @@ public static class GameScene
 	{
 		GameObject go = Part(name, "TrackObject", typeof(BoxCollider), typeof(TrackElementControl));
 		go.layer = 8;
-		Child(go, "Obstacle", typeof(MeshFilter), typeof(MeshRenderer));
+		// A plank's body falls in play: it has no mesh filter, so the level's merged static mesh leaves its renderer to it.
+		Child(go, "Obstacle", name == "Plank" ? new[] { typeof(MeshRenderer) } : new[] { typeof(MeshFilter), typeof(MeshRenderer) });
 		Child(go, "CubeSelect", typeof(MeshRenderer));
 		Transform column = Child(Child(go, "Anchor").gameObject, "Column1", typeof(MeshFilter), typeof(MeshRenderer));
 		Child(column.gameObject, "Column", typeof(MeshFilter), typeof(MeshRenderer));
@@ -415,13 +418,17 @@ public static class GameScene
 			end.casters = new Transform[] { Child(ends[i], "Caster1"), Child(ends[i], "Caster2") };
 			Transform hold = Child(ends[i], "Hold", typeof(Rigidbody));
 			Still(hold.gameObject);
+			// The builder lays the planks along the point's x: the hold's z, which the builder turns along the span.
 			points[i] = Child(hold.gameObject, "Point");
+			points[i].localRotation = Quaternion.Euler(0, -90, 0);
 		}
 		builder.pointA = points[0];
 		builder.pointB = points[1];
 		builder.anchorA = Child(go, "AnchorA");
 		builder.anchorB = Child(other, "AnchorB");
 		builder.refPlank = Prefab(Part("BridgePlank", null, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshRenderer)));
+		// Their joints hold the planks.
+		Still(builder.refPlank);
 	}
 
 	// A trap's moving parts and scripts, on the body ("Obstacle") or on a part under it, where each script looks for its
@@ -528,8 +535,9 @@ public static class GameScene
 			GameObject belt = Child(body, "Belt", typeof(MeshRenderer), typeof(TreadmillTexture)).gameObject;
 			belt.GetComponent<Renderer>().material = new Material();
 			belt.GetComponent<TreadmillTexture>().movSpeed = 1;
-			Child(belt, "Rodillo 1", typeof(MeshRenderer), typeof(ThreadmillControl));
+			Child(belt, "Rodillo 1", typeof(MeshRenderer), typeof(ThreadmillControl)).GetComponent<ThreadmillControl>().mySound = Clip("RollerHit");
 			GameObject roller = Moving(belt, "Rodillo 2", typeof(HingeJoint), typeof(ThreadmillControl), typeof(RollerSound));
+			roller.GetComponent<ThreadmillControl>().mySound = Clip("RollerHit");
 			roller.transform.localScale = new Vector3(0.2f, 0.2f, 1);
 			Loop(roller, "Roller");
 			break;

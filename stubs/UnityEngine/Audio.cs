@@ -18,7 +18,9 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
+		AudioClip current;
+		// A newly set clip plays from its start.
+		public AudioClip clip { get { return current; } set { if (value != current) time = 0f; current = value; } }
 		public float volume = 1f, pitch = 1f, dopplerLevel = 1f, maxDistance = 500f;
 		public bool loop, playOnAwake = true, mute;
 		public AudioRolloffMode rolloffMode;

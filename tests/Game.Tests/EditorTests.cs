@@ -106,10 +106,33 @@ public class EditorTests
 		Assert.False(plank.GetComponent<TrackElementControl>().isDynamic);
 	}
 
-	// A bridge placed in the editor keeps its other end's place in its name; the level puts that end back and hangs the
-	// planks between the two.
+	// A static plank and a dynamic one, saved in the editor, are both let go as play starts in the Game.
 	[Fact]
-	public void ABridgePlacedAndSavedHangsItsPlanksBetweenItsEndsInTheGame ()
+	public void StaticAndDynamicPlanksSavedInTheEditorAreLetGoAsPlayStarts ()
+	{
+		Open();
+		Mouse(300, 500, false);
+		Click("Plank");
+		Click("Static/Dynamic");
+		Mouse(600, 500, false);
+		Click("Plank");
+		Click("Save Track");
+		GUI.Type("Plank Track");
+		Click("Save");
+
+		int errors = Debug.errorCount;
+		Play.Start("Game");
+		Assert.True(Play.Until(() => GUISettingss.isPlayStarted, 600));
+		Engine.Frame();
+		foreach (string name in new[] { "Plank-2-4", "Plank-2-5" })
+			Assert.False(GameObject.Find(name).transform.Find("Obstacle").GetComponent<Rigidbody>().isKinematic);
+		Assert.Equal(errors, Debug.errorCount);
+	}
+
+	// A bridge placed in the editor keeps its other end's place in its name; the level puts that end back and hangs the
+	// planks between the two, in the riding plane, held there.
+	[Fact]
+	public void BridgesPlacedAndSavedHangTheirPlanksBetweenTheirEndsInTheGame ()
 	{
 		Open();
 		Mouse(300, 500, false);
@@ -117,14 +140,40 @@ public class EditorTests
 		Mouse(300, 500, true);
 		Mouse(300, 500, false);
 		Assert.StartsWith("Bridge-18-4*404*", EditHelper.selectedObjects[0].name);
+		// A second, longer one: its other end dragged on.
+		Mouse(-300, 300, false);
+		Click("Bridge");
+		Mouse(-300, 300, true);
+		Mouse(-300, 300, false);
+		Mouse(-196, 300, true);
+		Mouse(-100, 300, true);
+		Mouse(-100, 300, false);
 		Click("Save Track");
 		GUI.Type("Bridge Track");
 		Click("Save");
 
 		Play.Start("Game");
 		Assert.True(Play.Until(() => GameObject.Find("BridgePlank(Clone)") != null, 300));
-		Assert.Equal(404f, GameObject.Find("Ex-Bridge_Out").transform.position.x, 2);
-		Assert.Equal(3, System.Array.FindAll(Object.FindObjectsOfType(typeof(GameObject)), o => o.name == "BridgePlank(Clone)").Length);
+		Play.Until(() => false, 300);
+		List<GameObject> all = new List<Object>(Object.FindObjectsOfType(typeof(GameObject))).ConvertAll(o => (GameObject)o);
+		List<GameObject> bridges = all.FindAll(o => o.name.StartsWith("Bridge-18-"));
+		Assert.Equal(2, bridges.Count);
+		foreach (GameObject bridge in bridges)
+		{
+			// The name holds the other end's place; the planks run from this end to it, one a 51.5 of span and one more.
+			string[] end = bridge.name.Split('*');
+			float from = bridge.transform.position.x, to = float.Parse(end[1], System.Globalization.CultureInfo.InvariantCulture);
+			float y = bridge.transform.position.y, toY = float.Parse(end[2], System.Globalization.CultureInfo.InvariantCulture);
+			List<GameObject> planks = all.FindAll(o => o.name == "BridgePlank(Clone)" && o.transform.position.x >= from - 1 && o.transform.position.x <= to);
+			Assert.Equal(Mathf.FloorToInt((to - from) / 51.5f) + 1, planks.Count);
+			// Each hangs in the riding plane, no more than a plank's length (50) below its ends.
+			foreach (GameObject plank in planks)
+			{
+				Assert.InRange(plank.transform.position.z, -1, 1);
+				Assert.InRange(plank.transform.position.y, Mathf.Min(y, toY) - 50, Mathf.Max(y, toY) + 1);
+			}
+			Assert.Contains(planks, p => p.transform.position.x > to - 60);
+		}
 	}
 
 	[Fact]
