@@ -236,10 +236,13 @@ public class GUISettingss : MonoBehaviour
 	private int shownType;
 	private int page;
 	private int rider;
+	// The turning rider preview, which shows the player whose tab is open.
+	private SpinnerPilots preview;
 
 	public virtual void Start ()
 	{
 		FindCustomTracks();
+		preview = FindObjectOfType(typeof(SpinnerPilots)) as SpinnerPilots;
 		shownType = trackType;
 		listIndex = Mathf.Max(0, Array.IndexOf(TrackNames(trackType), trackName));
 		page = listIndex / tracksPerPage;
@@ -437,6 +440,7 @@ public class GUISettingss : MonoBehaviour
 	{
 		GUI.Label(new Rect(x, 70, w, 20), LanguageManager.GetText("Rider"));
 		rider = GUI.SelectionGrid(new Rect(x, 90, w, 25), rider, new string[] {LanguageManager.GetText("Player") + " 1", LanguageManager.GetText("Player") + " 2"}, 2);
+		if (preview) preview.selector = rider;
 		pilot[rider] = GUI.SelectionGrid(new Rect(x, 120, w, 25), pilot[rider], Numbered("Rider", riders), riders);
 		bike[rider] = GUI.SelectionGrid(new Rect(x, 150, w, 25), bike[rider], Numbered("Bike", bikes), bikes);
 		// Helmet 0 is none; 1 to 4 are the helmets.

@@ -13,7 +13,7 @@ public static class SettingsScene
 		lobby.AddComponent<GUIQuabetix>();
 		lobby.AddComponent<NetworkLevelLoad>();
 		new GameObject("TrackDownloader").AddComponent<TrackDownloader>();
-		// The preview of player 1's rider: four riders around a turntable, one for each rider choice, in the chosen looks.
+		// The preview of the rider of the player whose tab is open: four riders around a turntable, one for each rider choice, in the chosen looks.
 		SpinnerPilots spinner = new GameObject("Pilots").AddComponent<SpinnerPilots>();
 		spinner.Pilots = new GameObject[4];
 		for (int i = 0; i < 4; i++)

@@ -51,6 +51,14 @@ public class SettingsTests
 
 	static string Look (string path) { return GameObject.Find(path).GetComponent<Renderer>().material.name; }
 
+	static void Player1 ()
+	{
+		Assert.Equal(180f, GameObject.Find("Pilots").transform.localEulerAngles.y, 1);
+		Assert.Equal("Suit2", Look("Pilots/Pilot1"));
+		Assert.Equal("HelmetC1", Look("Pilots/Pilot1/Helmet3"));
+		Assert.False(GameObject.Find("Pilots/Pilot1").transform.Find("Helmet1").gameObject.activeSelf);
+	}
+
 	// The looks chosen on the screen: the preview turns to the chosen rider and wears them, and so do the bike and the rider
 	// in the game.
 	[Fact]
@@ -65,10 +73,22 @@ public class SettingsTests
 			Engine.Frame();
 		}
 		Engine.Frame();
-		Assert.Equal(180f, GameObject.Find("Pilots").transform.localEulerAngles.y, 1);
-		Assert.Equal("Suit2", Look("Pilots/Pilot1"));
-		Assert.Equal("HelmetC1", Look("Pilots/Pilot1/Helmet3"));
-		Assert.False(GameObject.Find("Pilots/Pilot1").transform.Find("Helmet1").gameObject.activeSelf);
+		Player1();
+		// The preview shows the player whose tab is open.
+		foreach (string choice in new[] { "Player 2", "Rider 4", "Rider Style 2", "Helmet 2" })
+		{
+			GUI.Click(choice);
+			Engine.Frame();
+		}
+		Engine.Frame();
+		Assert.Equal(270f, GameObject.Find("Pilots").transform.localEulerAngles.y, 1);
+		Assert.Equal("Suit1", Look("Pilots/Pilot1"));
+		Assert.Equal("HelmetB0", Look("Pilots/Pilot1/Helmet2"));
+		Assert.False(GameObject.Find("Pilots/Pilot1").transform.Find("Helmet3").gameObject.activeSelf);
+		GUI.Click("Player 1");
+		Engine.Frame();
+		Engine.Frame();
+		Player1();
 
 		GUI.Click("Game");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Game", 60));
