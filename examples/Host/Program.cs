@@ -69,11 +69,11 @@ public static class Program
 					for (int i = int.Parse(w[1]); i > 0; i--) Frame();
 					break;
 				// Another game on this machine answers in its own time: frames run until a control's text holds the text,
-				// for a minute at most.
+				// for 3600 frames at most (a minute of the games' time, however slow the machine).
 				case "until":
-					System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-					while (!GUI.lastPass.Exists(c => c.text.Contains(rest)) && clock.Elapsed.TotalSeconds < 60) Frame();
-					if (clock.Elapsed.TotalSeconds >= 60) Console.WriteLine("until: no " + rest);
+					int frames = 3600;
+					while (!GUI.lastPass.Exists(c => c.text.Contains(rest)) && frames-- > 0) Frame();
+					if (frames < 0) Console.WriteLine("until: no " + rest);
 					break;
 				// "click #N <text>": the N-th of the controls showing that text.
 				case "click":

@@ -76,13 +76,13 @@ public class OnlineTests
 		return friend;
 	}
 
-	// Frames until the condition holds, while another process answers in its own time; false after that many seconds.
+	// Frames until the condition holds, while another process answers in its own time; false after that many seconds of
+	// frames (1/60 s each), however slow the machine.
 	static bool Within (Func<bool> done, int seconds)
 	{
-		Stopwatch clock = Stopwatch.StartNew();
-		while (!done())
+		for (int frames = seconds * 60; !done(); frames--)
 		{
-			if (clock.Elapsed.TotalSeconds > seconds) return false;
+			if (frames == 0) return false;
 			Program.Frame();
 		}
 		return true;
