@@ -535,9 +535,10 @@ public static class GameScene
 			GameObject belt = Child(body, "Belt", typeof(MeshRenderer), typeof(TreadmillTexture)).gameObject;
 			belt.GetComponent<Renderer>().material = new Material();
 			belt.GetComponent<TreadmillTexture>().movSpeed = 1;
-			Child(belt, "Rodillo 1", typeof(MeshRenderer), typeof(ThreadmillControl)).GetComponent<ThreadmillControl>().mySound = Clip("RollerHit");
+			Child(belt, "Rodillo 1", typeof(MeshRenderer), typeof(ThreadmillControl));
 			GameObject roller = Moving(belt, "Rodillo 2", typeof(HingeJoint), typeof(ThreadmillControl), typeof(RollerSound));
-			roller.GetComponent<ThreadmillControl>().mySound = Clip("RollerHit");
+			AudioClip hit = Clip("RollerHit");
+			foreach (ThreadmillControl knocked in belt.GetComponentsInChildren<ThreadmillControl>()) knocked.mySound = hit;
 			roller.transform.localScale = new Vector3(0.2f, 0.2f, 1);
 			Loop(roller, "Roller");
 			break;

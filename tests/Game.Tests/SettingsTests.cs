@@ -51,12 +51,24 @@ public class SettingsTests
 
 	static string Look (string path) { return GameObject.Find(path).GetComponent<Renderer>().material.name; }
 
-	static void Player1 ()
+	// Each choice clicked on the screen, a frame apiece, and one more frame for the preview to take the last.
+	static void Choose (params string[] choices)
 	{
-		Assert.Equal(180f, GameObject.Find("Pilots").transform.localEulerAngles.y, 1);
-		Assert.Equal("Suit2", Look("Pilots/Pilot1"));
-		Assert.Equal("HelmetC1", Look("Pilots/Pilot1/Helmet3"));
-		Assert.False(GameObject.Find("Pilots/Pilot1").transform.Find("Helmet1").gameObject.activeSelf);
+		foreach (string choice in choices)
+		{
+			GUI.Click(choice);
+			Engine.Frame();
+		}
+		Engine.Frame();
+	}
+
+	// The preview turned to a rider, in a suit, with one helmet on in a style and another off.
+	static void Preview (float angle, string suit, string helmet, string style, string off)
+	{
+		Assert.Equal(angle, GameObject.Find("Pilots").transform.localEulerAngles.y, 1);
+		Assert.Equal(suit, Look("Pilots/Pilot1"));
+		Assert.Equal(style, Look("Pilots/Pilot1/" + helmet));
+		Assert.False(GameObject.Find("Pilots/Pilot1").transform.Find(off).gameObject.activeSelf);
 	}
 
 	// The looks chosen on the screen: the preview turns to the chosen rider and wears them, and so do the bike and the rider
@@ -67,28 +79,13 @@ public class SettingsTests
 		Play.Fresh();
 		Play.Start("Settings");
 		Engine.Frame();
-		foreach (string choice in new[] { "Rider 3", "Helmet 3", "Rider Style 3", "Bike Style 3", "Helmet Style 2" })
-		{
-			GUI.Click(choice);
-			Engine.Frame();
-		}
-		Engine.Frame();
-		Player1();
+		Choose("Rider 3", "Helmet 3", "Rider Style 3", "Bike Style 3", "Helmet Style 2");
+		Preview(180, "Suit2", "Helmet3", "HelmetC1", "Helmet1");
 		// The preview shows the player whose tab is open.
-		foreach (string choice in new[] { "Player 2", "Rider 4", "Rider Style 2", "Helmet 2" })
-		{
-			GUI.Click(choice);
-			Engine.Frame();
-		}
-		Engine.Frame();
-		Assert.Equal(270f, GameObject.Find("Pilots").transform.localEulerAngles.y, 1);
-		Assert.Equal("Suit1", Look("Pilots/Pilot1"));
-		Assert.Equal("HelmetB0", Look("Pilots/Pilot1/Helmet2"));
-		Assert.False(GameObject.Find("Pilots/Pilot1").transform.Find("Helmet3").gameObject.activeSelf);
-		GUI.Click("Player 1");
-		Engine.Frame();
-		Engine.Frame();
-		Player1();
+		Choose("Player 2", "Rider 4", "Rider Style 2", "Helmet 2");
+		Preview(270, "Suit1", "Helmet2", "HelmetB0", "Helmet3");
+		Choose("Player 1");
+		Preview(180, "Suit2", "Helmet3", "HelmetC1", "Helmet1");
 
 		GUI.Click("Game");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Game", 60));
