@@ -107,7 +107,7 @@ public class AdLoader : MonoBehaviour
 		string[] lines = adList.Split(new char[1]
 		{
 			"\n"[0]
-		});
+		}, StringSplitOptions.RemoveEmptyEntries);
 		string line = lines[UnityEngine.Random.Range(0, lines.Length)];
 		string[] parts = line.Split(new char[1]
 		{

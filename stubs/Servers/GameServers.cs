@@ -79,8 +79,8 @@ namespace Servers
 					text = TrackList(Path.Combine(root, dir.ToLowerInvariant()));
 					break;
 				case "ads.txt":
-					text = AdList(Path.Combine(root, "ads", "ads.txt"));
-					break;
+					SendFile(context, Path.Combine(root, "ads", "ads.txt"));
+					return;
 				case "version.txt":
 				case "mayorversion.txt":
 					SendFile(context, Path.Combine(root, name));
@@ -140,18 +140,6 @@ namespace Servers
 				names.Add(Path.GetFileNameWithoutExtension(file).Replace('_', ' '));
 			names.Sort(StringComparer.Ordinal);
 			return string.Join("\n", names);
-		}
-
-		// The "image|url" lines of the ads file, without blank lines (AdLoader picks any line and splits it).
-		static string AdList (string file)
-		{
-			if (!File.Exists(file))
-				return null;
-			List<string> lines = new List<string>();
-			foreach (string line in File.ReadAllLines(file))
-				if (line.Trim().Length > 0)
-					lines.Add(line.Trim());
-			return string.Join("\n", lines);
 		}
 
 		static void SendFile (HttpListenerContext context, string file)

@@ -44,6 +44,14 @@ public class AboutTests
 			GameObject billboard = GameObject.Find("Billboard");
 			Assert.True(Play.Until(() => billboard.GetComponent<Renderer>().materials[1].mainTexture != null, 30));
 			Assert.Equal("banner1.jpg", billboard.GetComponent<Renderer>().materials[1].mainTexture.name);
+			// The list ends with a newline: each load, whichever line it picks, shows the ad.
+			AdLoader ad = billboard.GetComponent<AdLoader>();
+			for (int i = 0; i < 8; i++)
+			{
+				billboard.GetComponent<Renderer>().materials[1].mainTexture = null;
+				ad.StartCoroutine(ad.LoadAd());
+				Assert.True(Play.Until(() => billboard.GetComponent<Renderer>().materials[1].mainTexture != null, 30));
+			}
 
 			billboard.SendMessage("OnMouseDown");
 			Assert.Equal("http://shop.example/bikes", File.ReadAllText(opened).Trim());
