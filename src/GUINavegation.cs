@@ -628,7 +628,7 @@ public class GUINavegation : MonoBehaviour
 		PlayerPrefs.SetInt("HelmetStyle2", GUISettingss.helmetStyle[1]);
 
 		PlayerPrefs.SetString("Username", GUIQuabetix.username);
-		PlayerPrefs.SetString("Password", GUIQuabetix.password);
+		PlayerPrefs.DeleteKey("Password");
 		
 		string trackT = string.Empty;
 		for (int i = 0; i < GUISettingss.trackTimeList.length; i++)

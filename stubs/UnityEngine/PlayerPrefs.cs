@@ -52,6 +52,7 @@ namespace UnityEngine
 		public static void SetInt (string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat (string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void SetString (string key, string value) { Set(key, value ?? string.Empty); }
+		public static void DeleteKey (string key) { if (Values.Remove(key)) Save(); }
 		public static int GetInt (string key) { return GetInt(key, 0); }
 		public static int GetInt (string key, int defaultValue)
 		{

@@ -33,20 +33,27 @@ public class SettingsTests
 		Assert.Equal(Play.Builtin("02_-_Rolling_Hills").trackLine, GUISettingss.currentTrackPoints);
 	}
 
+	// So does the lobby's user name; its password is not kept on the device.
 	[Fact]
-	public void AnOptionChangedThereSurvivesARestart ()
+	public void AnOptionAndTheLobbyNameChangedThereSurviveARestartButNotThePassword ()
 	{
 		Play.Fresh();
 		Play.Start("Settings");
 		Engine.Frame();
 		Assert.False(GUISettingss.nightMode);
 		GUI.Click("Night Mode");
+		GUI.Type("rider");
+		GUI.Type("secret");
 		Engine.Frame();
 		Engine.Quit();
 		GUISettingss.nightMode = false;
+		GUIQuabetix.username = GUIQuabetix.password = string.Empty;
 		Play.Start("Intro");
 		Engine.Frame();
 		Assert.True(GUISettingss.nightMode);
+		Assert.Equal("rider", GUIQuabetix.username);
+		Assert.Equal("Password", GUIQuabetix.password);
+		Assert.Null(PlayerPrefs.GetString("Password", null));
 	}
 
 	static string Look (string path) { return GameObject.Find(path).GetComponent<Renderer>().material.name; }
