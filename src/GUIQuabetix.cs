@@ -473,7 +473,7 @@ public class GUIQuabetix : MonoBehaviour
 			form = new WWWForm();
 			form.AddField("req_username",username);
 			form.AddField("req_password",password);
-			hs_get = new WWW("http://game.example/forum/GameLogin.php",form);
+			hs_get = new WWW("https://game.example/forum/GameLogin.php",form);
 
 			errorstring = LanguageManager.GetText("Connecting");
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's WWW and WWWForm: real HTTP (GET, form POST) and file:// reads; http://<host>/<path> goes to $GAME_SERVERS/<host>/<path> when set.
+// Stand-in for UnityEngine's WWW and WWWForm: real HTTP (GET, form POST) and file:// reads; http://<host>/<path> (or https://) goes to $GAME_SERVERS/<host>/<path> when set.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
