@@ -421,7 +421,8 @@ public class GameCamera : MonoBehaviour
 					tempCamPos.z = Mathf.Lerp (tempCamPos.z, extraz, 0.3f*Time.deltaTime);
 					
 					tempCamPos.y = Mathf.Clamp(tempCamPos.y, -1200, 1900);
-					tempCamPos.z = Mathf.Clamp(tempCamPos.z, -1000, myZLim);
+					// Each view follows one player's bike and takes that player's zoom limit.
+					tempCamPos.z = Mathf.Clamp(tempCamPos.z, -1000, secondCam ? myZLim : myZLim2);
 					targetPos = tempMidPoint;	
 					smoothvel = Mathf.Lerp (smoothvel, tempMidVel.x, 0.3f*Time.deltaTime);
 					smoothvel = Mathf.Clamp(smoothvel,-100,100);

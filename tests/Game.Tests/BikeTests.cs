@@ -117,5 +117,13 @@ public class BikeTests
 		Hold("Acceleration 2", 0, 0);
 		Hold("Acceleration", 1, 10);
 		Assert.True(one.angularVelocity.z < -1);
+
+		// Each player's zoom pulls back the view of their own bike, the first view player 1's and the second player 2's.
+		Transform first = GameObject.Find("Main Camera").transform, second = GameObject.Find("Main Camera2").transform;
+		Hold("Zoom", 1, 170);
+		Assert.True(first.position.z < -990 && second.position.z > -700);
+		Hold("Zoom", 0, 0);
+		Hold("Zoom 2", 1, 170);
+		Assert.True(second.position.z < -990 && first.position.z > -700);
 	}
 }
