@@ -150,6 +150,25 @@ public class OnlineTests
 		}
 	}
 
+	// A game that holds one invitation denies another, in the words that the inviter's game looks for.
+	[Fact]
+	public void ASecondInvitationIsDeniedWhileOneIsOpen ()
+	{
+		Play.Fresh();
+		string servers = Serve();
+		try
+		{
+			Friend friend = LogInBesideAFriend(servers), other = new Friend(servers, "Other");
+			string invitation = "005 0 0 invitation to " + GUIQuabetix.username + " withpublicip 127.0.0.1 andlocalip 127.0.0.1 natstatus D";
+			friend.Post(invitation);
+			Assert.True(Play.Until(() => Play.Shown("Accept"), 300));
+			other.Post(invitation);
+			Assert.True(Play.Until(() => other.Post(null).Contains("005 Invitation denied from " + GUIQuabetix.username + " to Other"), 300));
+			Assert.Equal("Friend", GUIQuabetix.invitedby);
+		}
+		finally { Cleanup(); }
+	}
+
 	[Fact]
 	public void ATrackSentByRpcMatchesItsHashAndEachGameSeesTheOthersBikeWin ()
 	{
