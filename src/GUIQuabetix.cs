@@ -759,13 +759,13 @@ public class GUIQuabetix : MonoBehaviour
 					hidesome = true;
 					StartCoroutine(Gotoplay(1));
 				}
-				if (invited==samesender && newtext.Substring(0,3) == GUIQuabetix.protocol && newtext.IndexOf("invitation to " + username) > -1)
+				if (invited==samesender && newtext.StartsWith(GUIQuabetix.protocol) && newtext.IndexOf("invitation to " + username) > -1)
 				{
 					errorstring = LanguageManager.GetText("SimultaneousInvitations");
 					invitedby = string.Empty;
 					StartCoroutine(FadeMessage());
 				}
-				if (invited==string.Empty && invitedby==string.Empty && newtext.Substring(0,3) == GUIQuabetix.protocol && newtext.IndexOf("invitation to " + username) > -1)
+				if (invited==string.Empty && invitedby==string.Empty && newtext.StartsWith(GUIQuabetix.protocol) && newtext.IndexOf("invitation to " + username) > -1)
 				{
 					int iniindex = newtext.IndexOf(" withpublicip ", 8) + 14;
 					int midindex = newtext.IndexOf(" andlocalip ", 8);
@@ -794,7 +794,7 @@ public class GUIQuabetix : MonoBehaviour
 						msgstring = LanguageManager.GetText("InvitedToPlay") + " " + temptrack + " " + LanguageManager.GetText("by") + " " + samesender + " " + LanguageManager.GetText("DoYouWantAccept");
 					}
 				}
-				if (invited==samesender && newtext.Substring(0,3) == GUIQuabetix.protocol && newtext.IndexOf("invitation to " + username) > -1)
+				if (invited==samesender && newtext.StartsWith(GUIQuabetix.protocol) && newtext.IndexOf("invitation to " + username) > -1)
 				{
 					errorstring = invited + " " + LanguageManager.GetText("SentInvitationDiffGame");
 					StartCoroutine(SendMsg(GUIQuabetix.protocol + " Invitation denied from " + username + " to " + samesender));
@@ -802,9 +802,9 @@ public class GUIQuabetix : MonoBehaviour
 					StartCoroutine(FadeMessage());
 				}
 				if ((invited != samesender && invited != string.Empty) || ((invitedby != samesender) && invitedby != string.Empty))
-					if (newtext.Substring(0,3) == GUIQuabetix.protocol && newtext.IndexOf("invitation to " + username) > -1)
+					if (newtext.StartsWith(GUIQuabetix.protocol) && newtext.IndexOf("invitation to " + username) > -1)
 						StartCoroutine(SendMsg(GUIQuabetix.protocol + " Invitation denied from " + username + " to " + samesender));
-				if (newtext.Substring(0,3) != GUIQuabetix.protocol && newtext.IndexOf("invitation to " + username) > -1)
+				if (!newtext.StartsWith(GUIQuabetix.protocol) && newtext.IndexOf("invitation to " + username) > -1)
 				{
 					StartCoroutine(SendMsg(newtext.Substring(0,3) + " Different protocols from " + username + " to " + samesender));
 					if (invited == string.Empty && invitedby == string.Empty)
