@@ -324,6 +324,17 @@ public class GUINavegation : MonoBehaviour
 		UnityEngine.VR.InputTracking.Recenter();
 	}
 	
+	//Unregistering the VR functions that Start registered, so a scene's handlers go with it
+	public void OnDestroy()
+	{
+		if (GUISettingss.vr == true && GUIAbout.appStore == AppStore.Oculus)
+		{
+			OVRManager.VrFocusAcquired -= VrFocusAcquired;
+			OVRManager.VrFocusLost -= VrFocusLost;
+			OVRManager.display.RecenteredPose -= RecenteredPose;
+		}
+	}
+	
 	public void ExecutePause()
 	{
 		if (Application.loadedLevelName == "Game")
