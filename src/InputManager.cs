@@ -264,11 +264,11 @@ public class InputManager  : MonoBehaviour
 				}
 			if ((axisName == "LT") )
 			{
-				return Input.GetAxis(((rightStickX + " - ") + playerNumber ));
+				return Input.GetAxis(((leftTrigger + " - ") + playerNumber ));
 				}
 			if ((axisName == "RT") )
 			{
-				return Input.GetAxis(((rightStickY + " - ") + playerNumber ));
+				return Input.GetAxis(((rightTrigger + " - ") + playerNumber ));
 			}
 
 			return 0;
@@ -550,11 +550,11 @@ public class InputManager  : MonoBehaviour
 				{
 				if ((buttonName == "SLB") )
 				{
-					return Input.GetButton(((leftBottom + " - ") + playerNumber ));
+					return Input.GetButtonDown(((leftBottom + " - ") + playerNumber ));
 				}
 				if ((buttonName == "SRB") )
 				{
-					return Input.GetButton(((rightBottom + " - ") + playerNumber ));
+					return Input.GetButtonDown(((rightBottom + " - ") + playerNumber ));
 				}
 				}
 
@@ -699,11 +699,11 @@ public class InputManager  : MonoBehaviour
 			{
 				if ((buttonName == "SLB"))
 				{
-					return Input.GetButton(((leftBottom + " - ") + playerNumber ));
+					return Input.GetButtonUp(((leftBottom + " - ") + playerNumber ));
 				}
 				if ((buttonName == "SRB"))
 				{
-					return Input.GetButton(((rightBottom + " - ") + playerNumber ));
+					return Input.GetButtonUp(((rightBottom + " - ") + playerNumber ));
 				}
 			}
 			if ((buttonName == "L3"))

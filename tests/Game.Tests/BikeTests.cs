@@ -103,6 +103,23 @@ public class BikeTests
 		Assert.Equal(0f, wheel.angularVelocity.magnitude);
 	}
 
+	// A trigger reads its own axis; a digital bottom shoulder button reports its press and its release once each.
+	[Fact]
+	public void PadTriggersReadTheirAxisAndBottomShouldersTheirPressAndRelease ()
+	{
+		Play.Fresh();
+		InputManager.SetXBoxPad();
+		Input.SetAxis("3rd axis - 1", 1);
+		Assert.Equal(1f, InputManager.GetAxis("LT"));
+		InputManager.SetPS3Pad();
+		Input.SetHeld("button:joystick button 8 - 1", true);
+		Assert.True(InputManager.GetButtonDown("SLB"));
+		Engine.Frame();
+		Assert.False(InputManager.GetButtonDown("SLB") || InputManager.GetButtonUp("SLB", 1));
+		Input.SetHeld("button:joystick button 8 - 1", false);
+		Assert.True(InputManager.GetButtonUp("SLB", 1));
+	}
+
 	// The second player's camera draws into the texture that the screen shows on its half.
 	[Fact]
 	public void InGameMode2EachBikeReadsItsOwnPlayersAxesAndTheSecondViewShows ()
