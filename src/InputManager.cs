@@ -206,6 +206,8 @@ public class InputManager  : MonoBehaviour
 					{
 						ctrlID2 = i ;
 						iDSet = true ;
+						// Once iDSet is true, GetButton maps 1 and 2 to the players, so the scan stops here.
+						break ;
 					}
 					i++;
 				}

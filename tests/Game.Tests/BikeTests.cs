@@ -120,6 +120,31 @@ public class BikeTests
 		Assert.True(InputManager.GetButtonUp("SLB", 1));
 	}
 
+	// With two pads reported, the first one pressed (joystick 3) is player 1 and the next (joystick 1) player 2.
+	[Fact]
+	public void TheFirstTwoPadsPressedBecomePlayerOneAndTwo ()
+	{
+		Play.Fresh();
+		InputManager.SetXBoxPad();
+		InputManager.padsQty = 2;
+		System.Collections.IEnumerator ids = InputManager.IdentifyIDs();
+		try
+		{
+			Input.SetHeld("button:joystick button 0 - 3", true);
+			ids.MoveNext();
+			ids.MoveNext();
+			Input.SetHeld("button:joystick button 0 - 1", true);
+			while (ids.MoveNext()) {}
+			Assert.Equal(3, InputManager.ctrlID1);
+			Assert.Equal(1, InputManager.ctrlID2);
+		}
+		finally
+		{
+			InputManager.padsQty = InputManager.ctrlID1 = InputManager.ctrlID2 = 0;
+			InputManager.iDSet = false;
+		}
+	}
+
 	// The second player's camera draws into the texture that the screen shows on its half.
 	[Fact]
 	public void InGameMode2EachBikeReadsItsOwnPlayersAxesAndTheSecondViewShows ()
