@@ -195,10 +195,9 @@ public class InputManager  : MonoBehaviour
 					// GetButton would return false for it anyway.
 					if (i == ctrlID1)
 						i++ ;
-					// When player 1 is joystick 8, skipping it reaches 9 and the coroutine stops
-					// without setting player 2.
+					// When player 1 is joystick 8, skipping it reaches 9, which ends this frame's scan.
 					if (i == 9)
-						yield break ;
+						break ;
 					if (GetButton("A", i) || GetButton("X", i) || GetButton("Y", i) || GetButton("B", i) || GetButton("DPL", i) 
 					    || GetButton("DPR", i) || GetButton("DPU", i) || GetButton("DPD", i) 
 					    || GetButton("SLT", i) || GetButton("SRT", i) || GetButton("SLB", i) || GetButton("SRB", i) 
@@ -733,8 +732,8 @@ public class InputManager  : MonoBehaviour
 	}
 
 		/// <summary>
-		/// Layout used on Android. It does not assign leftTop, rightTop, Dleft, Dright, Dup, Ddown
-		/// or the trigger axes, so those keep values from any earlier layout.
+		/// Layout used on Android. It does not assign Dleft, Dright, Dup, Ddown or the trigger axes:
+		/// its d-pad is analog and its triggers are buttons.
 		/// </summary>
 		public static void SetSamsungPAD()
 	{
@@ -753,6 +752,8 @@ public class InputManager  : MonoBehaviour
 		invertedYPad = false;
 		dPadX = "5th axis";
 		dPadY = "6th axis";
+		leftTop = "joystick button 6";
+		rightTop = "joystick button 7";
 		analogTriggers = false;
 		leftBottom = "joystick button 4";
 		rightBottom = "joystick button 5";
@@ -869,5 +870,7 @@ public class InputManager  : MonoBehaviour
 		rightTop = "joystick button 9";
 		leftBottom = "joystick button 10";
 		rightBottom = "joystick button 11";
+		extraButt1 = "joystick button 3";
+		extraButt2 = "joystick button 0";
 	}
 }
