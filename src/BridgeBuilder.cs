@@ -49,7 +49,7 @@ public partial class BridgeBuilder : MonoBehaviour {
 	public void Prepare(){
 		
 		myTransform = transform;
-		joints = new UnityScript.Lang.Array();
+		if( joints == null ) joints = new UnityScript.Lang.Array();
 		parentA = pointA.parent;
 		parentB = pointB.parent;
 		anchorA.parent = parentA; 
@@ -102,11 +102,12 @@ public partial class BridgeBuilder : MonoBehaviour {
 	
 	/// <summary>
 	/// Builds at once without the one-frame wait and without checking whether the count changed; it
-	/// calls Prepare, so it works before Start has run.
+	/// calls Prepare, so it works before Start has run, and destroys the planks it had.
 	/// </summary>
 	public void ForceBuild(){
 		
 		Prepare();
+		DestroyBridge();
 		
 		dirVect = pointB.position - pointA.position;
 		bridgeDetail = Mathf.FloorToInt( dirVect.magnitude / 51.5f );

@@ -174,6 +174,16 @@ public class EditorTests
 			}
 			Assert.Contains(planks, p => p.transform.position.x > to - 60);
 		}
+
+		// Opened again in the editor, where the level builds each bridge once and picking an end builds it anew, each
+		// bridge hangs one set of planks.
+		int count = all.FindAll(o => o.name == "BridgePlank(Clone)").Count;
+		Play.Start("Editor");
+		Play.Until(() => false, 150);
+		Mouse(300, 500, true);
+		Mouse(300, 500, false);
+		Play.Until(() => false, 10);
+		Assert.Equal(count, new List<Object>(Object.FindObjectsOfType(typeof(GameObject))).FindAll(o => o.name == "BridgePlank(Clone)").Count);
 	}
 
 	[Fact]
