@@ -374,6 +374,7 @@ public class LineTracer : MonoBehaviour
 	{
 		GUISettingss.lineEnded = true;
 		points = new UnityScript.Lang.Array();
+		tempPoints = new UnityScript.Lang.Array();
 		prevMovAvgLength = movAvgLength;
 		
 		// Both pins are repositioned from the loaded array, so currentTrackPoints must hold at
@@ -383,6 +384,8 @@ public class LineTracer : MonoBehaviour
 			tempPoint = new LineSection();
 			tempPoint.point = GUISettingss.currentTrackPoints[i];
 			tempPoint.upDir = Vector3.up;
+			// The loaded points are the raw ones a later smoothing pass averages.
+			tempPoints.Push(tempPoint.point + Vector3.zero);
 			points.Push(tempPoint);
 		}
 		

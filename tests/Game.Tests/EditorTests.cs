@@ -78,6 +78,23 @@ public class EditorTests
 		Assert.False(GameObject.Find("Line").GetComponent<LineTracer>().IsValidPoint(new Vector3(line[line.Length - 2].x - 100, 0, 0)));
 	}
 
+	// The line of the track the editor opens with is smoothed again from its own points when the smoothing length changes.
+	[Fact]
+	public void ALoadedLineIsSmoothedFromItsOwnPoints ()
+	{
+		Open();
+		Vector3[] loaded = GUISettingss.currentTrackPoints;
+		GameObject.Find("Line").GetComponent<LineTracer>().movAvgLength = 1;
+		Engine.Frame();
+		Vector3[] line = GUISettingss.currentTrackPoints;
+		Assert.Equal(loaded.Length, line.Length);
+		for (int i = 1; i < line.Length - 1; i++)
+		{
+			Assert.Equal(loaded[i].x, line[i].x);
+			Assert.Equal((loaded[i - 1].y + loaded[i].y + loaded[i + 1].y) / 3, line[i].y, 3);
+		}
+	}
+
 	[Fact]
 	public void APlacedPieceSavedAndLoadedAgainComesBackWithItsNamePlaceRotationScaleAndBehaviour ()
 	{
