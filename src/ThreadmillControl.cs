@@ -131,7 +131,8 @@ public class ThreadmillControl : MonoBehaviour {
 				// gives volumeFX * 25 * 0.02 = 0.5 * volumeFX.
 				theVolume = GUISettingss.volumeFX*((checkVel-10)*0.02f);
 				myAudio.PlayOneShot(mySound, theVolume);
-				if (isInGame)
+				// Only the driven roller keeps its knocks for the replay; the fixed one has no list.
+				if (isInGame && myRigidbody)
 				{
 					tempSoundData = new QuickSoundData(Time.time - Recorder.Instance.StartTime, FloatToByte(myAudio.pitch), FloatToByte(theVolume));
 					timesSoundedArray.Add(tempSoundData);
