@@ -285,7 +285,7 @@ public class TeslaCoil : MonoBehaviour
 			int i = 0;
 			
 			// The arc goes to player one unless it is already locked on player two, and to player
-			// two only when that bike is closer and within range.
+			// two once locked on it or when that bike is closer and within range.
 			if (!hasStarted2 && (hasStarted || (Vector3.Distance(myTransform.position, moto.position) <= maxDistance))){ 
 				hasStarted = true;
 				
@@ -332,7 +332,7 @@ public class TeslaCoil : MonoBehaviour
 					myAudio.Stop();
 				}
 			}
-			else if(!hasStarted && (Vector3.Distance(myTransform.position, moto.position) > Vector3.Distance(myTransform.position, moto2.position)))
+			else if(!hasStarted && (hasStarted2 || Vector3.Distance(myTransform.position, moto.position) > Vector3.Distance(myTransform.position, moto2.position)))
 			if (hasStarted2 || (Vector3.Distance(myTransform.position, moto2.position) <= maxDistance)){ 
 				hasStarted2 = true;
 				

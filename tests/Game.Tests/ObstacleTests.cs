@@ -5,12 +5,14 @@ using Xunit;
 // a piece) sets them off, and the moving ones run their cycle.
 public class ObstacleTests
 {
-	// The Game scene on the trap track, one player, run until the bike is out and the clock runs.
-	static void Ride ()
+	// The Game scene on the trap track, in a game mode (one player by default), run until the bike is out and the clock runs.
+	static void Ride (int mode = 0)
 	{
 		Play.Fresh();
 		GUISettingss.trackName = "04 - Trap_Alley";
 		GUISettingss.listIndex = 3;
+		GUISettingss.gameMode = mode;
+		GUISettingss.multiplayer = mode != 0;
 		Play.Start("Game");
 		Assert.True(Play.Until(() => GUISettingss.isCameraReady && GUISettingss.isPlayStarted && GameObject.Find("Moto(Clone)/Rider") != null, 300));
 	}
@@ -79,6 +81,21 @@ public class ObstacleTests
 		Play.Until(() => false, 10);
 		Assert.False(rider.isCrashed);
 		Assert.True(Play.Until(() => { head.position = gas.position; return rider.isCrashed && rider.isSuicide; }, 30));
+	}
+
+	// Together, the coil shoots the nearer bike in range: a shot at player two ends in its time even when player one has come
+	// nearer since.
+	[Fact]
+	public void InCoopTheCoilsShotAtPlayerTwoEndsWhenPlayerOneComesNearer ()
+	{
+		Ride(1);
+		Transform coil = Piece("Tesla-14-10").Find("Obstacle/Spark");
+		Light end = coil.GetComponent<TeslaCoil>().endLight;
+		Transform one = Bike(), two = GameObject.Find("Moto2").transform;
+		Vector3 near = coil.position + new Vector3(0, 50, 0);
+		Assert.True(Play.Until(() => { two.position = near; one.position = coil.position + new Vector3(300, 0, 0); return !Moto2.engineOn2; }, 120));
+		Assert.True(Play.Until(() => { two.position = near; one.position = coil.position + new Vector3(0, 20, 0); return !end.enabled; }, 120));
+		Assert.True(Moto2.engineOn);
 	}
 
 	[Fact]
