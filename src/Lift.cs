@@ -107,8 +107,8 @@ public class Lift : MonoBehaviour
 		if (!isWaiting && collision.gameObject.layer!=8 && collision.gameObject.layer!=10 
 						&& collision.gameObject.layer!=12) {
 			
-			// Only bodies above the lift's local height trigger it.
-			if (!(transform.InverseTransformPoint(collision.gameObject.transform.position).y <= transform.localPosition.y)) {
+			// Only bodies above the lift's local height (both taken in its parent) trigger it.
+			if (!(transform.parent.InverseTransformPoint(collision.gameObject.transform.position).y <= transform.localPosition.y)) {
 				isWaiting = true;
 				isSounding = false;
 				offsetTime = Time.time;

@@ -83,6 +83,24 @@ public class ObstacleTests
 		Assert.True(Play.Until(() => { head.position = gas.position; return rider.isCrashed && rider.isSuicide; }, 30));
 	}
 
+	// A lift goes up when something lands on it from above, and not when something comes at it from below.
+	[Fact]
+	public void TheLiftGoesUpForWhatLandsOnItAndNotForWhatComesFromBelow ()
+	{
+		Ride();
+		Transform lift = Piece("Lift-11-7").Find("Obstacle/Platform");
+		AudioSource sound = lift.GetComponent<AudioSource>();
+		foreach (float side in new[] { -1f, 1f })
+		{
+			int sounded = sound.oneShots;
+			Rigidbody rock = new GameObject("Rock", typeof(Rigidbody), typeof(BoxCollider)).GetComponent<Rigidbody>();
+			rock.transform.position = lift.position + new Vector3(0, side * 3, 0);
+			rock.velocity = lift.GetComponent<Rigidbody>().velocity;
+			Play.Until(() => sound.oneShots > sounded, 30);
+			Assert.Equal(side > 0, sound.oneShots > sounded);
+		}
+	}
+
 	// Together, the coil shoots the nearer bike in range: a shot at player two ends in its time even when player one has come
 	// nearer since.
 	[Fact]
