@@ -148,8 +148,9 @@ public class TrackElementControl : MonoBehaviour {
 				}
 			}
 			// Columns are moved out from the anchor so ChangeBehavior and MoveObject, which look
-			// under the anchor, skip them on connecting pieces.
-			for (j = 1; j <= innerAnchor.childCount; ++j) {
+			// under the anchor, skip them on connecting pieces. Counting down keeps each number
+			// in reach while the anchor loses its children.
+			for (j = innerAnchor.childCount; j >= 1; --j) {
 				innerAnchor.Find(RuntimeServices.op_Addition("Column", j)).parent = myTransform;
 			}
 		}
