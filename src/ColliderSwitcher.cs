@@ -36,7 +36,7 @@ public partial class ColliderSwitcher : MonoBehaviour {
 		else{
 			
 			// The number before the first space picks the set: below numLimitOnline uses the old
-			// set.
+			// set; a name that does not start with a number uses the new one.
 			string[] sp = GUISettingss.trackName.Split( " "[0] );
 			try {
 				
@@ -45,7 +45,11 @@ public partial class ColliderSwitcher : MonoBehaviour {
 				if ( sp2 < numLimitOnline )  ChangeChildren( colliderOld.transform, true );
 				else ChangeChildren( colliderNew.transform, true );
 				
-			}catch(System.Exception){}
+			}catch(System.Exception){
+				
+				ChangeChildren( colliderNew.transform, true );
+				
+			}
 			
 		}else{	
 			
