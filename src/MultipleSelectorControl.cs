@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -18,6 +19,7 @@ public class MultipleSelectorControl : MonoBehaviour
 	private float distY;
 	private GameObject subObject;
 	private int prevSize;
+	private List<GameObject> prevSelection = new List<GameObject>();
 	private bool canMoveMe;
 	private float timer;
 	private float offsetTime;
@@ -58,26 +60,13 @@ public class MultipleSelectorControl : MonoBehaviour
 				selectedObject.transform.parent = myTransform;
 			}
 			
-			// Bounds and center are recomputed only when the selection count changes. A different
-			// selection of the same size keeps the old bounds.
-			if (EditHelper.selectedObjects.Count != prevSize) {
-				// distX and distY start at the first object's position. They end as the coordinate
-				// with the largest absolute value on each axis, measured from the world origin,
-				// not from the group center.
-				distX = ((EditHelper.selectedObjects[0] as GameObject)).transform.position.x;
-				distY = ((EditHelper.selectedObjects[0] as GameObject)).transform.position.y;
+			// Bounds and center are recomputed whenever the selection changes, in count or in its
+			// objects.
+			if (EditHelper.selectedObjects.Count != prevSize || !prevSelection.TrueForAll(EditHelper.selectedObjects.Contains)) {
 				origin = Vector3.zero;
+				// Every child is let go, so objects no longer selected stay behind.
+				myTransform.DetachChildren();
 				foreach (GameObject eachObject in EditHelper.selectedObjects) {
-					(eachObject as GameObject).transform.parent = null;
-	                
-					if (Mathf.Abs(distX) < Mathf.Abs((eachObject as GameObject).transform.position.x)) {
-						distX = (eachObject as GameObject).transform.position.x;
-					}
-	                
-					if (Mathf.Abs(distY) < Mathf.Abs((eachObject as GameObject).transform.position.y)) {
-						distY = (eachObject as GameObject).transform.position.y;
-					}
-	                
 					origin.x = origin.x + (eachObject as GameObject).transform.position.x;
 					origin.y = origin.y + (eachObject as GameObject).transform.position.y;
 				}
@@ -91,14 +80,18 @@ public class MultipleSelectorControl : MonoBehaviour
 				Vector3 tempVect1 = myTransform.position;
 				tempVect1.y = centerY;
 				myTransform.position = tempVect1;
-				// The size is twice the gap between the center and the extreme coordinate. With an
-				// extreme of x=300 and a center of 200, the width is 200, which is then raised to
-				// the 600 minimum below.
-				distX = Mathf.Abs(distX - transform.position.x) * 2;
+				// The size is twice the largest gap between the center and an object. With objects at
+				// x=100 and x=300 and a center of 200, the width is 200, which is then raised to the
+				// 600 minimum below.
+				distX = 0;
+				distY = 0;
+				foreach (GameObject eachObject in EditHelper.selectedObjects) {
+					distX = Mathf.Max(distX, Mathf.Abs(eachObject.transform.position.x - centerX) * 2);
+					distY = Mathf.Max(distY, Mathf.Abs(eachObject.transform.position.y - centerY) * 2);
+				}
 				Vector3 tempVect2 = myCollider.size;
 				tempVect2.x = distX;
 				myCollider.size = tempVect2;
-				distY = Mathf.Abs(distY - transform.position.y) * 2;
 				Vector3 tempVect3 = myCollider.size;
 				tempVect3.y = distY;
 				myCollider.size = tempVect3;
@@ -117,6 +110,7 @@ public class MultipleSelectorControl : MonoBehaviour
 					myCollider.size = tempVect5;
 				}
 				prevSize = EditHelper.selectedObjects.Count;
+				prevSelection = new List<GameObject>(EditHelper.selectedObjects);
 			}
 			// Holding either Shift key flattens the collider depth to 1. Otherwise the depth is
 			// 300.
@@ -137,6 +131,7 @@ public class MultipleSelectorControl : MonoBehaviour
 				// prevSize is reset so the next group of any size recomputes its bounds.
 				UnityEngine.Object.Destroy(myCollider);
 				prevSize = 0;
+				myTransform.DetachChildren();
 			}
 		}
 	}

@@ -253,6 +253,51 @@ public class EditorTests
 		Assert.Equal(errors, Debug.errorCount);
 	}
 
+	// Several selected pieces form a group whose box takes them all in and is dragged with them: a piece taken out of the
+	// selection stays where it is, and a pasted selection of as many pieces is grouped about its own centre.
+	[Fact]
+	public void AGroupOfSelectedPiecesTakesInItsPiecesAndMovesOnlyThem ()
+	{
+		Open();
+		Mouse(1300, 300, false);
+		Click("Block");
+		GameObject added = EditHelper.selectedObjects[0];
+		// A box around the checkpoint (x 0), the added block and the block at x 1440.
+		Mouse(-200, 800, true);
+		Mouse(1700, -300, true);
+		Mouse(1700, -300, false);
+		Assert.Equal(3, EditHelper.selectedObjects.Count);
+		Transform group = GameObject.Find("Selection").transform;
+		Vector3 size = group.GetComponent<BoxCollider>().size;
+		foreach (GameObject piece in EditHelper.selectedObjects)
+		{
+			Assert.InRange(Mathf.Abs(piece.transform.position.x - group.position.x), 0, size.x / 2);
+			Assert.InRange(Mathf.Abs(piece.transform.position.y - group.position.y), 0, size.y / 2);
+		}
+
+		// A frame on, the added block, shift-clicked, leaves the selection; the other two are copied.
+		Engine.Frame();
+		Input.SetHeld("key:left shift", true);
+		Mouse(1300, 300, true);
+		Mouse(1300, 300, false);
+		Input.SetHeld("key:left shift", false);
+		Assert.Equal(2, EditHelper.selectedObjects.Count);
+		Keys("c");
+		// Held for over a second on the group's box, then dragged up.
+		float from = group.position.y;
+		for (int i = 0; i < 70; i++) Mouse(720, 100, true);
+		Mouse(720, 300, true);
+		Mouse(720, 300, false);
+		Assert.True(group.position.y > from + 100);
+		Assert.Equal(group.position.y - from, GameObject.Find("Checkpoint-4-3").transform.position.y, 1);
+		Assert.Equal(300f, added.transform.position.y, 1);
+
+		// The copies come where the two stood when copied, and the group about them.
+		Keys("v");
+		Assert.Equal(720f, group.position.x, 1);
+		Assert.Equal(0f, group.position.y, 1);
+	}
+
 	[Fact]
 	public void DroppingASelectedPieceOnTheBarDeletesTheWholeSelection ()
 	{
