@@ -167,7 +167,7 @@ public class Guillotine : MonoBehaviour {
 	public void OnCollisionEnter(Collision collision) {
 		if(GUISettingss.isOnReplay) return;
 		
-		if (state != 2) {
+		if (state != 2 && !isWating) {
 			state = 2;
 			isWating = true;
 			
