@@ -58,6 +58,7 @@ public class DesertDunes : MonoBehaviour {
 	private Vector3[] myMeshVertices;
 	private Texture2D blendTexture;
 	private Texture2D trackTexture;
+	private Texture2D blendedMap; //the material's blend map with the sand blended in
 	private bool[] canPlant;
 	private bool isLoaded;
 	private bool hasChanged; //smootinh has changed!
@@ -88,6 +89,8 @@ public class DesertDunes : MonoBehaviour {
 			Destroy(blendTexture);
 		if(trackTexture)
 			Destroy(trackTexture);
+		if (blendedMap)
+			Destroy(blendedMap);
 		
 		perlin = new Perlin();
 		fractal = new FractalNoise(h, lacunarity, octaves, perlin);
@@ -127,6 +130,7 @@ public class DesertDunes : MonoBehaviour {
 			if (plantsArr != null)
 				plantsArr.Clear();
 
+			Destroy(collider2.GetComponent<MeshFilter>().sharedMesh);
 			Destroy(collider2);
 		} 
 		else Init();
@@ -144,8 +148,9 @@ public class DesertDunes : MonoBehaviour {
 		sideOffset = sideOffset + (sideOffset - 1) * (lineSmoothFactor);
 		baseSideOffset = baseSideOffset + (baseSideOffset - 1) * (lineSmoothFactor);
 		// This overrides the sideOffset - 10 set in Init, so the smoothed ramps at both ends are
-		// 15 rows shorter than sideOffset.
+		// 15 rows shorter than sideOffset; the colliders start where the ramps end.
 		sideDownOffset = sideOffset - 15;
+		myColliderOffset = sideOffset - 15;
 		hasChanged = true;
 		
 		//smoothingTrackPointsArray (for smooth lines):
@@ -173,7 +178,7 @@ public class DesertDunes : MonoBehaviour {
 				// to baseSideOffset + 2) copies the matching track point; all other cells start at
 				// zero.
 				if (i < sideOffset) (dataArray[i] as Array)[j] = innerArray[0].y;
-				else if (i >= arrayLength-sideOffset-2) (dataArray[i] as Array)[j] = innerArray[innerArray.Length-1].y;
+				else if (i >= arrayLength-sideOffset) (dataArray[i] as Array)[j] = innerArray[innerArray.Length-1].y;
 				else if(j >=baseSideOffset && j <=baseSideOffset+2 && i >= sideOffset )(dataArray[i] as Array)[j] = innerArray[i-sideOffset].y;
 			}
 		}
@@ -184,7 +189,7 @@ public class DesertDunes : MonoBehaviour {
 		// Averages the 20 track heights around the middle of the line into pondHeight, which sets
 		// the mountain base and the pyramid height. The track needs at least 20 smoothed points,
 		// or the indexes go out of range.
-		for (i = (int)(innerArray.Length*0.5f-10); i < innerArray.Length*0.5f+10; i++)
+		for (i = (int)(innerArray.Length*0.5f-10); i < (int)(innerArray.Length*0.5f+10); i++)
 			total+= innerArray[i].y;
 		
 		pondHeight = total/20f;
@@ -515,7 +520,7 @@ public class DesertDunes : MonoBehaviour {
 				// The bounds check keeps jittered samples inside the canPlant grid. A plant goes
 				// on when the cell is flat enough and a roll of 1 to 9 comes in under 5. Any other
 				// in-range sample gets a sand storm.
-				if (arrIndex > 0 && arrIndex < canPlant.Length )
+				if (arrIndex > 0 && arrIndex < canPlant.Length && x >= sideDownOffset && x < arrayLength - sideDownOffset)
 				if( canPlant[ (int)((y-(baseSideOffset)-6) * computedArrLength + (x-sideDownOffset)) ] && UnityEngine.Random.Range(1, 10) < arrInsideX) { //it's mountain so we can plant...
 					
 					terrainInstance = Instantiate(decorations[arrayOfIndex]) as Transform;
@@ -694,6 +699,7 @@ public class DesertDunes : MonoBehaviour {
 		}
 		
 		saveArray.Apply();
+		blendedMap = saveArray;
 		
 		GetComponent<Renderer>().material.SetTexture("_BlendMap", saveArray);
 	}

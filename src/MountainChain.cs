@@ -168,6 +168,9 @@ public class MountainChain : MonoBehaviour {
 			plantsArr.Clear();
 		}
 		
+		if (collider2 != null) {
+			Destroy((collider2.GetComponent(typeof(MeshFilter)) as MeshFilter).sharedMesh);
+		}
 		Destroy(collider2);
 	}
 	
@@ -181,8 +184,10 @@ public class MountainChain : MonoBehaviour {
 		sideOffset += (sideOffset-1)*lineSmoothFactor;
 		baseSideOffset += (baseSideOffset-1)*lineSmoothFactor;
 		// This overrides the value set in Start (sideOffset-10), so the decoration and flattening
-		// loops use sideOffset-15 after the first activation.
+		// loops use sideOffset-15 after the first activation; the colliders start where the
+		// flattened ends stop.
 		sideDownOffset=sideOffset-15;
+		myColliderOffset = sideOffset-15;
 		
 		hasChanged=true;//(modified)
 		innerArray = Smoother.SmoothArray(GUISettingss.currentTrackPoints, lineSmoothFactor);
@@ -202,7 +207,7 @@ public class MountainChain : MonoBehaviour {
 				if (j<sideOffset) {
 					(sArray[j] as UnityScript.Lang.Array)[k]=innerArray[0].y;
 				}
-				else if(j>= arrayLength-sideOffset-2) {
+				else if(j>= arrayLength-sideOffset) {
 					(sArray[j] as UnityScript.Lang.Array)[k]=innerArray[innerArray.Length-1].y;
 				}
 				else if (k >= baseSideOffset && k <= baseSideOffset+2 && j >= sideOffset) {
@@ -213,7 +218,7 @@ public class MountainChain : MonoBehaviour {
 		float sum=0;
 		// Averages the 20 track heights around the middle of the smoothed line; the track needs at
 		// least 20 points or the index leaves the array.
-		for(int i= (int)(innerArray.Length*0.5f-10);i<innerArray.Length*0.5f+10;i++)
+		for(int i= (int)(innerArray.Length*0.5f-10);i<(int)(innerArray.Length*0.5f+10);i++)
 		{
 			sum+=innerArray[i].y;
 		}
@@ -670,7 +675,7 @@ public class MountainChain : MonoBehaviour {
 				
 				
 				// Jittered indices can fall outside the flags, so those samples are skipped.
-				if(indexer >0 && indexer<canPlant.Length)
+				if(indexer >0 && indexer<canPlant.Length && aare>=sideDownOffset && aare<arrayLength-sideDownOffset)
 					if(canPlant[((bare-baseSideOffset-6)*decLength+(aare-sideDownOffset))] && Random.Range(1,10)<maxTreeNb) {
 						instance = Instantiate(decorations[d]) as Transform;
 						instance.parent = parentt;

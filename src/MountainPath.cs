@@ -100,6 +100,8 @@ public class @MountainPath : MonoBehaviour
 				UnityEngine.Object.Destroy(plant.gameObject);
 			this.plantsArr.Clear();
 		}
+		if (this.collider2 != null)
+			UnityEngine.Object.Destroy((this.collider2.GetComponent(typeof(MeshFilter)) as MeshFilter).sharedMesh);
 		UnityEngine.Object.Destroy(this.collider2);
 		return;
 	}
@@ -126,12 +128,12 @@ public class @MountainPath : MonoBehaviour
 			for (int column = 0; column < this.arrayWidth + 2 + 1; column++)
 			{
 				(rows[row] as UnityScript.Lang.Array)[column] = 0f;
-				// Lead-in rows hold the first track height and the last sideOffset + 2 rows hold
-				// the last track height, so the ends are flat before noise shapes them.
+				// Lead-in rows hold the first track height and the lead-out rows hold the last
+				// track height, so the ends are flat before noise shapes them.
 				if (row < this.sideOffset)
 					(rows[row] as UnityScript.Lang.Array)[column] = this.innerArray[0].y;
 				else
-				if (row >= this.arrayLength - this.sideOffset - 2)
+				if (row >= this.arrayLength - this.sideOffset)
 					(rows[row] as UnityScript.Lang.Array)[column] = this.innerArray[this.innerArray.Length - 1].y;
 				else
 				if (column == this.baseSideOffset || column == this.baseSideOffset + 1 || column == this.baseSideOffset + 2)

@@ -38,15 +38,16 @@ using System.Collections.Generic;
         this.currentIndex = index;
     }
     /// <summary>
-    /// Unlike ActivateSkyGround, this indexes clouds and skyboxes with currentIndex alone, so the
-    /// night offset is not applied.
+    /// Shows the sky and ground of the last activated terrain again, with the night variants as
+    /// ActivateSkyGround picks them.
     /// </summary>
     public  virtual  void  ReloadSkyGround (){
+        var nightInc = (((Application.loadedLevelName == "Game") && GUISettingss.nightMode)) ? 4 : 0;
         if ((Application.loadedLevelName == "Game")) {
             this.skyCone.SetActive(true);
-            this.skyCone.GetComponent<Renderer>().material = clouds[currentIndex];
+            this.skyCone.GetComponent<Renderer>().material = clouds[(currentIndex + nightInc)];
         }
-        RenderSettings.skybox = skyboxes[currentIndex];
+        RenderSettings.skybox = skyboxes[(currentIndex + nightInc)];
         for(var i = 0; (i < Extensions.get_length(grounds)); i++){
             grounds[i].SetActive(false);
         }
