@@ -231,7 +231,7 @@ public class @MountainPath : MonoBehaviour
 					this.myMeshVertices[column * this.arrayLength + row] = new Vector3(startX + (float)row * stepX + UnityEngine.Random.Range(-this.noiseAmplitude, this.noiseAmplitude) * 10, height, startZ + (float)column * GUISettingss.lineWidth);
 				}
 				else
-				if (column <= this.baseSideOffset || column > this.baseSideOffset + 1) {
+				if (column < this.baseSideOffset || column > this.baseSideOffset + 1) {
 					this.myMeshVertices[column * this.arrayLength + row] = new Vector3(startX + (float)row * stepX, height, startZ + (float)column * GUISettingss.lineWidth + UnityEngine.Random.Range(-this.noiseAmplitude, 0f) * 80);
 				}
 				else {
@@ -553,7 +553,7 @@ public class @MountainPath : MonoBehaviour
 		// Works on a copy of the current blend map so the material's texture is not changed in
 		// place.
 		Texture2D blendMap = (Texture2D)UnityEngine.Object.Instantiate(this.GetComponent<Renderer>().material.GetTexture("_BlendMap"));
-		TextureScaler.scale(this.blendTexture, blendMap.width, blendMap.height, FilterMode.Bilinear);
+		TextureScaler.scale(this.trackTexture, blendMap.width, blendMap.height, FilterMode.Bilinear);
 		for (px = 0; px < blendMap.width; px++) {
 			for (py = 0; py < blendMap.height; py++) {
 				// Only the red channel is replaced with the track mask; other blend channels are

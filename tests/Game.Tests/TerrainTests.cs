@@ -43,7 +43,22 @@ public class TerrainTests
 			float slope = Mathf.Rad2Deg * Mathf.Atan2(line[i + 1].y - line[i].y, line[i + 1].x - line[i].x);
 			Assert.True(Mathf.Abs(Mathf.DeltaAngle(box.eulerAngles.z, slope)) < 0.01f);
 			Assert.True(Near(TerrainControl.trace[first + i], middle));
+			Assert.Equal(TerrainControl.trace[first].z, TerrainControl.trace[first + i].z);
 		}
+	}
+
+	// Nothing in the game builds the path's track map yet; made after its blend map, it marks the track columns across it.
+	[Fact]
+	public void ThePathsTrackMapMarksItsTrackColumnsOnItsBlendMap ()
+	{
+		MountainPath path = Build(2).terrains[2].GetComponent<MountainPath>();
+		path.ModifyBlendmap();
+		path.CreateTrackmap();
+		Texture2D map = (Texture2D)path.GetComponent<Renderer>().sharedMaterial.GetTexture("_BlendMap");
+		// The map spans the grid's columns but the last one.
+		float column = map.height / (2f * path.baseSideOffset + 5);
+		for (int c = path.baseSideOffset - 1; c <= path.baseSideOffset + 2; c++)
+			Assert.Equal(c == path.baseSideOffset || c == path.baseSideOffset + 1 ? 1f : 0f, map.GetPixel(map.width / 2, (int)(column * (c + 0.5f))).r);
 	}
 
 	// Birds and the pieces tagged "Tree" are cleared by tag by the callers, as the level does before clearing the terrain.
