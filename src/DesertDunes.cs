@@ -400,7 +400,7 @@ public class DesertDunes : MonoBehaviour {
 			for (int i = 0; i < arrayWidth + 2 + 1; i++) {
 				
 				if (i > baseSideOffset+2) { //mountains - setting terrain vertex heights for the actual mesh
-					myMeshVertices[i * arrayLength + j] = new Vector3(tempXDispl + j * intDist, UnityBuiltins.parseFloat((mountainData[j] as Array)[i].ToString()), tempZDispl + (i+baseSideOffset-origBaseOffset-1) * GUISettingss.lineWidth*mountainWidthFactor * (1/(lineSmoothFactor+1.0f)));
+					myMeshVertices[i * arrayLength + j] = new Vector3(tempXDispl + j * intDist, UnityBuiltins.parseFloat((mountainData[j] as Array)[i].ToString()), GUISettingss.lineWidth + (i-baseSideOffset-2) * intVertexOffset);
 					
 					//calculating distances between points to later decide whether it is inclined enough for plants
 					if (i >= (baseSideOffset+6) && i < (arrayWidth-1) && j >= sideDownOffset && j < arrayLength - sideDownOffset) {
@@ -488,10 +488,10 @@ public class DesertDunes : MonoBehaviour {
 		int offSetX = 6;
 		int offSetY = 6;
 		
-		// Sample steps: about six samples along the track and about six across it. If the track is
-		// too short or too narrow, a step becomes 0 and the loop never moves forward.
+		// Sample steps: about six samples along the track and about six across it; a narrow terrain
+		// samples every column.
 		int x2 = (arrayLength - (2*sideDownOffset))/offSetX;
-		int y2 = (arrayWidth-7-baseSideOffset)/offSetY;
+		int y2 = Mathf.Max((arrayWidth-7-baseSideOffset)/offSetY, 1);
 		
 		int x2Index = 0;
 		int yIndex = 0;
@@ -550,6 +550,7 @@ public class DesertDunes : MonoBehaviour {
 			terrainInstance.parent = localTerrainTransform;
 			terrainInstance.localPosition = new Vector3(0, pondHeight - 50, 4700);
 			terrainInstance.localRotation = Quaternion.Euler(0, UnityEngine.Random.Range(0,360),0);
+			plantsArr.Add(terrainInstance);
 		}
 		
 

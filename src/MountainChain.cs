@@ -71,6 +71,7 @@ public class MountainChain : MonoBehaviour {
 	
 	private Texture2D blendTexture;
 	private Texture2D trackTexture;
+	private Texture2D blendedMap;//the material's blend map with this terrain's blend added
 	
 	private bool[] canPlant;
 	
@@ -115,6 +116,9 @@ public class MountainChain : MonoBehaviour {
 		//destroy trackmap if any
 		if(trackTexture)
 			Destroy(trackTexture);
+		//destroy the blended copy of the material's blend map if any
+		if(blendedMap)
+			Destroy(blendedMap);
 		
 		//(re)initialize perlin noise
 		perlin = new Perlin();		
@@ -166,6 +170,15 @@ public class MountainChain : MonoBehaviour {
 		
 		if (plantsArr != null) {
 			plantsArr.Clear();
+		}
+		
+		// The grass blades and the grass merged from them go with the terrain, and a decoration
+		// pass still laying them stops.
+		StopAllCoroutines();
+		foreach (Transform grass in new Transform[] { grassParent, grassParent2 }) {
+			foreach (Transform blade in grass)
+				Destroy(blade.gameObject);
+			(grass.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh.Clear();
 		}
 		
 		if (collider2 != null) {
@@ -465,7 +478,7 @@ public class MountainChain : MonoBehaviour {
 			for (int j = 0; j<arrayWidth +2 + 1; j++) {
 				if(j>baseSideOffset+2)//Outside triangle
 				{
-					myMeshVertices[j*arrayLength + i] = new Vector3(nX + (i*startingXval), UnityBuiltins.parseFloat(((mountainData[i] as UnityScript.Lang.Array)[j]).ToString()), ( (j+baseSideOffset-(origBaseOffset)-1)*(GUISettingss.lineWidth)*mountainWidthFactor*(1.0f/(lineSmoothFactor+1.0f))) + nZ );//SIDE PART
+					myMeshVertices[j*arrayLength + i] = new Vector3(nX + (i*startingXval), UnityBuiltins.parseFloat(((mountainData[i] as UnityScript.Lang.Array)[j]).ToString()), GUISettingss.lineWidth + (j-baseSideOffset-2)*sideLineWidth );//SIDE PART
 					
 					// Only interior cells are tested, so the i±1 and j±1 neighbours below always
 					// exist.
@@ -608,6 +621,8 @@ public class MountainChain : MonoBehaviour {
 			}
 			if(waterObstructedFlag) 	
 				Destroy(tpond.gameObject); 
+			else
+				plantsArr.Add(tpond);
 			
 			
 			//destroy our mesh, not needed could use propertie with raycast
@@ -635,9 +650,9 @@ public class MountainChain : MonoBehaviour {
 		int iIter=10;
 		int jIter=10;
 		// Rows and columns are stepped so that about ten samples fall on each axis; with fewer
-		// than ten rows or columns the step is zero and the loop never ends.
+		// than ten columns every column is sampled.
 		int iLen=(arrayLength - 2*sideDownOffset)/(iIter);
-		int jLen=(arrayWidth - 7-baseSideOffset)/jIter;
+		int jLen=Mathf.Max((arrayWidth - 7-baseSideOffset)/jIter, 1);
 		int decLength=arrayLength - 2*sideDownOffset;
 		
 		int jTreeNb=0;
@@ -997,6 +1012,7 @@ public class MountainChain : MonoBehaviour {
 		}
 		
 		oTexture.Apply();
+		blendedMap = oTexture;
 		GetComponent<Renderer>().material.SetTexture("_BlendMap",oTexture);
 	}
 	

@@ -355,10 +355,10 @@ public class @MountainPath : MonoBehaviour
 		Vector3 slopeDir = Vector3.zero;
 		int rowSteps = 10;
 		int columnSteps = 4;
-		// Decorations sample a 10 by 4 grid over the far slope; integer division means small
-		// terrains give a step of 0, which would stop the row loop advancing.
+		// Decorations sample a 10 by 4 grid over the far slope; a narrow slope samples every
+		// column.
 		int rowStep = (this.arrayLength - 2 * this.sideDownOffset) / rowSteps;
-		int columnStep = (this.arrayWidth - this.baseSideOffset - 4) / columnSteps;
+		int columnStep = Mathf.Max((this.arrayWidth - this.baseSideOffset - 4) / columnSteps, 1);
 		int rowCount = 0;
 		int columnCount = 0;
 		bool shifted = false;
@@ -411,10 +411,12 @@ public class @MountainPath : MonoBehaviour
 			// Waterfalls sit 70 rows in from each end on the outer column; arrayLength must exceed
 			// 70 for these indices to be valid.
 			instance = UnityEngine.Object.Instantiate(this.waterfall, this.myMeshVertices[(this.arrayWidth - 1) * this.arrayLength + 70] + new Vector3(0, 0, -60), Quaternion.identity) as Transform;
+			this.plantsArr.Add(instance);
 			((ParticleSystem)instance.GetComponent(typeof(ParticleSystem))).Simulate(10f);
 			if (GUISettingss.nightMode)
 				instance.gameObject.GetComponent<Renderer>().material.SetColor("_TintColor", new Color(0.2f, 0.2392f, 0.2431f, 0.3764f));
 			instance = UnityEngine.Object.Instantiate(this.waterfall, this.myMeshVertices[(this.arrayWidth - 1) * this.arrayLength + this.arrayLength - 70] + new Vector3(0, 0, -60), Quaternion.identity) as Transform;
+			this.plantsArr.Add(instance);
 			((ParticleSystem)instance.GetComponent(typeof(ParticleSystem))).Simulate(10f);
 			if (GUISettingss.nightMode)
 				instance.gameObject.GetComponent<Renderer>().material.SetColor("_TintColor", new Color(0.2f, 0.2392f, 0.2431f, 0.3764f));
@@ -424,11 +426,13 @@ public class @MountainPath : MonoBehaviour
 			float heightFactor = position.y / 1200f;
 			position.z = -500f + heightFactor * 50f;
 			instance = UnityEngine.Object.Instantiate(this.retainer, position, Quaternion.identity) as Transform;
+			this.plantsArr.Add(instance);
 			instance.Rotate(new Vector3(15f - heightFactor * 15f, 0f, 0f));
 			position = this.myMeshVertices[this.baseSideOffset * this.arrayLength + this.arrayLength - 70];
 			heightFactor = position.y / 1200f;
 			position.z = -500f + heightFactor * 50f;
 			instance = UnityEngine.Object.Instantiate(this.retainer, position, Quaternion.identity) as Transform;
+			this.plantsArr.Add(instance);
 			instance.Rotate(new Vector3(15f - heightFactor * 15f, 0f, 0f));
 			position = this.myMeshVertices[this.baseSideOffset * this.arrayLength + 70];
 			heightFactor = position.y / 1200f;
@@ -436,6 +440,7 @@ public class @MountainPath : MonoBehaviour
 			// off.
 			position.z = -500f + heightFactor * 50f - 200f;
 			instance = UnityEngine.Object.Instantiate(this.retainer, position, Quaternion.identity) as Transform;
+			this.plantsArr.Add(instance);
 			instance.Rotate(new Vector3(15f - heightFactor * 15f, 0f, 0f));
 			((AudioSource)instance.GetComponent(typeof(AudioSource))).enabled = false;
 			(instance.GetComponent("PauseScript") as PauseScript).enabled = false;
@@ -443,6 +448,7 @@ public class @MountainPath : MonoBehaviour
 			heightFactor = position.y / 1200f;
 			position.z = -500f + heightFactor * 50f - 200f;
 			instance = UnityEngine.Object.Instantiate(this.retainer, position, Quaternion.identity) as Transform;
+			this.plantsArr.Add(instance);
 			instance.Rotate(new Vector3(15f - heightFactor * 15f, 0f, 0f));
 			((AudioSource)instance.GetComponent(typeof(AudioSource))).enabled = false;
 			(instance.GetComponent("PauseScript") as PauseScript).enabled = false;

@@ -1,15 +1,21 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 public class TerrainTests
 {
-	// The Game scene with the default track's line, its terrain switched to index.
+	// The Game scene with the default track's line, its terrain switched to index; the chain's grass blades are a triangle
+	// each, so the grass merged from them shows.
 	static TerrainControl Build (int index)
 	{
 		Play.Fresh();
 		Play.Start("Game");
-		Engine.Frame();
 		TerrainControl control = GameObject.Find("Terrains").GetComponent<TerrainControl>();
+		Mesh blade = new Mesh();
+		blade.vertices = new Vector3[] { Vector3.zero, Vector3.right, Vector3.up };
+		blade.triangles = new int[] { 0, 1, 2 };
+		foreach (Transform grass in control.terrains[0].GetComponent<MountainChain>().foliage) grass.GetComponent<MeshFilter>().sharedMesh = blade;
+		Engine.Frame();
 		control.ActivateTerrain(index);
 		Engine.Frame();
 		return control;
@@ -45,6 +51,56 @@ public class TerrainTests
 			Assert.True(Near(TerrainControl.trace[first + i], middle));
 			Assert.Equal(TerrainControl.trace[first].z, TerrainControl.trace[first + i].z);
 		}
+	}
+
+	// The chain as built, and the dunes without smoothing: then narrower than the six steps their decorations take across
+	// them, as in the Game.
+	[Theory]
+	[InlineData(0, 1)]
+	[InlineData(1, 0)]
+	public void ATerrainsColumnsRunFromTheNearSideAcrossTheLineToTheFarSide (int index, int smoothing)
+	{
+		TerrainControl control = Build(index);
+		MonoBehaviour terrain = control.terrains[index].GetComponent<MonoBehaviour>();
+		terrain.GetType().GetField("lineSmoothFactor").SetValue(terrain, smoothing);
+		control.ActivateTerrain(index);
+		Vector3[] vertices = control.terrains[index].GetComponent<MeshFilter>().sharedMesh.vertices;
+		int rows = 1;
+		while (vertices[rows].x > vertices[rows - 1].x) rows++;
+		for (int k = rows + rows / 2; k < vertices.Length; k += rows) Assert.True(vertices[k].z > vertices[k - rows].z);
+	}
+
+	static HashSet<GameObject> Everything ()
+	{
+		HashSet<GameObject> all = new HashSet<GameObject>();
+		foreach (Transform t in Object.FindObjectsOfType(typeof(Transform)))
+			if (t.parent == null) foreach (Transform part in t.GetComponentsInChildren<Transform>(true)) all.Add(part.gameObject);
+		return all;
+	}
+
+	// A terrain built again, decorations on as in the Game, keeps nothing its last build made: objects (the chain's merged
+	// grass blades too, and its pond) nor its blend map.
+	[Theory]
+	[InlineData(0)]
+	[InlineData(1)]
+	[InlineData(2)]
+	public void ReloadingATerrainLeavesNothingOfItsLastBuild (int index)
+	{
+		TerrainControl control = Build(index);
+		Engine.Frame();
+		Engine.Frame();
+		HashSet<GameObject> before = Everything();
+		control.ReloadTerrain();
+		Engine.Frame();
+		Engine.Frame();
+		HashSet<GameObject> made = Everything();
+		made.ExceptWith(before);
+		Texture map = control.terrains[index].GetComponent<Renderer>().sharedMaterial.GetTexture("_BlendMap");
+		control.ReloadTerrain();
+		Engine.Frame();
+		Engine.Frame();
+		foreach (GameObject go in made) Assert.True(go == null, go.name);
+		Assert.True(map == null || map == control.terrains[index].GetComponent<Renderer>().sharedMaterial.GetTexture("_BlendMap"));
 	}
 
 	// Nothing in the game builds the path's track map yet; made after its blend map, it marks the track columns across it.
