@@ -178,7 +178,7 @@ public class Spawner : MonoBehaviour
             tempGO.transform.rotation = spawnRotation;
             staticGO.GetComponent<Rigidbody>().isKinematic = true;
             staticGO.transform.Find("TRIAL").GetComponent<SimpleKart>().enabled = false;
-            RecordedTransform[] trans = staticGO.GetComponentsInChildren(typeof(RecordedTransform)) as RecordedTransform[];
+            RecordedTransform[] trans = staticGO.GetComponentsInChildren<RecordedTransform>();
             for (int i = 1; i < trans.Length; i++) trans[i].enabled = false;
             trans[0].willPlaySound = false;
         }
@@ -317,7 +317,7 @@ public class Spawner : MonoBehaviour
             p2.InitScript();
             (rider.transform.Find("Chest").GetComponent(typeof(PilotDummyHelper)) as PilotDummyHelper).pilot = p2.gameObject.transform;
             (staticGO.transform.Find("ChestGH/Rider").GetComponent(typeof(PilotDummyHelper)) as PilotDummyHelper).pilot = p1.gameObject.transform;
-            PilotDummyHelper[] p3 = staticGO.GetComponentsInChildren(typeof(PilotDummyHelper)) as PilotDummyHelper[];
+            PilotDummyHelper[] p3 = staticGO.GetComponentsInChildren<PilotDummyHelper>();
             for (int i = 0; i < p3.Length; i++)
             {
                 PilotDummyHelper temp = (staticGO.transform.Find("ChestGH/Rider").GetComponent(typeof(PilotDummyHelper)) as PilotDummyHelper);
@@ -337,7 +337,7 @@ public class Spawner : MonoBehaviour
                 p2.head = 1;
             }
             (staticGO.transform.Find("ChestGH/Rider").GetComponent(typeof(PilotDummyHelper)) as PilotDummyHelper).pilot = p2.gameObject.transform;
-            PilotDummyHelper[] p3 = staticGO.GetComponentsInChildren(typeof(PilotDummyHelper)) as PilotDummyHelper[];
+            PilotDummyHelper[] p3 = staticGO.GetComponentsInChildren<PilotDummyHelper>();
             for (int i = 0; i < p3.Length; i++)
             {
                 PilotDummyHelper temp = (staticGO.transform.Find("ChestGH/Rider").GetComponent(typeof(PilotDummyHelper)) as PilotDummyHelper);
@@ -374,8 +374,8 @@ public class Spawner : MonoBehaviour
         
         if (myID == 2)
         {
-            foreach (RecordedParticle r in bikeGO.GetComponentsInChildren(typeof(RecordedParticle)) as RecordedParticle[]) r.hasDust = true;
-            foreach (RecordedParticle r in bikeGO.GetComponentsInChildren(typeof(RecordedParticle)) as RecordedParticle[]) r.recordID = 1;
+            foreach (RecordedParticle r in bikeGO.GetComponentsInChildren<RecordedParticle>()) r.hasDust = true;
+            foreach (RecordedParticle r in bikeGO.GetComponentsInChildren<RecordedParticle>()) r.recordID = 1;
         }
         (bikeGO.GetComponent(typeof(Moto2)) as Moto2).enabled = false;
         (bikeGO.GetComponentInChildren(typeof(ParticleControl)) as ParticleControl).enabled = false;
@@ -466,13 +466,13 @@ public class Spawner : MonoBehaviour
         isRestart = false;
         isStaticReleased = true;
         Component[] allScripts;
-        allScripts = rider.transform.Find("Chest").GetComponentsInChildren(typeof(PilotControl)) as PilotControl[];
+        allScripts = rider.transform.Find("Chest").GetComponentsInChildren(typeof(PilotControl));
         for (int i = 0; i < allScripts.Length; i++) Destroy(allScripts[i]);
         allScripts = null;
         allScripts = rider.transform.Find("Chest").GetComponentsInChildren(typeof(RiderAnimControl)) as Component[];
         for (int i = 0; i < allScripts.Length; i++) Destroy(allScripts[i]);
         allScripts = null;
-        allScripts = staticGO.transform.Find("ChestGH").GetComponentsInChildren(typeof(PilotControl)) as PilotControl[];
+        allScripts = staticGO.transform.Find("ChestGH").GetComponentsInChildren(typeof(PilotControl));
         for (int i = 0; i < allScripts.Length; i++) Destroy(allScripts[i]);
         allScripts = null;
         allScripts = staticGO.transform.Find("ChestGH").GetComponentsInChildren(typeof(RiderAnimControl)) as Component[];
