@@ -400,14 +400,14 @@ public class Spawner : MonoBehaviour
         bikeAudio.volume = GUISettingss.volumeFX;
         (bikeGO.GetComponentInChildren(typeof(ParticleControl)) as ParticleControl).enabled = true;
         (bikeGO.GetComponentInChildren(typeof(ParticleControl)) as ParticleControl).Start();
-        Destroy((bikeGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart));
+        DestroyImmediate((bikeGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart));
         bikeGO.transform.Find("TRIAL").gameObject.AddComponent(typeof(SimpleKart));
         (bikeGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart).InitScript();
         
         if (GUISettingss.gameMode == 1)
         {
             if (myID == 1) Recorder.Instance.currentTime = 0;
-            Destroy((staticGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart));
+            DestroyImmediate((staticGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart));
             staticGO.transform.Find("TRIAL").gameObject.AddComponent(typeof(SimpleKart));
             (staticGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart).InitScript();
             (staticGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart).GetRearWheelMotorInputSetting = SimpleKart.InputSettingType.UseMotorInput;
@@ -506,7 +506,7 @@ public class Spawner : MonoBehaviour
             Destroy(tempDummy);
             (bikeGO.GetComponentInChildren(typeof(ParticleControl)) as ParticleControl).enabled = true;
             (bikeGO.GetComponentInChildren(typeof(ParticleControl)) as ParticleControl).Start();
-            Destroy((bikeGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart));
+            DestroyImmediate((bikeGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart));
             bikeGO.transform.Find("TRIAL").gameObject.AddComponent(typeof(SimpleKart));
             (bikeGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart).InitScript();
             SimpleKart sskR = myBike.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart;

@@ -168,4 +168,13 @@ public class BikeTests
 		Hold("Zoom 2", 1, 170);
 		Assert.True(second.position.z < -990 && first.position.z > -700);
 	}
+
+	// A new bike and the copy beside it keep one kart each, the copy's switched off.
+	[Fact]
+	public void InGameMode1EachBikeKeepsOneKart ()
+	{
+		Spawn(1);
+		Assert.Single(GameObject.Find("Moto2/TRIAL").GetComponents<SimpleKart>());
+		Assert.False(GameObject.Find("Moto_Static(Clone)2/TRIAL").GetComponent<SimpleKart>().enabled);
+	}
 }
