@@ -652,11 +652,11 @@ public class Spawner : MonoBehaviour
         while (!tempObj)
         {
             yield return 0;
-            tempObj = GameObject.Find("Moto_TRS(Clone)2/RiderGH");
+            tempObj = GameObject.Find("Moto2/Rider");
             count++;
             if (count > 100) yield break;
         }
-        tempObj.SendMessage("ChangeStyle", riderOption);
+        tempObj.SendMessage("ChangeStyleCorrutine", riderOption);
     }
 
     [RPC]
@@ -667,7 +667,7 @@ public class Spawner : MonoBehaviour
         while (!tempObj)
         {
             yield return 0;
-            tempObj = GameObject.Find("Moto_TRS(Clone)2/RiderGH");
+            tempObj = GameObject.Find("Moto2/Rider");
             count++;
             if (count > 100) yield break;
         }
@@ -682,7 +682,7 @@ public class Spawner : MonoBehaviour
         while (!tempObj)
         {
             yield return 0;
-            tempObj = GameObject.Find("Moto_TRS(Clone)2/RiderGH");
+            tempObj = GameObject.Find("Moto2/Rider");
             count++;
             if (count > 100) yield break;
         }
@@ -697,7 +697,7 @@ public class Spawner : MonoBehaviour
         while (!tempObj)
         {
             yield return 0;
-            tempObj = GameObject.Find("Moto_TRS(Clone)2/TRIAL");
+            tempObj = GameObject.Find("Moto2/TRIAL");
             count++;
             if (count > 100) yield break;
         }

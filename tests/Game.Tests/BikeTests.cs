@@ -169,11 +169,15 @@ public class BikeTests
 		Assert.True(second.position.z < -990 && first.position.z > -700);
 	}
 
-	// A new bike and the copy beside it keep one kart each, the copy's switched off.
+	// Each player's rider wears its own player's suit, and a new bike and the copy beside it keep one kart each, the copy's
+	// switched off.
 	[Fact]
-	public void InGameMode1EachBikeKeepsOneKart ()
+	public void InGameMode1EachRiderWearsItsPlayersStyleAndEachBikeKeepsOneKart ()
 	{
+		GUISettingss.riderStyle = new int[] { 0, 1 };
 		Spawn(1);
+		Assert.Equal("Suit0", GameObject.Find("Moto(Clone)/Rider/Chest/Looks").GetComponent<Renderer>().material.name);
+		Assert.Equal("Suit1", GameObject.Find("Moto2/Rider/Chest/Looks").GetComponent<Renderer>().material.name);
 		Assert.Single(GameObject.Find("Moto2/TRIAL").GetComponents<SimpleKart>());
 		Assert.False(GameObject.Find("Moto_Static(Clone)2/TRIAL").GetComponent<SimpleKart>().enabled);
 	}
