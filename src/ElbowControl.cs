@@ -33,8 +33,7 @@ public class ElbowControl : MonoBehaviour{
             obj = obj.parent;
         if (obj != null)
         {
-            if (obj.gameObject.name == "Chest")
-                pilotHead = ((obj.Find("Neck/Head") as Transform).gameObject.GetComponent(typeof(PilotHead))) as PilotHead;
+            pilotHead = obj.GetComponentInChildren(typeof(PilotHead)) as PilotHead;
             raiderAnim = ((this.transform.root.Find("Rider") as Transform).GetComponent(typeof(RiderAnimControl))) as RiderAnimControl;
         }
         obj = null;

@@ -20,13 +20,12 @@ public class KneeControl : MonoBehaviour {
 		
 		var trans=transform;
 		
-		// Walks up to either "CADERA" or "Hips"; the head is only found under "Hips", so other
-		// rigs leave pilotHead null.
+		// Walks up to either "CADERA" or "Hips"; the head is found below whichever it meets.
 		while(trans.gameObject.name!="CADERA" && trans.gameObject.name!="Hips"){
 			trans=trans.parent;
 		}
 		if (trans!=null){
-			if(trans.gameObject.name=="Hips") pilotHead=trans.Find("Spine/Chest/Neck/Head").gameObject.GetComponent(typeof(PilotHead)) as PilotHead;
+			pilotHead=trans.GetComponentInChildren(typeof(PilotHead)) as PilotHead;
 			raiderAnim=transform.root.Find("Rider").GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
 		}
 		trans=null;

@@ -35,8 +35,7 @@ public class ShoulderControl : MonoBehaviour {
 		}
 		
 		if(parent != null){
-			if(parent.gameObject.name == "Chest")
-				pilotHead = parent.Find("Neck/Head").gameObject.GetComponent<PilotHead>();
+			pilotHead = parent.GetComponentInChildren<PilotHead>();
 			
 			raiderAnim = transform.root.Find("Rider").GetComponent<RiderAnimControl>();
 		}
@@ -54,8 +53,7 @@ public class ShoulderControl : MonoBehaviour {
 	}
 	
 	public void FixedUpdate () {
-		// Stops pushing once physics is kinematic or the head reports paralysis; pilotHead is only
-		// found under a "Chest" ancestor.
+		// Stops pushing once physics is kinematic or the head reports paralysis.
 		if(myRigidbody.isKinematic || pilotHead.isParalized)
 			return;
 		
