@@ -343,10 +343,11 @@ public class Moto2 : MonoBehaviour {
 			else {
 				brake = 0;
 				motorInput = 0;
-				// Both balance values are cleared here, so whichever player's FixedUpdate runs
-				// last clears the other player's lean before it is read elsewhere.
-				balance1 = 0;
-				balance2 = 0;
+				// Each bike clears only its own player's lean, so two players' leans both hold.
+				if(playerNumber == 1)
+					balance1 = 0;
+				else
+					balance2 = 0;
 				
 				if(playerNumber == 1) {
 					
