@@ -190,8 +190,9 @@ public class MotoSound : MonoBehaviour {
 						}
 					}
 					else if(isInGame && !isCrashedBike) {
+						// At speed the engine just runs on, and so does the replay.
 						if(GUISettingss.isCameraReady) {
-							tempSoundData = new QuickMotoSoundData(Time.time - Recorder.Instance.StartTime, false);
+							tempSoundData = new QuickMotoSoundData(Time.time - Recorder.Instance.StartTime, 1,0);
 							timesSoundedArray.Add(tempSoundData);
 						}
 					}
@@ -259,8 +260,10 @@ public class MotoSound : MonoBehaviour {
 				myAudio.PlayOneShot(sndIdleExplodBike, UnityEngine.Random.Range(GUISettingss.volumeFX*0.25f,GUISettingss.volumeFX));
 				smokeEmmiter.emit = true;
 			}
-			else if(timesSounded[latestFrame].sPitch > 0.5f && !myAudio.isPlaying)
-				myAudio.Play();
+			else if(timesSounded[latestFrame].sPitch > 0.5f) {
+				if(!myAudio.isPlaying)
+					myAudio.Play();
+			}
 			else if(timesSounded[latestFrame].sVolume > 0.5f)
 				myAudio.PlayOneShot(kickSound, GUISettingss.volumeFX);
 			else {
