@@ -85,7 +85,10 @@ public class Replicator : MonoBehaviour
         }
         // This lookup runs once after the waits; LateUpdate retries the lookup while the target is
         // missing.
-        this.myTarget = GameObject.Find(this.fullName).transform;
+        if (GameObject.Find(this.fullName) != null)
+        {
+            this.myTarget = GameObject.Find(this.fullName).transform;
+        }
         this.myRoot = this.transform.root;
         this.canBegin = true;
     }
