@@ -441,7 +441,7 @@ public class RiderAnimControl : MonoBehaviour
 		}
 	}
 
-	// Set the child rigidbodies' collision detection to continuous dynamic
+	// Set the descendant rigidbodies' collision detection to continuous dynamic
 	public void SetCDMRecursively(GameObject obj)
 	{
 		foreach (Transform child in obj.transform)
@@ -450,6 +450,7 @@ public class RiderAnimControl : MonoBehaviour
             
 			if (childrb)
 				childrb.collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
+			SetCDMRecursively(child.gameObject);
 		}
 	}
 

@@ -159,9 +159,9 @@ public class SoundController : MonoBehaviour
 	
 	public virtual byte FloatToByte(float thePitch)
 	{
-		// Values above 1 are clamped to 1 before packing, so a pitch of 1.4 replays as 1.0; 0.75
+		// Values above 2.55, the most a byte of hundredths holds, are clamped before packing; 0.75
 		// becomes 75 and reads back as 0.75.
-		tempPitch = thePitch <= 1 ? thePitch : 1;
+		tempPitch = thePitch <= 2.55f ? thePitch : 2.55f;
 		return (byte)(tempPitch*100);
 	}
 	
