@@ -175,11 +175,11 @@ public class BarDetonator : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Values above 1 are clamped to 1 before being scaled by 100. For example, 0.75 becomes 75 and
-	/// 1.4 becomes 100.
+	/// Values above 2.55, the most a byte of hundredths holds, are clamped before being scaled by 100.
+	/// For example, 0.75 becomes 75 and 1.4 becomes 140.
 	/// </summary>
 	public byte FloatToByte(float thePitch) { 
-		float temp = (thePitch <= 1 ? thePitch : 1);
+		float temp = (thePitch <= 2.55f ? thePitch : 2.55f);
 		return (byte)(temp*100);
 	}
 	public float ByteToFloat(byte thePitch) {

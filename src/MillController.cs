@@ -221,9 +221,9 @@ public class MillController : MonoBehaviour
 
     public virtual byte FloatToByte(float thePitch)
     {
-        // Values are clamped to 1 before scaling by 100. Pitch 1.4 is stored as 100 and replays at
-        // 1.0, while 0.73 becomes 73 and replays as 0.73.
-        tempPitch = thePitch <= 1 ? thePitch : 1;
+        // Values above 2.55, the most a byte of hundredths holds, are clamped before scaling by 100.
+        // Pitch 1.4 is stored as 140, and 0.73 becomes 73 and replays as 0.73.
+        tempPitch = thePitch <= 2.55f ? thePitch : 2.55f;
         return (byte)(tempPitch * 100);
     }
 

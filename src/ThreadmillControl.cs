@@ -171,9 +171,9 @@ public class ThreadmillControl : MonoBehaviour {
 
 	public virtual byte FloatToByte(float thePitch)
 	{
-		// Values above 1 are stored as 1 before scaling. For example, 0.85 becomes 85 and reads
-		// back as 0.85, while a pitch of 1.3 is stored as 100.
-		tempPitch = thePitch <= 1 ? thePitch : 1;
+		// Values above 2.55, the most a byte of hundredths holds, are stored as 2.55 before scaling.
+		// For example, 0.85 becomes 85 and reads back as 0.85, and a pitch of 1.3 is stored as 130.
+		tempPitch = thePitch <= 2.55f ? thePitch : 2.55f;
 		return (byte)((tempPitch)*100);
 	}
 
