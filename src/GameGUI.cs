@@ -1,6 +1,7 @@
 using System;
 using Boo.Lang.Runtime;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityScript.Lang;
 
@@ -524,15 +525,15 @@ public class GameGUI : MonoBehaviour
 			if (!VideoControl.saveVideo && !GUISettingss.isOnReplay) {
 				if (GUIQuabetix.loggedin) {
 					if (!GUISettingss.vr) {
-						GUI.Label (new Rect (20f, maxheight - 60, 250f, 20f), RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition (GUIQuabetix.username, "\n"), LanguageManager.GetText ("Wins:")), " "), GUIQuabetix.wins1), this.timerStyleHD);
-						GUI.Label (new Rect (maxwidth - 270f, maxheight - 60, 250f, 20f), RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition (GUIQuabetix.opponent, "\n"), LanguageManager.GetText ("Wins:")), " "), GUIQuabetix.wins2), this.timerStyle2HD);
+						GUI.Label (new Rect (20f, maxheight - 60, 250f, 20f), GUIQuabetix.username + "\n" + LanguageManager.GetText ("Wins:") + " " + GUIQuabetix.wins1.ToString (CultureInfo.InvariantCulture), this.timerStyleHD);
+						GUI.Label (new Rect (maxwidth - 270f, maxheight - 60, 250f, 20f), GUIQuabetix.opponent + "\n" + LanguageManager.GetText ("Wins:") + " " + GUIQuabetix.wins2.ToString (CultureInfo.InvariantCulture), this.timerStyle2HD);
 					}
 				} else if (!GUISettingss.vr) {
 					if (GUISettingss.gameMode == 0) {
-						GUI.Label (new Rect (20f, maxheight - 40, 250f, 20f), RuntimeServices.op_Addition (RuntimeServices.op_Addition (LanguageManager.GetText ("Time:"), " "), this.FormatTime (this.timer)), this.timerStyleHD);
+						GUI.Label (new Rect (20f, maxheight - 40, 250f, 20f), LanguageManager.GetText ("Time:") + " " + this.FormatTime (this.timer), this.timerStyleHD);
 					}
 					if (!((double)this.bestTime >= 6000.0) && GUISettingss.gameMode == 0) {
-						GUI.Label (new Rect (maxwidth - 270f, maxheight - 40, 250f, 20f), RuntimeServices.op_Addition (RuntimeServices.op_Addition (LanguageManager.GetText ("Best:"), " "), this.FormatTime (this.bestTime)), this.timerStyle2HD);
+						GUI.Label (new Rect (maxwidth - 270f, maxheight - 40, 250f, 20f), LanguageManager.GetText ("Best:") + " " + this.FormatTime (this.bestTime), this.timerStyle2HD);
 					}
 				}
 			}
@@ -1063,7 +1064,7 @@ public class GameGUI : MonoBehaviour
 			}
 			else
 			{
-				text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(LanguageManager.GetText("PleaseWaitFor"), " "), GUIQuabetix.opponent), "\n\n"), LanguageManager.GetText("ToDecideTrack"));
+				text2 = LanguageManager.GetText("PleaseWaitFor") + " " + GUIQuabetix.opponent + "\n\n" + LanguageManager.GetText("ToDecideTrack");
 			}
 			if (EndSensor.winner == 1)
 			{
@@ -1073,7 +1074,7 @@ public class GameGUI : MonoBehaviour
 					//Primer participante
 					GUIQuabetix.wins1++;
 				}
-				return RuntimeServices.op_Addition(RuntimeServices.op_Addition(LanguageManager.GetText("YouAreWinner"), "\n\n"), text2);
+				return LanguageManager.GetText("YouAreWinner") + "\n\n" + text2;
 			}
 			if (EndSensor.winner == 2)
 			{
@@ -1082,7 +1083,7 @@ public class GameGUI : MonoBehaviour
 					this.displayFlag = true;
 					GUIQuabetix.wins2++;
 				}
-				return RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(GUIQuabetix.opponent, " "), LanguageManager.GetText("IsTheWinner")), "\n\n"), text2);
+				return GUIQuabetix.opponent + " " + LanguageManager.GetText("IsTheWinner") + "\n\n" + text2;
 			}
 			return null;
 		}
@@ -1090,13 +1091,13 @@ public class GameGUI : MonoBehaviour
 		{
 			if (this.isTimeBeaten)
 			{
-				return RuntimeServices.op_Addition(RuntimeServices.op_Addition(LanguageManager.GetText("Best Time"), " "), this.FormatTime(this.timer));
+				return LanguageManager.GetText("Best Time") + " " + this.FormatTime(this.timer);
 			}
-			return RuntimeServices.op_Addition(LanguageManager.GetText("Track Completed"), this.bestonline);
+			return LanguageManager.GetText("Track Completed") + this.bestonline;
 		}
 		if (GUISettingss.gameMode == 1)
 		{
-			return RuntimeServices.op_Addition(RuntimeServices.op_Addition(LanguageManager.GetText("Track Completed"), "\n\n"), LanguageManager.GetText("Congratulations!"));
+			return LanguageManager.GetText("Track Completed") + "\n\n" + LanguageManager.GetText("Congratulations!");
 		}
 		if (GUISettingss.gameMode == 2)
 		{
@@ -1108,9 +1109,9 @@ public class GameGUI : MonoBehaviour
 				}
 			} else {
 				if (EndSensor.winner == 1) {
-					return RuntimeServices.op_Addition (RuntimeServices.op_Addition (LanguageManager.GetText ("Winner"), "\n\n\n\n\n\n"), LanguageManager.GetText ("Loser"));
+					return LanguageManager.GetText ("Winner") + "\n\n\n\n\n\n" + LanguageManager.GetText ("Loser");
 				} else if (EndSensor.winner == 2) {
-					return RuntimeServices.op_Addition (RuntimeServices.op_Addition (LanguageManager.GetText ("Loser"), "\n\n\n\n\n\n"), LanguageManager.GetText ("Winner"));
+					return LanguageManager.GetText ("Loser") + "\n\n\n\n\n\n" + LanguageManager.GetText ("Winner");
 				}
 			}
 		}
@@ -1145,13 +1146,13 @@ public class GameGUI : MonoBehaviour
 			if (!((double)this.timer >= (double)this.bestTime))
 			{
 				this.bestTime = this.timer;
-				GUISettingss.trackTimeList[this.iter] = RuntimeServices.op_Addition(RuntimeServices.op_Addition(GUISettingss.trackName, "|"), this.timer.ToString());
+				GUISettingss.trackTimeList[this.iter] = GUISettingss.trackName + "|" + this.timer.ToString();
 				this.isTimeBeaten = true;
 			}
 			if (GUISettingss.trackType != 2)
 			{
-				string hash = Md5.Md5Sum(RuntimeServices.op_Addition(this.timer.ToString(), "HASH_SALT_PLACEHOLDER"));
-				WWW gettime = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("http://game-server.example/Motorbike/GetTime.php?Track=", GUISettingss.trackName.Replace(" ", "_")), "&Time="), this.timer), "&Hash="), hash));
+				string hash = Md5.Md5Sum(this.timer.ToString() + "HASH_SALT_PLACEHOLDER");
+				WWW gettime = new WWW("http://game-server.example/Motorbike/GetTime.php?Track=" + GUISettingss.trackName.Replace(" ", "_") + "&Time=" + this.timer.ToString(CultureInfo.InvariantCulture) + "&Hash=" + hash);
 				yield return gettime;
 				if (gettime.error != null)
 				{
@@ -1159,7 +1160,7 @@ public class GameGUI : MonoBehaviour
 				}
 				else
 				{
-					this.bestonline = RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n\n", LanguageManager.GetText("All Players Best: ")), this.FormatTime(UnityBuiltins.parseFloat(gettime.text)));
+					this.bestonline = "\n\n" + LanguageManager.GetText("All Players Best: ") + this.FormatTime(UnityBuiltins.parseFloat(gettime.text));
 				}
 			}
 		}
@@ -1221,8 +1222,8 @@ public class GameGUI : MonoBehaviour
 	public virtual IEnumerator GetRating()
 	{
 		string Track = GUISettingss.trackName.Replace(" ", "_");
-		string hash = Md5.Md5Sum(RuntimeServices.op_Addition(Track, "HASH_SALT_PLACEHOLDER"));
-		WWW getrating = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("http://game-server.example/Motorbike/GetRating.php?Track=", Track), "&Hash="), hash));
+		string hash = Md5.Md5Sum(Track + "HASH_SALT_PLACEHOLDER");
+		WWW getrating = new WWW("http://game-server.example/Motorbike/GetRating.php?Track=" + Track + "&Hash=" + hash);
 		yield return getrating;
 		if (getrating.error != null)
 		{
@@ -1239,8 +1240,8 @@ public class GameGUI : MonoBehaviour
 	public virtual IEnumerator SetRating(int myRating)
 	{
 		string Track = GUISettingss.trackName.Replace(" ", "_");
-		string hash = Md5.Md5Sum(RuntimeServices.op_Addition(Track, "HASH_SALT_PLACEHOLDER"));
-		WWW getrating = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("http://game-server.example/Motorbike/SetRating.php?Track=", Track), "&Rating="), myRating), "&Hash="), hash));
+		string hash = Md5.Md5Sum(Track + "HASH_SALT_PLACEHOLDER");
+		WWW getrating = new WWW("http://game-server.example/Motorbike/SetRating.php?Track=" + Track + "&Rating=" + myRating.ToString(CultureInfo.InvariantCulture) + "&Hash=" + hash);
 		yield return getrating;
 		if (getrating.error != null)
 		{
