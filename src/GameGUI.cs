@@ -194,7 +194,7 @@ public class GameGUI : MonoBehaviour
 		{
 			this.startCounting = true;
 		}
-		else if (RuntimeServices.EqualityOperator(GUISettingss.checkpoints, null) || (GUISettingss.checkpoints != null && GUISettingss.checkpoints.length == 0 && this.startCounting && !GUISettingss.isCameraReady))
+		else if (GUISettingss.checkpoints == null || (GUISettingss.checkpoints != null && GUISettingss.checkpoints.length == 0 && this.startCounting && !GUISettingss.isCameraReady))
 		{
 			this.startCounting = false;
 			this.timer = 0f;
@@ -1124,7 +1124,7 @@ public class GameGUI : MonoBehaviour
 		this.iter = GUISettingss.trackTimeList.length;
 		for (int i = 0; i < GUISettingss.trackTimeList.length; i++)
 		{
-			text = (GUISettingss.trackTimeList[i] as string).Split("|"[0])[0];
+			text = (GUISettingss.trackTimeList[i] as string).Split('|')[0];
 			if (text.Equals(GUISettingss.trackName))
 			{
 				this.iter = i;
@@ -1135,7 +1135,7 @@ public class GameGUI : MonoBehaviour
 		{
 			return 6000f;
 		}
-		return UnityBuiltins.parseFloat((GUISettingss.trackTimeList[this.iter] as string).Split("|"[0])[1]);
+		return UnityBuiltins.parseFloat((GUISettingss.trackTimeList[this.iter] as string).Split('|')[1]);
 	}
 
 	public virtual IEnumerator UpdateTrackTime()
