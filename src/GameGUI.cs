@@ -170,7 +170,7 @@ public class GameGUI : MonoBehaviour
 		this.bestTime = this.GetTrackTime();
 		this.isInstructionsGone = !GUISettingss.showInstructions;
 		this.isTimeBeaten = false;
-		this.loadErrorRect = new Rect((float)Screen.width * 0.5f - 200f, (float)Screen.height * 0.5f - 150f, 400f, 200f);
+		this.loadErrorRect = new Rect(Screen.width * 0.5f - 200f, Screen.height * 0.5f - 150f, 400f, 200f);
 		this.isWindows = (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor);
 		yield return null;
 		this.conversionFactor = 0.166666672f;
@@ -532,7 +532,7 @@ public class GameGUI : MonoBehaviour
 					if (GUISettingss.gameMode == 0) {
 						GUI.Label (new Rect (20f, maxheight - 40, 250f, 20f), LanguageManager.GetText ("Time:") + " " + this.FormatTime (this.timer), this.timerStyleHD);
 					}
-					if (!((double)this.bestTime >= 6000.0) && GUISettingss.gameMode == 0) {
+					if (!(this.bestTime >= 6000f) && GUISettingss.gameMode == 0) {
 						GUI.Label (new Rect (maxwidth - 270f, maxheight - 40, 250f, 20f), LanguageManager.GetText ("Best:") + " " + this.FormatTime (this.bestTime), this.timerStyle2HD);
 					}
 				}
@@ -722,7 +722,7 @@ public class GameGUI : MonoBehaviour
 							base.StartCoroutine (this.StopPlay (false));
 						}
 						GUI.skin = this.rightSkin;
-						if (GUI.Button (new Rect (maxwidth * 0.5f + 225f, maxheight - 60, (float)btnWidth, 60f), LanguageManager.GetText ("Next Track"))) {
+						if (GUI.Button (new Rect (maxwidth * 0.5f + 225f, maxheight - 60, btnWidth, 60f), LanguageManager.GetText ("Next Track"))) {
 							this.timecheck = false;
 							GUISettingss.listIndex++;
 							this.supLimit = 0;
@@ -771,11 +771,11 @@ public class GameGUI : MonoBehaviour
 								LanguageManager.GetText ("Pause")
 							}, 1);
 						}
-						navRef = 3 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 75f, 120, (float)btnWidth, 60f), navRef - 3, new string[] {
+						navRef = 3 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 75f, 120, btnWidth, 60f), navRef - 3, new string[] {
 							LanguageManager.GetText (("Save Video"))
 						}, 1);
 						GUI.skin = this.rightSkin;
-						navRef = 4 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 225f, 120, (float)btnWidth, 60f), navRef - 4, new string[] {
+						navRef = 4 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 225f, 120, btnWidth, 60f), navRef - 4, new string[] {
 							LanguageManager.GetText (("Next Track"))
 						}, 1);
 						GUI.enabled = true;
@@ -800,11 +800,11 @@ public class GameGUI : MonoBehaviour
 								LanguageManager.GetText ("Pause")
 							}, 1);
 						}
-						navRef = 3 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 75f, maxheight - 60, (float)btnWidth, 60f), navRef - 3, new string[] {
+						navRef = 3 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 75f, maxheight - 60, btnWidth, 60f), navRef - 3, new string[] {
 							LanguageManager.GetText (("Save Video"))
 						}, 1);
 						GUI.skin = this.rightSkin;
-						navRef = 4 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 225f, maxheight - 60, (float)btnWidth, 60f), navRef - 4, new string[] {
+						navRef = 4 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 225f, maxheight - 60, btnWidth, 60f), navRef - 4, new string[] {
 							LanguageManager.GetText (("Next Track"))
 						}, 1);
 						GUI.enabled = true;
@@ -843,24 +843,24 @@ public class GameGUI : MonoBehaviour
 									GUI.enabled = false;
 								}
 								GUI.skin = this.leftSkin;
-								navRef = GUI.SelectionGrid (new Rect (maxwidth * 0.5f - btnWidth, maxheight * 0.5f - 20f + offset, (float)btnWidth, 60f), navRef, new string[] {
+								navRef = GUI.SelectionGrid (new Rect (maxwidth * 0.5f - btnWidth, maxheight * 0.5f - 20f + offset, btnWidth, 60f), navRef, new string[] {
 								LanguageManager.GetText (("Same Track"))
 								}, 1);
 								GUI.skin = this.rightSkin;
-								navRef = 1 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 0, maxheight * 0.5f - 20f + offset, (float)btnWidth, 60f), navRef - 1, new string[] {
+								navRef = 1 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 0, maxheight * 0.5f - 20f + offset, btnWidth, 60f), navRef - 1, new string[] {
 									LanguageManager.GetText ("Next Track")
 								}, 1);
 								GUI.enabled = true;
 							}
 						} else if (GameGUI.showEndButtons && GUIQuabetix.endController) {
 							GUI.skin = this.leftSkin;
-							if (GUI.Button (new Rect (maxwidth * 0.5f - btnWidth, maxheight * 0.5f - 20f + offset, (float)btnWidth, 60f), LanguageManager.GetText ("Same Track"))) {
+							if (GUI.Button (new Rect (maxwidth * 0.5f - btnWidth, maxheight * 0.5f - 20f + offset, btnWidth, 60f), LanguageManager.GetText ("Same Track"))) {
 								GUIQuabetix.restartGame = true;
 								GameGUI.showEndButtons = false;
 								GUIQuabetix.msgstring = LanguageManager.GetText ("ExchangingInfo");
 							}
 							GUI.skin = this.rightSkin;
-							if (GUI.Button (new Rect (maxwidth * 0.5f + 0, maxheight * 0.5f - 20f + offset, (float)btnWidth, 60f), LanguageManager.GetText ("Next Track"))) {
+							if (GUI.Button (new Rect (maxwidth * 0.5f + 0, maxheight * 0.5f - 20f + offset, btnWidth, 60f), LanguageManager.GetText ("Next Track"))) {
 								GUISettingss.listIndex++;
 								this.supLimit = 0;
 								if (GUISettingss.trackType == 0) {
@@ -903,7 +903,7 @@ public class GameGUI : MonoBehaviour
 								}, 1);
 							}
 							GUI.skin = this.rightSkin;
-							navRef = 3 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 150f - btnGap, maxheight * 0.5f - 20f + offset, (float)btnWidth, 60f), navRef - 3, new string[] {
+							navRef = 3 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 150f - btnGap, maxheight * 0.5f - 20f + offset, btnWidth, 60f), navRef - 3, new string[] {
 								LanguageManager.GetText (("Next Track"))
 							}, 1);
 							GUI.enabled = true;
@@ -944,7 +944,7 @@ public class GameGUI : MonoBehaviour
 							}
 
 							GUI.skin = this.rightSkin;
-							if (GUI.Button (new Rect (maxwidth * 0.5f + 150f - btnGap, maxheight * 0.5f - 20f + offset, (float)btnWidth, 60f), LanguageManager.GetText ("Next Track"))) {
+							if (GUI.Button (new Rect (maxwidth * 0.5f + 150f - btnGap, maxheight * 0.5f - 20f + offset, btnWidth, 60f), LanguageManager.GetText ("Next Track"))) {
 								this.timecheck = false;
 								GUISettingss.listIndex++;
 								this.supLimit = 0;
@@ -974,7 +974,7 @@ public class GameGUI : MonoBehaviour
 							}
 						}
 					}
-					if (!((double)this.rating <= -1.0) && GUISettingss.trackType == 1 && GUISettingss.gameMode < 2) {
+					if (!(this.rating <= -1f) && GUISettingss.trackType == 1 && GUISettingss.gameMode < 2) {
 						if (!this.rated) {
 							GUI.Label (new Rect (maxwidth * 0.5f - 57f, maxheight * 0.5f + 60f, 200f, 30f), LanguageManager.GetText ("Rate this Track"));
 						}
@@ -1143,7 +1143,7 @@ public class GameGUI : MonoBehaviour
 		if (!this.timecheck)
 		{
 			this.timecheck = true;
-			if (!((double)this.timer >= (double)this.bestTime))
+			if (!(this.timer >= this.bestTime))
 			{
 				this.bestTime = this.timer;
 				GUISettingss.trackTimeList[this.iter] = GUISettingss.trackName + "|" + this.timer.ToString();
@@ -1182,11 +1182,11 @@ public class GameGUI : MonoBehaviour
 			int i = 1;
 			while (i < 6)
 			{
-				if ((double)this.rating > (double)i - 0.25)
+				if (this.rating > i - 0.25)
 				{
 					this.stars[i - 1] = this.fullstarY;
 				}
-				else if ((double)this.rating > (double)i - 0.75)
+				else if (this.rating > i - 0.75)
 				{
 					this.stars[i - 1] = this.halfstarY;
 				}
@@ -1202,11 +1202,11 @@ public class GameGUI : MonoBehaviour
 			int i = 1;
 			while (i < 6)
 			{
-				if ((double)this.rating > (double)i - 0.25)
+				if (this.rating > i - 0.25)
 				{
 					this.stars[i - 1] = this.fullstar;
 				}
-				else if ((double)this.rating > (double)i - 0.75)
+				else if (this.rating > i - 0.75)
 				{
 					this.stars[i - 1] = this.halfstar;
 				}
