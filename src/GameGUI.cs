@@ -602,7 +602,7 @@ public class GameGUI : MonoBehaviour
 					GUI.Label(new Rect(maxwidth * 0.5f - 5f, maxheight * 0.5f + 75f, 150f, 60f), LanguageManager.GetText("Reverse"));
 					GUI.Label(new Rect(maxwidth * 0.5f + 230f, maxheight * 0.5f + 75f, 150f, 60f), LanguageManager.GetText("Lean Front"));
 					GUI.skin.label.alignment = TextAnchor.UpperCenter;
-					GUI.Label(new Rect(maxwidth * 0.5f - 385f, maxheight * 0.5f + 190f, 150f, 60f), LanguageManager.GetText(("Restart")));
+					GUI.Label(new Rect(maxwidth * 0.5f - 385f, maxheight * 0.5f + 190f, 150f, 60f), LanguageManager.GetText("Restart"));
 					GUI.Label(new Rect(maxwidth * 0.5f - 225f, maxheight * 0.5f + 190f, 150f, 60f), LanguageManager.GetText("Zoom In"));
 					GUI.Label(new Rect(maxwidth * 0.5f - 75f, maxheight * 0.5f + 190f, 150f, 60f), LanguageManager.GetText("Zoom Out"));
 					GUI.Label(new Rect(maxwidth * 0.5f + 78f, maxheight * 0.5f + 190f, 150f, 60f), LanguageManager.GetText("Back Camera"));
@@ -628,7 +628,7 @@ public class GameGUI : MonoBehaviour
 						GUI.Box (new Rect (maxwidth * 0.5f - 200f, maxheight * 0.5f - 100 + offset, 400f, 200f), string.Empty);
 						if (!GUISettingss.ps3) {
 							GUI.skin = this.leftSkin;
-							if (GUI.Button (new Rect (maxwidth * 0.5f - btnWidth, maxheight * 0.5f - 30f, btnWidth, 60f), LanguageManager.GetText (("Restart")))) {
+							if (GUI.Button (new Rect (maxwidth * 0.5f - btnWidth, maxheight * 0.5f - 30f, btnWidth, 60f), LanguageManager.GetText ("Restart"))) {
 								this.timecheck = false;
 								this.videoSaved = false;
 								Recorder.Instance.StartPlayback (true);
@@ -643,7 +643,7 @@ public class GameGUI : MonoBehaviour
 								this.isTimeBeaten = false;
 							}
 							GUI.skin = this.rightSkin;
-							if (GUI.Button (new Rect (maxwidth * 0.5f + 0, maxheight * 0.5f - 30f, btnWidth, 60f), LanguageManager.GetText (("Next Track")))) {
+							if (GUI.Button (new Rect (maxwidth * 0.5f + 0, maxheight * 0.5f - 30f, btnWidth, 60f), LanguageManager.GetText ("Next Track"))) {
 								this.timecheck = false;
 								GUISettingss.listIndex++;
 								this.supLimit = 0;
@@ -674,16 +674,16 @@ public class GameGUI : MonoBehaviour
 						} else {
 							GUI.skin = this.leftSkin;
 							navRef = GUI.SelectionGrid (new Rect (maxwidth * 0.5f - btnWidth, maxheight * 0.5f - 30f +offset, btnWidth, 60f), navRef, new string[]{
-							LanguageManager.GetText (("Restart"))
+							LanguageManager.GetText ("Restart")
 						}, 1);
 							GUI.skin = this.rightSkin;
 							navRef = 1 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 0, maxheight * 0.5f - 30f + offset, btnWidth, 60f), navRef - 1, new string[]{
-							LanguageManager.GetText (("Next Track"))
+							LanguageManager.GetText ("Next Track")
 						}, 1);
 						}
 					}else if (!GUISettingss.ps3) {
 						GUI.skin = this.leftSkin;
-						if (GUI.Button (new Rect (maxwidth * 0.5f - 375f, maxheight -60, 150f, 60f), LanguageManager.GetText (("Restart")))) {
+						if (GUI.Button (new Rect (maxwidth * 0.5f - 375f, maxheight -60, 150f, 60f), LanguageManager.GetText ("Restart"))) {
 							this.timecheck = false;
 							this.videoSaved = false;
 							this.startCounting = false;
@@ -756,11 +756,11 @@ public class GameGUI : MonoBehaviour
 						}
 						GUI.skin = this.leftSkin;
 						navRef = GUI.SelectionGrid (new Rect (maxwidth * 0.5f - 375f, 120, 150f, 60f), navRef, new string[] {
-							LanguageManager.GetText (("Restart"))
+							LanguageManager.GetText ("Restart")
 						}, 1);
 						GUI.skin = this.centralSkin;
 						navRef = 1 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f - 225f, 120, 150f, 60f), navRef - 1, new string[] {
-							LanguageManager.GetText (("Replay"))
+							LanguageManager.GetText ("Replay")
 						}, 1);
 						if (Recorder.Instance.IsPause || Recorder.Instance.IsStopping) {
 							navRef = 2 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f - 75f, 120, 150f, 60f), navRef - 2, new string[] {
@@ -772,11 +772,11 @@ public class GameGUI : MonoBehaviour
 							}, 1);
 						}
 						navRef = 3 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 75f, 120, btnWidth, 60f), navRef - 3, new string[] {
-							LanguageManager.GetText (("Save Video"))
+							LanguageManager.GetText ("Save Video")
 						}, 1);
 						GUI.skin = this.rightSkin;
 						navRef = 4 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 225f, 120, btnWidth, 60f), navRef - 4, new string[] {
-							LanguageManager.GetText (("Next Track"))
+							LanguageManager.GetText ("Next Track")
 						}, 1);
 						GUI.enabled = true;
 					} else {
@@ -785,11 +785,11 @@ public class GameGUI : MonoBehaviour
 						}
 						GUI.skin = this.leftSkin;
 						navRef = GUI.SelectionGrid (new Rect (maxwidth * 0.5f - 375f, maxheight - 60, 150f, 60f), navRef, new string[] {
-							LanguageManager.GetText (("Restart"))
+							LanguageManager.GetText ("Restart")
 						}, 1);
 						GUI.skin = this.centralSkin;
 						navRef = 1 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f - 225f, maxheight - 60, 150f, 60f), navRef - 1, new string[] {
-							LanguageManager.GetText (("Replay"))
+							LanguageManager.GetText ("Replay")
 						}, 1);
 						if (Recorder.Instance.IsPause || Recorder.Instance.IsStopping) {
 							navRef = 2 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f - 75f, maxheight - 60, 150f, 60f), navRef - 2, new string[] {
@@ -801,11 +801,11 @@ public class GameGUI : MonoBehaviour
 							}, 1);
 						}
 						navRef = 3 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 75f, maxheight - 60, btnWidth, 60f), navRef - 3, new string[] {
-							LanguageManager.GetText (("Save Video"))
+							LanguageManager.GetText ("Save Video")
 						}, 1);
 						GUI.skin = this.rightSkin;
 						navRef = 4 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 225f, maxheight - 60, btnWidth, 60f), navRef - 4, new string[] {
-							LanguageManager.GetText (("Next Track"))
+							LanguageManager.GetText ("Next Track")
 						}, 1);
 						GUI.enabled = true;
 					}
@@ -844,7 +844,7 @@ public class GameGUI : MonoBehaviour
 								}
 								GUI.skin = this.leftSkin;
 								navRef = GUI.SelectionGrid (new Rect (maxwidth * 0.5f - btnWidth, maxheight * 0.5f - 20f + offset, btnWidth, 60f), navRef, new string[] {
-								LanguageManager.GetText (("Same Track"))
+								LanguageManager.GetText ("Same Track")
 								}, 1);
 								GUI.skin = this.rightSkin;
 								navRef = 1 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 0, maxheight * 0.5f - 20f + offset, btnWidth, 60f), navRef - 1, new string[] {
@@ -891,7 +891,7 @@ public class GameGUI : MonoBehaviour
 							}
 							GUI.skin = this.leftSkin;
 							navRef = GUI.SelectionGrid (new Rect (maxwidth * 0.5f - 300f + btnGap, maxheight * 0.5f - 20f + offset, 150f, 60f), navRef, new string[] {
-								LanguageManager.GetText (("Restart"))
+								LanguageManager.GetText ("Restart")
 							}, 1);
 							if (GUISettingss.replay) {
 								GUI.skin = this.centralSkin;
@@ -904,12 +904,12 @@ public class GameGUI : MonoBehaviour
 							}
 							GUI.skin = this.rightSkin;
 							navRef = 3 + GUI.SelectionGrid (new Rect (maxwidth * 0.5f + 150f - btnGap, maxheight * 0.5f - 20f + offset, btnWidth, 60f), navRef - 3, new string[] {
-								LanguageManager.GetText (("Next Track"))
+								LanguageManager.GetText ("Next Track")
 							}, 1);
 							GUI.enabled = true;
 						} else {
 							GUI.skin = this.leftSkin;
-							if (GUI.Button (new Rect (maxwidth * 0.5f - 300f + btnGap, maxheight * 0.5f - 20f + offset, 150f, 60f), LanguageManager.GetText (("Restart")))) {
+							if (GUI.Button (new Rect (maxwidth * 0.5f - 300f + btnGap, maxheight * 0.5f - 20f + offset, 150f, 60f), LanguageManager.GetText ("Restart"))) {
 								this.timecheck = false;
 								this.videoSaved = false;
 								this.startCounting = false;
