@@ -203,16 +203,16 @@ public class GameGUI : MonoBehaviour
 		{
 			this.timer += Time.deltaTime * this.conversionFactor;
 		}
-		bool flag = false;
+		bool padButtonPressed = false;
 		if (InputManager.GetButton("A", 1) || InputManager.GetButton("B", 1) || InputManager.GetButton("X", 1) || InputManager.GetButton("Y", 1))
 		{
-			flag = true;
+			padButtonPressed = true;
 		}
 		if (InputManager.GetButton("A", 2) || InputManager.GetButton("B", 2) || InputManager.GetButton("X", 2) || InputManager.GetButton("Y", 2))
 		{
-			flag = true;
+			padButtonPressed = true;
 		}
-		if ((!this.isInstructionsGone && (Input.anyKeyDown || flag)) || GUISettingss.isTrackOfNewVersion)
+		if ((!this.isInstructionsGone && (Input.anyKeyDown || padButtonPressed)) || GUISettingss.isTrackOfNewVersion)
 		{
 			this.isInstructionsGone = true;
 		}
@@ -1056,15 +1056,15 @@ public class GameGUI : MonoBehaviour
 	{
 		if (GUIQuabetix.loggedin)
 		{
-			string text2 = null;
+			string trackChoiceText = null;
 			GUIQuabetix.receivedHash = string.Empty;
 			if (GUIQuabetix.endController)
 			{
-				text2 = LanguageManager.GetText("SelectTrack");
+				trackChoiceText = LanguageManager.GetText("SelectTrack");
 			}
 			else
 			{
-				text2 = LanguageManager.GetText("PleaseWaitFor") + " " + GUIQuabetix.opponent + "\n\n" + LanguageManager.GetText("ToDecideTrack");
+				trackChoiceText = LanguageManager.GetText("PleaseWaitFor") + " " + GUIQuabetix.opponent + "\n\n" + LanguageManager.GetText("ToDecideTrack");
 			}
 			if (EndSensor.winner == 1)
 			{
@@ -1074,7 +1074,7 @@ public class GameGUI : MonoBehaviour
 					//Primer participante
 					GUIQuabetix.wins1++;
 				}
-				return LanguageManager.GetText("YouAreWinner") + "\n\n" + text2;
+				return LanguageManager.GetText("YouAreWinner") + "\n\n" + trackChoiceText;
 			}
 			if (EndSensor.winner == 2)
 			{
@@ -1083,7 +1083,7 @@ public class GameGUI : MonoBehaviour
 					this.displayFlag = true;
 					GUIQuabetix.wins2++;
 				}
-				return GUIQuabetix.opponent + " " + LanguageManager.GetText("IsTheWinner") + "\n\n" + text2;
+				return GUIQuabetix.opponent + " " + LanguageManager.GetText("IsTheWinner") + "\n\n" + trackChoiceText;
 			}
 			return null;
 		}
@@ -1120,12 +1120,12 @@ public class GameGUI : MonoBehaviour
 
 	public virtual float GetTrackTime()
 	{
-		string text = string.Empty;
+		string savedName = string.Empty;
 		this.iter = GUISettingss.trackTimeList.length;
 		for (int i = 0; i < GUISettingss.trackTimeList.length; i++)
 		{
-			text = (GUISettingss.trackTimeList[i] as string).Split('|')[0];
-			if (text.Equals(GUISettingss.trackName))
+			savedName = (GUISettingss.trackTimeList[i] as string).Split('|')[0];
+			if (savedName.Equals(GUISettingss.trackName))
 			{
 				this.iter = i;
 				break;
@@ -1221,9 +1221,9 @@ public class GameGUI : MonoBehaviour
 
 	public virtual IEnumerator GetRating()
 	{
-		string Track = GUISettingss.trackName.Replace(" ", "_");
-		string hash = Md5.Md5Sum(Track + "HASH_SALT_PLACEHOLDER");
-		WWW getrating = new WWW("http://game-server.example/Motorbike/GetRating.php?Track=" + Track + "&Hash=" + hash);
+		string trackName = GUISettingss.trackName.Replace(" ", "_");
+		string hash = Md5.Md5Sum(trackName + "HASH_SALT_PLACEHOLDER");
+		WWW getrating = new WWW("http://game-server.example/Motorbike/GetRating.php?Track=" + trackName + "&Hash=" + hash);
 		yield return getrating;
 		if (getrating.error != null)
 		{
@@ -1239,17 +1239,17 @@ public class GameGUI : MonoBehaviour
 
 	public virtual IEnumerator SetRating(int myRating)
 	{
-		string Track = GUISettingss.trackName.Replace(" ", "_");
-		string hash = Md5.Md5Sum(Track + "HASH_SALT_PLACEHOLDER");
-		WWW getrating = new WWW("http://game-server.example/Motorbike/SetRating.php?Track=" + Track + "&Rating=" + myRating.ToString(CultureInfo.InvariantCulture) + "&Hash=" + hash);
-		yield return getrating;
-		if (getrating.error != null)
+		string trackName = GUISettingss.trackName.Replace(" ", "_");
+		string hash = Md5.Md5Sum(trackName + "HASH_SALT_PLACEHOLDER");
+		WWW setrating = new WWW("http://game-server.example/Motorbike/SetRating.php?Track=" + trackName + "&Rating=" + myRating.ToString(CultureInfo.InvariantCulture) + "&Hash=" + hash);
+		yield return setrating;
+		if (setrating.error != null)
 		{
 			this.rating = -1;
 		}
 		else
 		{
-			this.rating = UnityBuiltins.parseFloat(getrating.text);
+			this.rating = UnityBuiltins.parseFloat(setrating.text);
 			this.rated = true;
 			this.navRef = 2;
 			GUISettingss.ratedTracks.Push(GUISettingss.trackName);
