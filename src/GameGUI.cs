@@ -74,7 +74,7 @@ public class GameGUI : MonoBehaviour
 
 	private GameObject rider;
 
-	private int iter;
+	private int trackTimeIndex;
 
 	private bool isTimeBeaten;
 
@@ -1121,21 +1121,21 @@ public class GameGUI : MonoBehaviour
 	public virtual float GetTrackTime()
 	{
 		string savedName = string.Empty;
-		this.iter = GUISettingss.trackTimeList.length;
+		this.trackTimeIndex = GUISettingss.trackTimeList.length;
 		for (int i = 0; i < GUISettingss.trackTimeList.length; i++)
 		{
 			savedName = (GUISettingss.trackTimeList[i] as string).Split('|')[0];
 			if (savedName.Equals(GUISettingss.trackName))
 			{
-				this.iter = i;
+				this.trackTimeIndex = i;
 				break;
 			}
 		}
-		if (this.iter >= GUISettingss.trackTimeList.length)
+		if (this.trackTimeIndex >= GUISettingss.trackTimeList.length)
 		{
 			return 6000f;
 		}
-		return UnityBuiltins.parseFloat((GUISettingss.trackTimeList[this.iter] as string).Split('|')[1]);
+		return UnityBuiltins.parseFloat((GUISettingss.trackTimeList[this.trackTimeIndex] as string).Split('|')[1]);
 	}
 
 	public virtual IEnumerator UpdateTrackTime()
@@ -1146,7 +1146,7 @@ public class GameGUI : MonoBehaviour
 			if (!(this.timer >= this.bestTime))
 			{
 				this.bestTime = this.timer;
-				GUISettingss.trackTimeList[this.iter] = GUISettingss.trackName + "|" + this.timer.ToString();
+				GUISettingss.trackTimeList[this.trackTimeIndex] = GUISettingss.trackName + "|" + this.timer.ToString();
 				this.isTimeBeaten = true;
 			}
 			if (GUISettingss.trackType != 2)
