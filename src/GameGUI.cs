@@ -173,7 +173,7 @@ public class GameGUI : MonoBehaviour
 		this.loadErrorRect = new Rect(Screen.width * 0.5f - 200f, Screen.height * 0.5f - 150f, 400f, 200f);
 		this.isWindows = (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor);
 		yield return null;
-		this.conversionFactor = 0.166666672f;
+		this.conversionFactor = 1f / 6f;
 		yield break;
 	}
 
@@ -1046,7 +1046,7 @@ public class GameGUI : MonoBehaviour
 
 	public virtual string FormatTime(float dataTime)
 	{
-		this.minutes = (int)(dataTime * 0.0166666675f);
+		this.minutes = (int)(dataTime * (1f / 60f));
 		this.seconds = (int)(dataTime % 60f);
 		this.fracSec = (int)((dataTime - Mathf.Floor(dataTime)) * 100f);
 		return string.Format("{0:00}:{1:00}:{2:00}", this.minutes, this.seconds, this.fracSec);
