@@ -174,14 +174,12 @@ public class GameGUI : MonoBehaviour
 		this.isWindows = (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor);
 		yield return null;
 		this.conversionFactor = 1f / 6f;
-		yield break;
 	}
 
 	public virtual IEnumerator TimedTitleChange(string newTitle, float waitTime)
 	{
 		yield return new WaitForSeconds(waitTime);
 		this.titlestate = newTitle;
-		yield break;
 	}
 
 	public virtual void Update()
@@ -1164,7 +1162,6 @@ public class GameGUI : MonoBehaviour
 				}
 			}
 		}
-		yield break;
 	}
 
 	public virtual IEnumerator StopPlay(bool withSound)
@@ -1172,7 +1169,6 @@ public class GameGUI : MonoBehaviour
 		Recorder.Instance.StopPlayBack();
 		yield return new WaitForSeconds(1f);
 		Recorder.Instance.StartPlayback(withSound);
-		yield break;
 	}
 
 	public virtual void RatingToStars()
@@ -1234,7 +1230,6 @@ public class GameGUI : MonoBehaviour
 			this.rating = UnityBuiltins.parseFloat(getrating.text);
 		}
 		this.RatingToStars();
-		yield break;
 	}
 
 	public virtual IEnumerator SetRating(int myRating)
@@ -1255,6 +1250,5 @@ public class GameGUI : MonoBehaviour
 			GUISettingss.ratedTracks.Push(GUISettingss.trackName);
 		}
 		this.RatingToStars();
-		yield break;
 	}
 }
