@@ -144,7 +144,7 @@ public class GUIQuabetix : MonoBehaviour
 		yield return getserver;
 		if (string.IsNullOrEmpty(getserver.error))
 		{
-			string[] lines = getserver.text.Split("\n"[0]);
+			string[] lines = getserver.text.Split('\n');
 			MasterServer.ipAddress = lines[0];
 			MasterServer.port = int.Parse(lines[1]);
 			Network.natFacilitatorIP = lines[2];
@@ -376,7 +376,7 @@ public class GUIQuabetix : MonoBehaviour
 			else if (sendernat)
 				if (serverGUID.IndexOf(":") > 0)
 				{
-					string[] lines = serverGUID.Split(":"[0]);
+					string[] lines = serverGUID.Split(':');
 					string ipadd = lines[0];
 					int ipport = int.Parse(lines[1]);
 					Debug.Log("Proxy connection");
@@ -606,7 +606,7 @@ public class GUIQuabetix : MonoBehaviour
 			yield break;
 		}
 
-		hs = hs_in.text.Split("\n"[0]);
+		hs = hs_in.text.Split('\n');
 		if (hs.Length > 8)
 		{
 			userid = hs[7];
@@ -731,7 +731,7 @@ public class GUIQuabetix : MonoBehaviour
 				string newtext = namestest.Substring(0,namestest.IndexOf("|"));
 				namestest = namestest.Substring(namestest.IndexOf("|")+1);
 
-				lisths = newtext.Split(" "[0]);
+				lisths = newtext.Split(' ');
 
 				if (samesender==opponent && newtext.IndexOf("Stop Game from " + opponent + " to " + username) > -1)
 				{
