@@ -519,8 +519,8 @@ public class GUIQuabetix : MonoBehaviour
 			namestest = namestest.Substring(namestest.IndexOf("^")+1);
 			namestest = namestest.Substring(namestest.IndexOf("^")+1) + "|";
 			UnityScript.Lang.Array namelist = new UnityScript.Lang.Array(typeof(System.String));
-			while ((namestest).Length > 1) { 
-				namelist.Push((namestest.Substring(0,namestest.IndexOf("*")) as string));
+			while (namestest.Length > 1) { 
+				namelist.Push(namestest.Substring(0,namestest.IndexOf("*")));
 				namestest = namestest.Substring(namestest.IndexOf("|") + 1);
 			}
 			
@@ -567,7 +567,7 @@ public class GUIQuabetix : MonoBehaviour
 				namestest = namestest.Substring(namestest.IndexOf("^")+1);
 				namestest = namestest.Substring(namestest.IndexOf("^")+1) + "|";
 				UnityScript.Lang.Array namelist = new UnityScript.Lang.Array();
-				while ((namestest).Length > 1) { 
+				while (namestest.Length > 1) { 
 					namelist.Push(namestest.Substring(0,namestest.IndexOf("*")));
 					namestest = namestest.Substring(namestest.IndexOf("|") + 1);
 				}
@@ -670,8 +670,8 @@ public class GUIQuabetix : MonoBehaviour
 			string namestest = hs.Substring(0,hs.IndexOf("^")) + "|";
 			hs = hs.Substring(hs.IndexOf("^")+1) + "|";
 			UnityScript.Lang.Array namelist = new UnityScript.Lang.Array();
-			while ((hs).Length > 1) { 
-				if ((hs.Substring(0,hs.IndexOf("*")).ToLower()).IndexOf("quabetix") < 0)
+			while (hs.Length > 1) { 
+				if (hs.Substring(0,hs.IndexOf("*")).ToLower().IndexOf("quabetix") < 0)
 					namelist.Push(hs.Substring(0,hs.IndexOf("*")));
 				hs = hs.Substring(hs.IndexOf("|") + 1);
 			}
@@ -893,7 +893,7 @@ public class GUIQuabetix : MonoBehaviour
 
 	public virtual IEnumerator Logout()
 	{
-		WWW hs_out = new WWW(servername + "logout.php" + "?name=" + userid);
+		WWW hs_out = new WWW(servername + "logout.php?name=" + userid);
 		yield return hs_out;
 
 		if (!string.IsNullOrEmpty(hs_out.error))
