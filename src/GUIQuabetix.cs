@@ -462,8 +462,8 @@ public class GUIQuabetix : MonoBehaviour
 		status = "available#";
 
 		WWWForm form;
-		WWW hs_get;
-		string[] hs;
+		WWW request;
+		string[] replyLines;
 		string namestest;
 		
 		GUISettingss.disabled = true;
@@ -473,21 +473,21 @@ public class GUIQuabetix : MonoBehaviour
 			form = new WWWForm();
 			form.AddField("req_username",username);
 			form.AddField("req_password",password);
-			hs_get = new WWW("https://game.example/forum/GameLogin.php",form);
+			request = new WWW("https://game.example/forum/GameLogin.php",form);
 
 			errorstring = LanguageManager.GetText("Connecting");
 
-			yield return hs_get;
+			yield return request;
 
-			if (!string.IsNullOrEmpty(hs_get.error))
+			if (!string.IsNullOrEmpty(request.error))
 			{
-				errorstring = LanguageManager.GetText("Error") + ": " + hs_get.error;
+				errorstring = LanguageManager.GetText("Error") + ": " + request.error;
 				GUISettingss.disabled = false;
 				loggedin = false;
 				StartCoroutine(FadeMessage());
 				yield break;
 			}
-			if (hs_get.text.IndexOf("NOT AUTHORIZED") > -1)
+			if (request.text.IndexOf("NOT AUTHORIZED") > -1)
 			{
 				errorstring = LanguageManager.GetText("PleaseFill");
 				GUISettingss.disabled = false;
@@ -501,21 +501,21 @@ public class GUIQuabetix : MonoBehaviour
 			form.AddField("ajx_last",0);
 			form.AddField("ajx_zone",0);
 			form.AddField("rnd",36843315);
-			hs_get = new WWW(servername + "aroom.php", form);
-			yield return hs_get;
+			request = new WWW(servername + "aroom.php", form);
+			yield return request;
 
 			connected = false;
 
-			if (!string.IsNullOrEmpty(hs_get.error))
+			if (!string.IsNullOrEmpty(request.error))
 			{
-				errorstring = LanguageManager.GetText("Error") + ": " + hs_get.error;
+				errorstring = LanguageManager.GetText("Error") + ": " + request.error;
 				GUISettingss.disabled = false;
 				loggedin = false;
 				StartCoroutine(FadeMessage());
 				yield break;
 			}
 
-			namestest = hs_get.text;
+			namestest = request.text;
 			namestest = namestest.Substring(namestest.IndexOf("^")+1);
 			namestest = namestest.Substring(namestest.IndexOf("^")+1) + "|";
 			UnityScript.Lang.Array namelist = new UnityScript.Lang.Array(typeof(System.String));
@@ -532,8 +532,8 @@ public class GUIQuabetix : MonoBehaviour
 						connected = true;
 				}
 
-			hs_get = new WWW(servername + "logout.php?name=00001");
-			yield return hs_get;
+			request = new WWW(servername + "logout.php?name=00001");
+			yield return request;
 		}
 		else
 		{
@@ -549,21 +549,21 @@ public class GUIQuabetix : MonoBehaviour
 				form.AddField("ajx_last",0);
 				form.AddField("ajx_zone",0);
 				form.AddField("rnd",36843315);
-				hs_get = new WWW(servername + "aroom.php", form);
-				yield return hs_get;
+				request = new WWW(servername + "aroom.php", form);
+				yield return request;
 
 				connected = false;
 
-				if (!string.IsNullOrEmpty(hs_get.error))
+				if (!string.IsNullOrEmpty(request.error))
 				{
-					errorstring = LanguageManager.GetText("Error") + ": " + hs_get.error;
+					errorstring = LanguageManager.GetText("Error") + ": " + request.error;
 					GUISettingss.disabled = false;
 					loggedin = false;
 					StartCoroutine(FadeMessage());
 					yield break;
 				}
 
-				namestest = hs_get.text;
+				namestest = request.text;
 				namestest = namestest.Substring(namestest.IndexOf("^")+1);
 				namestest = namestest.Substring(namestest.IndexOf("^")+1) + "|";
 				UnityScript.Lang.Array namelist = new UnityScript.Lang.Array();
@@ -580,8 +580,8 @@ public class GUIQuabetix : MonoBehaviour
 							connected = true;
 					}
 
-				hs_get = new WWW(servername + "logout.php?name=00001");
-				yield return hs_get;
+				request = new WWW(servername + "logout.php?name=00001");
+				yield return request;
 			}
 		}
 
@@ -594,22 +594,22 @@ public class GUIQuabetix : MonoBehaviour
 			yield break;
 		}
 
-		WWW hs_in = new WWW(servername + "blab.php?blab_name=" + GUIQuabetix.status + username);
-		yield return hs_in;
+		WWW blabRequest = new WWW(servername + "blab.php?blab_name=" + GUIQuabetix.status + username);
+		yield return blabRequest;
 
-		if (!string.IsNullOrEmpty(hs_in.error))
+		if (!string.IsNullOrEmpty(blabRequest.error))
 		{
-			errorstring = LanguageManager.GetText("Error") + ": " + hs_in.error;
+			errorstring = LanguageManager.GetText("Error") + ": " + blabRequest.error;
 			GUISettingss.disabled = false;
 			loggedin = false;
 			StartCoroutine(FadeMessage());
 			yield break;
 		}
 
-		hs = hs_in.text.Split('\n');
-		if (hs.Length > 8)
+		replyLines = blabRequest.text.Split('\n');
+		if (replyLines.Length > 8)
 		{
-			userid = hs[7];
+			userid = replyLines[7];
 			userid = userid.Replace("ajx_user=parseInt('", string.Empty);
 			userid = userid.Replace("');", string.Empty);
 			loggedin = true;
@@ -639,10 +639,10 @@ public class GUIQuabetix : MonoBehaviour
 	public virtual IEnumerator Beam()
 	{
 		WWWForm form;
-		WWW hs_get;
-		string hs;
-		string[] lisths;
-		bool akk;
+		WWW request;
+		string roomText;
+		string[] words;
+		bool partnerInRoom;
 		
 		form = new WWWForm();
 		form.AddField("ajx_user",userid);
@@ -651,32 +651,32 @@ public class GUIQuabetix : MonoBehaviour
 		form.AddField("ajx_zone",0);
 		form.AddField("rnd",36843314);
 
-		hs_get = new WWW(servername + "aroom.php", form);
+		request = new WWW(servername + "aroom.php", form);
 		
-		yield return hs_get;
+		yield return request;
 		
-		if (!string.IsNullOrEmpty(hs_get.error))
+		if (!string.IsNullOrEmpty(request.error))
 		{
-			errorstring = LanguageManager.GetText("Error") + ": " + hs_get.error;
+			errorstring = LanguageManager.GetText("Error") + ": " + request.error;
 			GUISettingss.disabled = false;
 			loggedin = false;
 			StartCoroutine(FadeMessage());
 		}
 		else
 		{
-			hs = hs_get.text;
-			lastID = hs.Substring(0,hs.IndexOf("^"));
-			hs = hs.Substring(hs.IndexOf("^")+1);
-			string namestest = hs.Substring(0,hs.IndexOf("^")) + "|";
-			hs = hs.Substring(hs.IndexOf("^")+1) + "|";
+			roomText = request.text;
+			lastID = roomText.Substring(0,roomText.IndexOf("^"));
+			roomText = roomText.Substring(roomText.IndexOf("^")+1);
+			string messages = roomText.Substring(0,roomText.IndexOf("^")) + "|";
+			roomText = roomText.Substring(roomText.IndexOf("^")+1) + "|";
 			UnityScript.Lang.Array namelist = new UnityScript.Lang.Array();
-			while (hs.Length > 1) { 
-				if (hs.Substring(0,hs.IndexOf("*")).ToLower().IndexOf("quabetix") < 0)
-					namelist.Push(hs.Substring(0,hs.IndexOf("*")));
-				hs = hs.Substring(hs.IndexOf("|") + 1);
+			while (roomText.Length > 1) { 
+				if (roomText.Substring(0,roomText.IndexOf("*")).ToLower().IndexOf("quabetix") < 0)
+					namelist.Push(roomText.Substring(0,roomText.IndexOf("*")));
+				roomText = roomText.Substring(roomText.IndexOf("|") + 1);
 			}
 
-			akk = false;
+			partnerInRoom = false;
 			
 			if (namelist.length > 0)
 			{
@@ -690,13 +690,13 @@ public class GUIQuabetix : MonoBehaviour
 					if (friendslist[i] == username)
 						statuslist[i] = "me";
 					if (invited != string.Empty && invited == friendslist[i])
-						akk = true;
+						partnerInRoom = true;
 					if (opponent != string.Empty && opponent == friendslist[i])
-						akk = true;
+						partnerInRoom = true;
 				}
 			}
 
-			if (!akk)
+			if (!partnerInRoom)
 			{
 				if (invited != string.Empty)
 				{
@@ -724,14 +724,14 @@ public class GUIQuabetix : MonoBehaviour
 			else
 				disconncounter = 0;
 
-			while (namestest.Length > 1) {
-				string timestamp = namestest.Substring(0,namestest.IndexOf("*"));namestest = namestest.Substring(namestest.IndexOf("*")+1);
-				string samesender = namestest.Substring(namestest.IndexOf("#")+1,namestest.IndexOf("*")-namestest.IndexOf("#")-1);
-				namestest = namestest.Substring(namestest.IndexOf("*")+1);
-				string newtext = namestest.Substring(0,namestest.IndexOf("|"));
-				namestest = namestest.Substring(namestest.IndexOf("|")+1);
+			while (messages.Length > 1) {
+				string timestamp = messages.Substring(0,messages.IndexOf("*"));messages = messages.Substring(messages.IndexOf("*")+1);
+				string samesender = messages.Substring(messages.IndexOf("#")+1,messages.IndexOf("*")-messages.IndexOf("#")-1);
+				messages = messages.Substring(messages.IndexOf("*")+1);
+				string newtext = messages.Substring(0,messages.IndexOf("|"));
+				messages = messages.Substring(messages.IndexOf("|")+1);
 
-				lisths = newtext.Split(' ');
+				words = newtext.Split(' ');
 
 				if (samesender==opponent && newtext.IndexOf("Stop Game from " + opponent + " to " + username) > -1)
 				{
@@ -773,7 +773,7 @@ public class GUIQuabetix : MonoBehaviour
 					int listNumber;
 					int trackNumber;
 					if (iniindex >= 14 && midindex >= iniindex && endindex >= midindex + 12
-						&& lisths.Length > 2 && int.TryParse(lisths[1], out listNumber) && int.TryParse(lisths[2], out trackNumber)
+						&& words.Length > 2 && int.TryParse(words[1], out listNumber) && int.TryParse(words[2], out trackNumber)
 						&& IsValidTrack(listNumber, trackNumber))
 					{
 						invitedby = samesender;
@@ -830,7 +830,7 @@ public class GUIQuabetix : MonoBehaviour
 				}
 				if (invitedby==samesender && newtext.IndexOf("Server ready from " + invitedby + " to " + username) > -1)
 				{
-					serverGUID = lisths[0];
+					serverGUID = words[0];
 					Debug.Log("Server Ready " + serverGUID);
 					serverready = true;
 				}
@@ -868,7 +868,7 @@ public class GUIQuabetix : MonoBehaviour
 		Debug.Log(msg);
 
 		WWWForm form;
-		WWW hs_send;
+		WWW request;
 		
 		form = new WWWForm();
 		form.AddField("ajx_user",userid);
@@ -881,23 +881,23 @@ public class GUIQuabetix : MonoBehaviour
 		form.AddField("ajx_lbiu","000");
 		form.AddField("ajx_lclr",0);
 		
-		hs_send = new WWW(servername + "aroom.php", form);
-		yield return hs_send;
+		request = new WWW(servername + "aroom.php", form);
+		yield return request;
 		
-		if (!string.IsNullOrEmpty(hs_send.error))
+		if (!string.IsNullOrEmpty(request.error))
 		{
-			errorstring = LanguageManager.GetText("Error") + ": " + hs_send.error;
+			errorstring = LanguageManager.GetText("Error") + ": " + request.error;
 			StartCoroutine(FadeMessage());
 		}
 	}
 
 	public virtual IEnumerator Logout()
 	{
-		WWW hs_out = new WWW(servername + "logout.php?name=" + userid);
-		yield return hs_out;
+		WWW logoutRequest = new WWW(servername + "logout.php?name=" + userid);
+		yield return logoutRequest;
 
-		if (!string.IsNullOrEmpty(hs_out.error))
-			Debug.Log("Error: "+hs_out.error);
+		if (!string.IsNullOrEmpty(logoutRequest.error))
+			Debug.Log("Error: "+logoutRequest.error);
 		GUISettingss.disabled = false;
 		loggedin = false;
 		hidesome = false;
