@@ -106,12 +106,12 @@ public class AdLoader : MonoBehaviour
 		string adList = request.text;
 		string[] lines = adList.Split(new char[1]
 		{
-			"\n"[0]
+			'\n'
 		}, StringSplitOptions.RemoveEmptyEntries);
 		string line = lines[UnityEngine.Random.Range(0, lines.Length)];
 		string[] parts = line.Split(new char[1]
 		{
-			"|"[0]
+			'|'
 		});
 		string imageName = parts[0];
 		adurl = parts[1];
