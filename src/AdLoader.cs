@@ -10,7 +10,7 @@ using UnityScript.Lang;
 public class AdLoader : MonoBehaviour
 {
 	private string adurl;
-	private string addDirectory;
+	private string adDirectory;
 	private string separator;
 	private Texture2D offTexture;
 
@@ -22,60 +22,60 @@ public class AdLoader : MonoBehaviour
 	{
 		if (Application.platform == RuntimePlatform.OSXEditor)
 		{
-			addDirectory = Application.dataPath.Substring(0, Application.dataPath.Length - 7) + "/Ads";
-			if (!Directory.Exists(addDirectory))
+			adDirectory = Application.dataPath.Substring(0, Application.dataPath.Length - 7) + "/Ads";
+			if (!Directory.Exists(adDirectory))
 			{
-				Directory.CreateDirectory(addDirectory);
+				Directory.CreateDirectory(adDirectory);
 			}
 		}
 		if (Application.platform == RuntimePlatform.WindowsEditor)
 		{
-			addDirectory = Application.dataPath + "/Ads";
-			if (!Directory.Exists(addDirectory))
+			adDirectory = Application.dataPath + "/Ads";
+			if (!Directory.Exists(adDirectory))
 			{
-				Directory.CreateDirectory(addDirectory);
+				Directory.CreateDirectory(adDirectory);
 			}
 		}
 		separator = "/";
 		if (Application.platform == RuntimePlatform.OSXPlayer)
 		{
-			addDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Ads";
-			if (!Directory.Exists(addDirectory))
+			adDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Ads";
+			if (!Directory.Exists(adDirectory))
 			{
-				Directory.CreateDirectory(addDirectory);
+				Directory.CreateDirectory(adDirectory);
 			}
 		}
 		if (Application.platform == RuntimePlatform.IPhonePlayer)
 		{
-			addDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Documents") + "/Motorbike/Ads";
-			if (!Directory.Exists(addDirectory))
+			adDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Documents") + "/Motorbike/Ads";
+			if (!Directory.Exists(adDirectory))
 			{
-				Directory.CreateDirectory(addDirectory);
+				Directory.CreateDirectory(adDirectory);
 			}
 		}
 		if (Application.platform == RuntimePlatform.Android)
 		{
-			addDirectory = Application.persistentDataPath + "/Ads";
-			if (!Directory.Exists(addDirectory))
+			adDirectory = Application.persistentDataPath + "/Ads";
+			if (!Directory.Exists(adDirectory))
 			{
-				Directory.CreateDirectory(addDirectory);
+				Directory.CreateDirectory(adDirectory);
 			}
 		}
 		if (Application.platform == RuntimePlatform.WindowsPlayer)
 		{
-			addDirectory = Application.dataPath + "/Ads";
-			if (!Directory.Exists(addDirectory))
+			adDirectory = Application.dataPath + "/Ads";
+			if (!Directory.Exists(adDirectory))
 			{
-				Directory.CreateDirectory(addDirectory);
-				File.SetAttributes(addDirectory, File.GetAttributes(addDirectory) | FileAttributes.Hidden);
+				Directory.CreateDirectory(adDirectory);
+				File.SetAttributes(adDirectory, File.GetAttributes(adDirectory) | FileAttributes.Hidden);
 			}
 		}
 		if (Application.platform == RuntimePlatform.LinuxPlayer)
 		{
-			addDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Ads";
-			if (!Directory.Exists(addDirectory))
+			adDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Ads";
+			if (!Directory.Exists(adDirectory))
 			{
-				Directory.CreateDirectory(addDirectory);
+				Directory.CreateDirectory(adDirectory);
 			}
 		}
 		StartCoroutine(LoadAd());
@@ -101,7 +101,7 @@ public class AdLoader : MonoBehaviour
 		}
 		if (Application.platform != RuntimePlatform.OSXDashboardPlayer)
 		{
-			File.WriteAllBytes(addDirectory + separator + "ads.txt", request.bytes);
+			File.WriteAllBytes(adDirectory + separator + "ads.txt", request.bytes);
 		}
 		string adList = request.text;
 		string[] lines = adList.Split(new char[1]
@@ -120,9 +120,9 @@ public class AdLoader : MonoBehaviour
 			StartCoroutine(LoadLocalImage());
 			yield break;
 		}
-		if (File.Exists(addDirectory + separator + imageName))
+		if (File.Exists(adDirectory + separator + imageName))
 		{
-			WWW localImage = new WWW("file://" + addDirectory + separator + imageName);
+			WWW localImage = new WWW("file://" + adDirectory + separator + imageName);
 			yield return localImage;
 			if (string.IsNullOrEmpty(localImage.error))
 			{
@@ -138,7 +138,7 @@ public class AdLoader : MonoBehaviour
 				StartCoroutine(LoadLocalImage());
 				yield break;
 			}
-			File.WriteAllBytes(addDirectory + separator + imageName, remoteImage.bytes);
+			File.WriteAllBytes(adDirectory + separator + imageName, remoteImage.bytes);
 			this.GetComponent<Renderer>().materials[1].mainTexture = remoteImage.texture;
 		}
 	}
@@ -154,7 +154,7 @@ public class AdLoader : MonoBehaviour
 
 	public virtual IEnumerator LoadLocalImage()
 	{
-		string[] files = Directory.GetFiles(addDirectory, "*.jpg");
+		string[] files = Directory.GetFiles(adDirectory, "*.jpg");
 		if (files.Length < 1)
 		{
 			yield break;
@@ -165,9 +165,9 @@ public class AdLoader : MonoBehaviour
 			files[i] = files[i].Substring(files[i].LastIndexOf("/") + 1);
 		}
 		string fileName = files[UnityEngine.Random.Range(0, files.Length)];
-		if (File.Exists(addDirectory + separator + fileName))
+		if (File.Exists(adDirectory + separator + fileName))
 		{
-			WWW image = new WWW("file://" + addDirectory + separator + fileName);
+			WWW image = new WWW("file://" + adDirectory + separator + fileName);
 			yield return image;
 			if (string.IsNullOrEmpty(image.error))
 			{
