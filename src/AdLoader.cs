@@ -84,14 +84,13 @@ public class AdLoader : MonoBehaviour
 	public virtual IEnumerator LoadAd()
 	{
 		WWW request = new WWW("http://www.norleno.example/Motorbike/Ads/adsurl.txt");
-		string baseUrl = null;
 		yield return request;
 		if (!string.IsNullOrEmpty(request.error) || request.text.Contains("</"))
 		{
 			StartCoroutine(LoadLocalImage());
 			yield break;
 		}
-		baseUrl = request.text;
+		string baseUrl = request.text;
 		request = new WWW(baseUrl + "ads.txt");
 		yield return request;
 		if (!string.IsNullOrEmpty(request.error) || request.text.Contains("</"))
