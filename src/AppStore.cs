@@ -1,11 +1,7 @@
-using U = UnityEngine;
-using U2 = UnityEngine.Events;
-using S = System;
-using S2 = System.Collections;
 using System;
 using UnityEngine;
 
-[S.Serializable]
+[Serializable]
 public enum AppStore
 {
 	quabetix,
