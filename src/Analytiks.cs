@@ -7,7 +7,7 @@ using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
-public partial class Analytiks : MonoBehaviour
+public class Analytiks : MonoBehaviour
 {
 	[NonSerialized]
 	public static int session = 1;
