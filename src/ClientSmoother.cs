@@ -58,9 +58,6 @@ public class ClientSmoother : MonoBehaviour
 			// Velocity is recomputed from the smoothed position so the next prediction follows the
 			// drawn path.
 			vel1 = (pos1 - pos2)/Time.deltaTime;  // get new velocity       
-			
-			Vector3 predictedAccel;
-			predictedAccel  = (vel1 - vel2)/Time.deltaTime;
         }
 	}
 }
