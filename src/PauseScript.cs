@@ -28,22 +28,22 @@ public class PauseScript : MonoBehaviour
 	{
 		if (Recorder.Instance.IsPause || Recorder.Instance.IsPlaybackEnded || Recorder.Instance.isStopping)
 		{
-			if ((bool)cloud)
+			if (cloud)
 			{
 				cloud.Pause();
 			}
-			if ((bool)tloop && tloop.isPlaying)
+			if (tloop && tloop.isPlaying)
 			{
 				tloop.Pause();
 			}
 		}
 		else
 		{
-			if ((bool)cloud)
+			if (cloud)
 			{
 				cloud.Play();
 			}
-			if ((bool)tloop && !tloop.isPlaying)
+			if (tloop && !tloop.isPlaying)
 			{
 				tloop.Play();
 			}
