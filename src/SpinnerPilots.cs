@@ -14,9 +14,9 @@ public class SpinnerPilots : MonoBehaviour
 		public void Update()
 		{
 		// Each pilot value turns the preview by a quarter turn, so value 2 faces 180 degrees.
-		int pilotType = 90*GUISettingss.pilot[selector];
+		int pilotAngle = 90*GUISettingss.pilot[selector];
 		Vector3 angles = transform.localEulerAngles;
-  		angles.y = pilotType; 
+  		angles.y = pilotAngle; 
 		transform.localEulerAngles = angles;
   		
   		// Initial 10 differs from any real setting, so the first frame always restyles every pilot
