@@ -22,8 +22,7 @@ public class SpinnerPilots : MonoBehaviour
   		// Initial 10 differs from any real setting, so the first frame always restyles every pilot
   		// model.
   		if (this.prevstyle!= GUISettingss.riderStyle[selector]){
-  			int i=0;
-  			for (i = 0; i < Pilots.Length; i++){
+  			for (int i = 0; i < Pilots.Length; i++){
   			Pilots[i].SendMessage("ChangeStyle", GUISettingss.riderStyle[selector]);
 			}
   		}
@@ -33,8 +32,7 @@ public class SpinnerPilots : MonoBehaviour
   		prevstyle = GUISettingss.riderStyle[selector];
   		
   		if (this.prevhelmet!= GUISettingss.helmet[selector]){
-  			var j=0;
-  			for (j = 0; j < Pilots.Length; j++){
+  			for (int j = 0; j < Pilots.Length; j++){
   			Pilots[j].SendMessage("ChangeHelmet", GUISettingss.helmet[selector]);
 			}
   		}
@@ -42,8 +40,7 @@ public class SpinnerPilots : MonoBehaviour
   		prevhelmet = GUISettingss.helmet[selector];
   		
   		if (this.prevhelmetstyle!= GUISettingss.helmetStyle[selector]){
-  			var k=0;
-  			for (k = 0; k < Pilots.Length; k++){
+  			for (int k = 0; k < Pilots.Length; k++){
   			Pilots[k].SendMessage("ChangeHelmetStyle", GUISettingss.helmetStyle[selector]);
 			}
   		}
