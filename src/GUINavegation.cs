@@ -685,13 +685,13 @@ public class GUINavegation : MonoBehaviour
 		GUINavegation.gamestate = "FINISHED";
 
 		//tell server to log out
-		WWW hs_out = new WWW (GUIQuabetix.servername + "logout.php?name=" + GUIQuabetix.userid);
+		WWW logoutRequest = new WWW (GUIQuabetix.servername + "logout.php?name=" + GUIQuabetix.userid);
 		
-		yield return hs_out;
+		yield return logoutRequest;
 		
-		if (!string.IsNullOrEmpty(hs_out.error))
+		if (!string.IsNullOrEmpty(logoutRequest.error))
 		{
-			Debug.Log("Error: " + hs_out.error);
+			Debug.Log("Error: " + logoutRequest.error);
 		}
 		
 		//close TCP/IP network connection
