@@ -641,23 +641,23 @@ public class GUINavegation : MonoBehaviour
 		PlayerPrefs.SetString("Username", GUIQuabetix.username);
 		PlayerPrefs.DeleteKey("Password");
 		
-		string trackT = string.Empty;
+		string trackTimes = string.Empty;
 		for (int i = 0; i < GUISettingss.trackTimeList.length; i++)
 		{
-			trackT = trackT + GUISettingss.trackTimeList[i];
+			trackTimes = trackTimes + GUISettingss.trackTimeList[i];
 			if (i < GUISettingss.trackTimeList.length - 1)
-				trackT = trackT + "¬";
+				trackTimes = trackTimes + "¬";
 		}
-		PlayerPrefs.SetString("TrackTimes", trackT);
+		PlayerPrefs.SetString("TrackTimes", trackTimes);
 		
-		string ratT = string.Empty;
+		string ratedTracks = string.Empty;
 		for (int i = 0; i < GUISettingss.ratedTracks.length; i++)
 		{
-			ratT = ratT + GUISettingss.ratedTracks[i];
+			ratedTracks = ratedTracks + GUISettingss.ratedTracks[i];
 			if (i < GUISettingss.ratedTracks.length - 1)
-				ratT = ratT + "\n";
+				ratedTracks = ratedTracks + "\n";
 		}
-		PlayerPrefs.SetString("RatedTracks", ratT);
+		PlayerPrefs.SetString("RatedTracks", ratedTracks);
 	}
 	
 	//save preferences upon quiting
