@@ -100,17 +100,17 @@ public class PlayIntroSound : MonoBehaviour
 		GUISettingss.trackName=PlayerPrefs.GetString("Track","01 - Basics_Bumps");
 		GUISettingss.trackType=PlayerPrefs.GetInt("TrackType",0);
 		GUISettingss.selectedTerrain=PlayerPrefs.GetInt("Terrain",0);
-		GUISettingss.showInstructions=((PlayerPrefs.GetInt("ShowInstructions",1))==1 ? true : false);
-		GUISettingss.showControls=((PlayerPrefs.GetInt("ShowControls",1))==1 ? true : false);
-		GUISettingss.invertControls=((PlayerPrefs.GetInt("InvertControls",0))==1 ? true : false);
-		GUISettingss.horizControls=((PlayerPrefs.GetInt("HorizontalControls",1))==1 ? true : false);
-		GUISettingss.analogControl=((PlayerPrefs.GetInt("AnalogControl",0))==1 ? true : false);
+		GUISettingss.showInstructions=PlayerPrefs.GetInt("ShowInstructions",1)==1;
+		GUISettingss.showControls=PlayerPrefs.GetInt("ShowControls",1)==1;
+		GUISettingss.invertControls=PlayerPrefs.GetInt("InvertControls",0)==1;
+		GUISettingss.horizControls=PlayerPrefs.GetInt("HorizontalControls",1)==1;
+		GUISettingss.analogControl=PlayerPrefs.GetInt("AnalogControl",0)==1;
 		GUISettingss.accelControl=false;
-		GUISettingss.fastRender=((PlayerPrefs.GetInt("FastRender",0))==1 ? true : false);
-		GUISettingss.nightMode=((PlayerPrefs.GetInt("NightMode",0))==1 ? true : false);
-		GUISettingss.fasterRender=((PlayerPrefs.GetInt("FasterRender",0))==1 ? true : false);
-		GUISettingss.classicControl=((PlayerPrefs.GetInt("ClassicControl",0))==1 ? true : false);
-		GUISettingss.showNavBar=((PlayerPrefs.GetInt("NavigationBar",1))==1 ? true : false);
+		GUISettingss.fastRender=PlayerPrefs.GetInt("FastRender",0)==1;
+		GUISettingss.nightMode=PlayerPrefs.GetInt("NightMode",0)==1;
+		GUISettingss.fasterRender=PlayerPrefs.GetInt("FasterRender",0)==1;
+		GUISettingss.classicControl=PlayerPrefs.GetInt("ClassicControl",0)==1;
+		GUISettingss.showNavBar=PlayerPrefs.GetInt("NavigationBar",1)==1;
 		GUISettingss.gameMode=PlayerPrefs.GetInt("GameMode",0);
 		if (PlayIntroSound.mobile)
 		GUISettingss.fastRender=true;
