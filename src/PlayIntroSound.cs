@@ -152,7 +152,7 @@ public class PlayIntroSound : MonoBehaviour
 		defLang=5;
 		var systemLang=((Application.systemLanguage)).ToString();
 		var langIndex=0;
-		while (langIndex<12)
+		while (langIndex<LanguageManager.langNames.Length)
 		{
 			if (LanguageManager.langNames[langIndex]==systemLang)
 			defLang=langIndex;
