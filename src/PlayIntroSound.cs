@@ -150,7 +150,7 @@ public class PlayIntroSound : MonoBehaviour
 		var defLang=0;
 		if (appStore==AppStore.TresDm)
 		defLang=5;
-		var systemLang=((Application.systemLanguage)).ToString();
+		var systemLang=Application.systemLanguage.ToString();
 		var langIndex=0;
 		while (langIndex<LanguageManager.langNames.Length)
 		{
@@ -161,7 +161,7 @@ public class PlayIntroSound : MonoBehaviour
 		GUISettingss.defaultLanguage=PlayerPrefs.GetInt("Language",defLang);
 		var thevers="Arabic,1\nChinese,1\nEnglish,1\nFrench,1\nGerman,1\nHindi,1\nItalian,1\nJapanese,1\nKorean,1\nPortuguese,1\nRussian,1\nSpanish,1";
 		GUISettingss.langsVersions=PlayerPrefs.GetString("LangVersions",thevers);
-		if ((GUISettingss.langsVersions).Length<50)
+		if (GUISettingss.langsVersions.Length<50)
 		GUISettingss.langsVersions=thevers;
 		if (GUISettingss.langsVersions==null)
 		GUISettingss.langsVersions=thevers;
