@@ -14,10 +14,6 @@ public class AdLoader : MonoBehaviour
 	private string separator;
 	private Texture2D offTexture;
 
-	public AdLoader()
-	{
-	}
-
 	public virtual void Start()
 	{
 		if (Application.platform == RuntimePlatform.OSXEditor)
