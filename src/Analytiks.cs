@@ -36,10 +36,6 @@ public class Analytiks : MonoBehaviour
 	[NonSerialized]
 	public static string separator;
 
-	public Analytiks()
-	{
-	}
-
 	public virtual void Start()
 	{
 		separator = "/";
