@@ -10,10 +10,6 @@ public class PauseScript : MonoBehaviour
 
 	private AudioSource tloop;
 	
-	public PauseScript()
-	{
-	}
-
 	public virtual void Start()
 	{
 		cloud = (ParticleSystem)this.gameObject.GetComponent(typeof(ParticleSystem));
