@@ -67,8 +67,8 @@ public class CameraControl : MonoBehaviour {
 
 		// Slope of the pan limit per unit of z; divides by (minCamPosZ - maxCamPosZ), so the two
 		// must differ or the limit becomes infinite or NaN.
-		mX = ((float)GUISettingss.limCamPosX	)/((float)GUISettingss.minCamPosZ-(float)GUISettingss.maxCamPosZ);
-		mY = ((float)GUISettingss.limCamPosY	)/((float)GUISettingss.minCamPosZ-(float)GUISettingss.maxCamPosZ);
+		mX = GUISettingss.limCamPosX/(GUISettingss.minCamPosZ-GUISettingss.maxCamPosZ);
+		mY = GUISettingss.limCamPosY/(GUISettingss.minCamPosZ-GUISettingss.maxCamPosZ);
 	
 		bX = mX*Mathf.Abs(GUISettingss.maxCamPosZ);
 		bY = mY*Mathf.Abs(GUISettingss.maxCamPosZ);
@@ -141,7 +141,7 @@ public class CameraControl : MonoBehaviour {
 					// Pan per pixel of finger movement scales with distance from minCamPosZ, so a
 					// drag moves the view faster when zoomed out; the 0.01 floor keeps it from
 					// reaching zero.
-					float factor = (-myTransform.position.z - (float)GUISettingss.minCamPosZ)/25000+0.01f;
+					float factor = (-myTransform.position.z - GUISettingss.minCamPosZ)/25000+0.01f;
 					direction.x = direction.x - summedPos.x*factor*0.5f;	
 					direction.y = direction.y - summedPos.y*factor*0.5f;	
 				}	
