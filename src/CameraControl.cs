@@ -99,9 +99,9 @@ public class CameraControl : MonoBehaviour {
 			limX = myTransform.position.z*mX + bX;
 			limY = myTransform.position.z*mY + bY;
 			
-			// Despite the name this tests Control or Command, so Ctrl+A and Ctrl+Z are left to
-			// selection shortcuts instead of zooming.
-			bool isShiftPressed = (Input.GetKey(KeyCode.RightControl) || Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.LeftCommand) || Input.GetKey(KeyCode.RightCommand));
+			// Control or Command held: Ctrl+A and Ctrl+Z are left to selection shortcuts instead of
+			// zooming.
+			bool isControlPressed = (Input.GetKey(KeyCode.RightControl) || Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.LeftCommand) || Input.GetKey(KeyCode.RightCommand));
 			
 
 			
@@ -173,9 +173,9 @@ public class CameraControl : MonoBehaviour {
 				direction.y = 0.5f;
 			if(Input.GetKey ("down"))
 				direction.y = -0.5f;
-			if(Input.GetKey ("a") && !isShiftPressed)
+			if(Input.GetKey ("a") && !isControlPressed)
 				direction.z = 0.5f;
-			if(Input.GetKey ("z")  && !isShiftPressed)
+			if(Input.GetKey ("z")  && !isControlPressed)
 				direction.z = -0.5f;
 			
 			
