@@ -109,18 +109,18 @@ public class CameraControl : MonoBehaviour {
 			
 			if(GUISettingss.ps3 && GUIMouse.show)
 			{
-			if(InputManager.GetButton("SLT",1))
+			if(InputManager.GetButton("SLT",ControllerID.Controller1))
 				direction.z = -0.5f;
 			
-			if(InputManager.GetButton("SRT",1))
+			if(InputManager.GetButton("SRT",ControllerID.Controller1))
 				direction.z = 0.5f;
 			
-			if(InputManager.GetButton("R3",1))
-				direction.z = -InputManager.GetAxis("RY",1)*0.5f;
+			if(InputManager.GetButton("R3",ControllerID.Controller1))
+				direction.z = -InputManager.GetAxis("RY",ControllerID.Controller1)*0.5f;
 			else
 			{
-				direction.x = InputManager.GetAxis("RX",1)*0.5f;
-				direction.y = InputManager.GetAxis("RY",1)*0.5f;
+				direction.x = InputManager.GetAxis("RX",ControllerID.Controller1)*0.5f;
+				direction.y = InputManager.GetAxis("RY",ControllerID.Controller1)*0.5f;
 			}
 			}
 			
