@@ -110,13 +110,13 @@ public virtual void LateUpdate()
 	{
 		direction = Vector3.zero;
 		// Stick values within 0.5 of zero count as no input.
-		if (!(Math.Abs(InputManager.GetAxis("RX", 1)) <= 0.5f))
+		if (!(Math.Abs(InputManager.GetAxis("RX", ControllerID.Controller1)) <= 0.5f))
 		{
-			direction.x = InputManager.GetAxis("RX", 1) * 2;
+			direction.x = InputManager.GetAxis("RX", ControllerID.Controller1) * 2;
 		}
-		if (!(Math.Abs(InputManager.GetAxis("RY", 1)) <= 0.5f))
+		if (!(Math.Abs(InputManager.GetAxis("RY", ControllerID.Controller1)) <= 0.5f))
 		{
-			direction.z = InputManager.GetAxis("RY", 1) * 2;
+			direction.z = InputManager.GetAxis("RY", ControllerID.Controller1) * 2;
 		}
 		targetPos += direction;
 		// x is clamped by z: at z = -2000 x may range from -500 to 500; at -2500 only 0.
