@@ -1,12 +1,8 @@
-using U = UnityEngine;
-using U2 = UnityEngine.Events;
-using S = System;
-using S2 = System.Collections;
 using System;
 using UnityEngine;
 
-[S.Serializable]
-public class FollowVRCamera : U.MonoBehaviour
+[Serializable]
+public class FollowVRCamera : MonoBehaviour
 {
 public Transform OVRCamera;
 
@@ -24,7 +20,7 @@ public virtual void Start()
 		// set.
 		Destroy(base.gameObject);
 	}
-	if (U.Application.loadedLevelName == "Editor")
+	if (Application.loadedLevelName == "Editor")
 	{
 		((MeshRenderer)base.transform.GetComponent(typeof(MeshRenderer))).material = editorMat;
 	}
@@ -32,7 +28,7 @@ public virtual void Start()
 
 public virtual void Update()
 {
-	if (U.Application.loadedLevelName == "Game")
+	if (Application.loadedLevelName == "Game")
 	{
 		Vector3 pos = base.transform.position;
 		pos.x = OVRCamera.position.x;
