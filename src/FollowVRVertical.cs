@@ -1,12 +1,8 @@
-using U = UnityEngine;
-using U2 = UnityEngine.Events;
-using S = System;
-using S2 = System.Collections;
 using System;
 using UnityEngine;
 
-[S.Serializable]
-public class FollowVRVertical : U.MonoBehaviour
+[Serializable]
+public class FollowVRVertical : MonoBehaviour
 {
 public Transform OVRCamera;
 
