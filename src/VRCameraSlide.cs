@@ -1,12 +1,8 @@
-using U = UnityEngine;
-using U2 = UnityEngine.Events;
-using S = System;
-using S2 = System.Collections;
 using System;
 using UnityEngine;
 
-[S.Serializable]
-public class VRCameraSlide : U.MonoBehaviour
+[Serializable]
+public class VRCameraSlide : MonoBehaviour
 {
 private GameObject moto;
 
@@ -38,14 +34,14 @@ public virtual void Start()
 		gameObject.SetActive(false);
 	}
 	myTransform = base.transform;
-	if (U.Application.loadedLevelName == "Game")
+	if (Application.loadedLevelName == "Game")
 	{
 		if (GUISettingss.nightMode)
 		{
 			centerCamera.renderingPath = RenderingPath.DeferredShading;
 		}
 	}
-	if (U.Application.loadedLevelName == "Editor")
+	if (Application.loadedLevelName == "Editor")
 	{
 		targetPos = myTransform.position;
 	}
@@ -53,7 +49,7 @@ public virtual void Start()
 
 public virtual void LateUpdate()
 {
-	if (U.Application.loadedLevelName == "Game")
+	if (Application.loadedLevelName == "Game")
 	{
 		if (!(GUISettingss.isPlayStarted))
 		{
@@ -63,7 +59,7 @@ public virtual void LateUpdate()
 		{
 			if (motoColl == null)
 			{
-				motoColl = U.GameObject.Find("Moto(Clone)/Colliders");
+				motoColl = GameObject.Find("Moto(Clone)/Colliders");
 			}
 			motopos = motoColl.transform.position;
 		}
@@ -76,12 +72,12 @@ public virtual void LateUpdate()
 		}
 		else if (moto == null)
 		{
-			moto = U.GameObject.Find("Moto(Clone)/Rider/Hips");
+			moto = GameObject.Find("Moto(Clone)/Rider/Hips");
 			if (moto == null)
 			{
 				return;
 			}
-			motoColl = U.GameObject.Find("Moto(Clone)/Colliders");
+			motoColl = GameObject.Find("Moto(Clone)/Colliders");
 			motopos = motoColl.transform.position;
 		}
 		else if (motoColl != null)
@@ -106,7 +102,7 @@ public virtual void LateUpdate()
 		pos.y = newY;
 		myTransform.position = pos;
 	}
-	if (U.Application.loadedLevelName == "Editor")
+	if (Application.loadedLevelName == "Editor")
 	{
 		direction = Vector3.zero;
 		// Stick values within 0.5 of zero count as no input.
