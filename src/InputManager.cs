@@ -90,10 +90,10 @@ public class InputManager  : MonoBehaviour
 		padsQty = controllers.Length ;
 		if ((padsQty) > 0)
 		{
-			Debug.Log(("GamePad Controller 1: " + controllers[0]));
+			Debug.Log("GamePad Controller 1: " + controllers[0]);
 			if ((padsQty) > 1)
 			{
-				Debug.Log(("GamePad Controller 2: " + controllers[1]));
+				Debug.Log("GamePad Controller 2: " + controllers[1]);
 			}
 			
 			if ((Application.platform == RuntimePlatform.OSXEditor))
@@ -226,7 +226,7 @@ public class InputManager  : MonoBehaviour
 		// and returns 0 or false.
 		if (ctrlID2 == 9)
 			ctrlID2 = 0;
-		Debug.Log(((("Controllers IDs: " + ctrlID1 ) + " & ") + ctrlID2 ));
+		Debug.Log("Controllers IDs: " + ctrlID1 + " & " + ctrlID2);
 	}
 	/// <summary>
 	/// Axis names are "LX", "LY", "RX", "RY", "LT" and "RT". An unknown name, or an unmapped player
@@ -247,29 +247,29 @@ public class InputManager  : MonoBehaviour
 		{
 			if (axisName == "LX") 
 			{
-				return Input.GetAxis(((leftStickX + " - ") + playerNumber ));
+				return Input.GetAxis(leftStickX + " - " + playerNumber);
 			}
 			if ((axisName == "LY") )
 			{
 				// Negated so that pushing the stick up reads positive. The same applies to RY
 				// below.
-				return (-(Input.GetAxis(((leftStickY + " - ") + playerNumber ))));
+				return -Input.GetAxis(leftStickY + " - " + playerNumber);
 				}
 			if ((axisName == "RX") )
 			{
-				return Input.GetAxis(((rightStickX + " - ") + playerNumber ));
+				return Input.GetAxis(rightStickX + " - " + playerNumber);
 				}
 			if ((axisName == "RY") )
 			{
-				return (-(Input.GetAxis(((rightStickY + " - ") + playerNumber ))));
+				return -Input.GetAxis(rightStickY + " - " + playerNumber);
 				}
 			if ((axisName == "LT") )
 			{
-				return Input.GetAxis(((leftTrigger + " - ") + playerNumber ));
+				return Input.GetAxis(leftTrigger + " - " + playerNumber);
 				}
 			if ((axisName == "RT") )
 			{
-				return Input.GetAxis(((rightTrigger + " - ") + playerNumber ));
+				return Input.GetAxis(rightTrigger + " - " + playerNumber);
 			}
 
 			return 0;
@@ -301,7 +301,7 @@ public class InputManager  : MonoBehaviour
 			// past half deflection: an X value of -0.6 gives DPL, and 0.6 gives DPR.
 			if (analogDpad)
 			{
-				var Axis = Input.GetAxis(((dPadX + " - ") + playerNumber ));
+				var Axis = Input.GetAxis(dPadX + " - " + playerNumber);
 				if ((buttonName == "DPL"))
 				{
 					return (Axis < (- 0.5f));
@@ -310,7 +310,7 @@ public class InputManager  : MonoBehaviour
 				{
 					return Axis > 0.5f ;
 					}
-				Axis = Input.GetAxis(((dPadY + " - ") + playerNumber ));
+				Axis = Input.GetAxis(dPadY + " - " + playerNumber);
 				// Pads disagree on which sign means up. invertedYPad makes a positive Y value mean
 				// up.
 				if ((invertedYPad) )
@@ -340,44 +340,44 @@ public class InputManager  : MonoBehaviour
 			{
 				if ((buttonName == "DPL") )
 				{
-					return Input.GetButton(((Dleft + " - ") + playerNumber ));
+					return Input.GetButton(Dleft + " - " + playerNumber);
 					}
 				if ((buttonName == "DPR") )
 				{
-					return Input.GetButton(((Dright + " - ") + playerNumber ));
+					return Input.GetButton(Dright + " - " + playerNumber);
 					}
 				if ((buttonName == "DPU") )
 				{
-					return Input.GetButton(((Dup + " - ") + playerNumber ));
+					return Input.GetButton(Dup + " - " + playerNumber);
 					}
 				if ((buttonName == "DPD") )
 				{
-					return Input.GetButton(((Ddown + " - ") + playerNumber ));
+					return Input.GetButton(Ddown + " - " + playerNumber);
 					}
 			}
 			if ((buttonName == "A") )
 			{
-				return Input.GetButton(((butA + " - ") + playerNumber ));
+				return Input.GetButton(butA + " - " + playerNumber);
 				}
 			if ((buttonName == "X") )
 			{
-				return Input.GetButton(((butX + " - ") + playerNumber ));
+				return Input.GetButton(butX + " - " + playerNumber);
 				}
 			if ((buttonName == "Y") )
 			{
-				return Input.GetButton(((butY + " - ") + playerNumber ));
+				return Input.GetButton(butY + " - " + playerNumber);
 				}
 			if ((buttonName == "B") )
 			{
-				return Input.GetButton(((butB + " - ") + playerNumber ));
+				return Input.GetButton(butB + " - " + playerNumber);
 				}
 			if ((buttonName == "SLT") )
 			{
-				return Input.GetButton(((leftTop + " - ") + playerNumber ));
+				return Input.GetButton(leftTop + " - " + playerNumber);
 				}
 			if ((buttonName == "SRT") )
 				{
-				return Input.GetButton(((rightTop + " - ") + playerNumber ));
+				return Input.GetButton(rightTop + " - " + playerNumber);
 			}
 
 			var TriggerAxis = 0f ;
@@ -385,7 +385,7 @@ public class InputManager  : MonoBehaviour
 			// past -0.7 counts as SRB, so both cannot read as pressed at once.
 			if (analogTriggers)
 			{
-				TriggerAxis = Input.GetAxis(((leftTrigger + " - ") + playerNumber ));
+				TriggerAxis = Input.GetAxis(leftTrigger + " - " + playerNumber);
 				if ((buttonName == "SLB") )
 					{
 					return TriggerAxis > 0.7f ;
@@ -400,29 +400,29 @@ public class InputManager  : MonoBehaviour
 				{
 				if ((buttonName == "SLB") )
 				{
-					return Input.GetButton(((leftBottom + " - ") + playerNumber ));
+					return Input.GetButton(leftBottom + " - " + playerNumber);
 				}
 				if ((buttonName == "SRB") )
 				{
-					return Input.GetButton(((rightBottom + " - ") + playerNumber ));
+					return Input.GetButton(rightBottom + " - " + playerNumber);
 				}
 			}
 
 				if ((buttonName == "L3") )
 				{
-				return Input.GetButton(((leftStickPush + " - ") + playerNumber ));
+				return Input.GetButton(leftStickPush + " - " + playerNumber);
 				}
 				if ((buttonName == "R3") )
 				{
-				return Input.GetButton(((rightStickPush + " - ") + playerNumber ));
+				return Input.GetButton(rightStickPush + " - " + playerNumber);
 				}
 				if ((buttonName == "X1") )
 				{
-				return Input.GetButton(((extraButt1 + " - ") + playerNumber ));
+				return Input.GetButton(extraButt1 + " - " + playerNumber);
 				}
 			if ((buttonName == "X2") )
 			{
-				return Input.GetButton(((extraButt2 + " - ") + playerNumber ));
+				return Input.GetButton(extraButt2 + " - " + playerNumber);
 			}
 
 
@@ -454,7 +454,7 @@ public class InputManager  : MonoBehaviour
 			// direction is held, not only the first.
 			if (analogDpad)
 			{
-				var Axis = Input.GetAxis(((dPadX + " - ") + playerNumber ));
+				var Axis = Input.GetAxis(dPadX + " - " + playerNumber);
 				if ((buttonName == "DPL"))
 				{
 					return (Axis < (- 0.5f));
@@ -464,7 +464,7 @@ public class InputManager  : MonoBehaviour
 					return Axis > 0.5f ;
 				}
 
-				Axis = Input.GetAxis(((dPadY + " - ") + playerNumber ));
+				Axis = Input.GetAxis(dPadY + " - " + playerNumber);
 				if ((invertedYPad) )
 				{
 					if ((buttonName == "DPU") )
@@ -492,51 +492,51 @@ public class InputManager  : MonoBehaviour
 			{
 				if ((buttonName == "DPL") )
 				{
-					return Input.GetButtonDown(((Dleft + " - ") + playerNumber ));
+					return Input.GetButtonDown(Dleft + " - " + playerNumber);
 				}
 				if ((buttonName == "DPR") )
 				{
-					return Input.GetButtonDown(((Dright + " - ") + playerNumber ));
+					return Input.GetButtonDown(Dright + " - " + playerNumber);
 				}
 				if ((buttonName == "DPU") )
 				{
-					return Input.GetButtonDown(((Dup + " - ") + playerNumber ));
+					return Input.GetButtonDown(Dup + " - " + playerNumber);
 				}
 				if ((buttonName == "DPD") )
 				{
-					return Input.GetButtonDown(((Ddown + " - ") + playerNumber ));
+					return Input.GetButtonDown(Ddown + " - " + playerNumber);
 				}
 			}
 			if ((buttonName == "A") )
 			{
-				return Input.GetButtonDown(((butA + " - ") + playerNumber ));
+				return Input.GetButtonDown(butA + " - " + playerNumber);
 			}
 			if ((buttonName == "X") )
 			{
-				return Input.GetButtonDown(((butX + " - ") + playerNumber ));
+				return Input.GetButtonDown(butX + " - " + playerNumber);
 			}
 			if ((buttonName == "Y") )
 			{
-				return Input.GetButtonDown(((butY + " - ") + playerNumber ));
+				return Input.GetButtonDown(butY + " - " + playerNumber);
 				}
 			if ((buttonName == "B") )
 			{
-				return Input.GetButtonDown(((butB + " - ") + playerNumber ));
+				return Input.GetButtonDown(butB + " - " + playerNumber);
 				}
 			if ((buttonName == "SLT") )
 			{
-				return Input.GetButtonDown(((leftTop + " - ") + playerNumber ));
+				return Input.GetButtonDown(leftTop + " - " + playerNumber);
 				}
 			if ((buttonName == "SRT") )
 				{
-				return Input.GetButtonDown(((rightTop + " - ") + playerNumber ));
+				return Input.GetButtonDown(rightTop + " - " + playerNumber);
 			}
 			var TriggerAxis = 0f ;
 			// Analog triggers use the same 0.7 thresholds as GetButton, so they also report held
 			// state, not a press edge.
 			if (analogTriggers)
 			{
-				TriggerAxis = Input.GetAxis(((leftTrigger + " - ") + playerNumber ));
+				TriggerAxis = Input.GetAxis(leftTrigger + " - " + playerNumber);
 									if ((buttonName == "SLB") )
 										{
 					return TriggerAxis > 0.7f ;
@@ -551,29 +551,29 @@ public class InputManager  : MonoBehaviour
 				{
 				if ((buttonName == "SLB") )
 				{
-					return Input.GetButtonDown(((leftBottom + " - ") + playerNumber ));
+					return Input.GetButtonDown(leftBottom + " - " + playerNumber);
 				}
 				if ((buttonName == "SRB") )
 				{
-					return Input.GetButtonDown(((rightBottom + " - ") + playerNumber ));
+					return Input.GetButtonDown(rightBottom + " - " + playerNumber);
 				}
 				}
 
 				if ((buttonName == "L3") )
 				{
-				return Input.GetButtonDown(((leftStickPush + " - ") + playerNumber ));
+				return Input.GetButtonDown(leftStickPush + " - " + playerNumber);
 				}
 				if ((buttonName == "R3") )
 				{
-				return Input.GetButtonDown(((rightStickPush + " - ") + playerNumber ));
+				return Input.GetButtonDown(rightStickPush + " - " + playerNumber);
 				}
 				if ((buttonName == "X1") )
 				{
-				return Input.GetButtonDown(((extraButt1 + " - ") + playerNumber ));
+				return Input.GetButtonDown(extraButt1 + " - " + playerNumber);
 				}
 			if ((buttonName == "X2") )
 			{
-				return Input.GetButtonDown(((extraButt2 + " - ") + playerNumber ));
+				return Input.GetButtonDown(extraButt2 + " - " + playerNumber);
 			}
 
 
@@ -605,7 +605,7 @@ public class InputManager  : MonoBehaviour
 			// past 0.5, including when it was never pressed.
 			if (analogDpad)
 			{
-						var Axis = Input.GetAxis(((dPadX + " - ") + playerNumber ));
+						var Axis = Input.GetAxis(dPadX + " - " + playerNumber);
 						if ((buttonName == "DPL"))
 						{
 							return Axis > (- 0.5f);
@@ -614,7 +614,7 @@ public class InputManager  : MonoBehaviour
 				{
 					return Axis < 0.5f;
 				}
-				Axis = Input.GetAxis(((dPadY + " - ") + playerNumber ));
+				Axis = Input.GetAxis(dPadY + " - " + playerNumber);
 				if ((invertedYPad) )
 				{
 					if ((buttonName == "DPU"))
@@ -642,51 +642,51 @@ public class InputManager  : MonoBehaviour
 			{
 				if ((buttonName == "DPL") )
 				{
-					return Input.GetButtonUp(((Dleft + " - ") + playerNumber ));
+					return Input.GetButtonUp(Dleft + " - " + playerNumber);
 				}
 				if ((buttonName == "DPR") )
 				{
-					return Input.GetButtonUp(((Dright + " - ") + playerNumber ));
+					return Input.GetButtonUp(Dright + " - " + playerNumber);
 				}
 				if ((buttonName == "DPU") )
 				{
-					return Input.GetButtonUp(((Dup + " - ") + playerNumber ));
+					return Input.GetButtonUp(Dup + " - " + playerNumber);
 				}
 				if ((buttonName == "DPD") )
 				{
-					return Input.GetButtonUp(((Ddown + " - ") + playerNumber ));
+					return Input.GetButtonUp(Ddown + " - " + playerNumber);
 				}
 			}
 			if ((buttonName == "A") )
 			{
-				return Input.GetButtonUp(((butA + " - ") + playerNumber ));
+				return Input.GetButtonUp(butA + " - " + playerNumber);
 			}
 			if ((buttonName == "X") )
 			{
-				return Input.GetButtonUp(((butX + " - ") + playerNumber ));
+				return Input.GetButtonUp(butX + " - " + playerNumber);
 			}
 			if ((buttonName == "Y") )
 			{
-				return Input.GetButtonUp(((butY + " - ") + playerNumber ));
+				return Input.GetButtonUp(butY + " - " + playerNumber);
 			}
 			if ((buttonName == "B") )
 			{
-				return Input.GetButtonUp(((butB + " - ") + playerNumber ));
+				return Input.GetButtonUp(butB + " - " + playerNumber);
 			}
 			if ((buttonName == "SLT") )
 			{
-				return Input.GetButtonUp(((leftTop + " - ") + playerNumber ));
+				return Input.GetButtonUp(leftTop + " - " + playerNumber);
 			}
 			if ((buttonName == "SRT") )
 			{
-				return Input.GetButtonUp(((rightTop + " - ") + playerNumber ));
+				return Input.GetButtonUp(rightTop + " - " + playerNumber);
 			}
 			var TriggerAxis = 0f ;
 			// Analog triggers also return true whenever the trigger is below 0.7 in its direction,
 			// not only on the frame it is let go.
 			if (analogTriggers)
 			{
-				TriggerAxis = Input.GetAxis(((leftTrigger + " - ") + playerNumber ));
+				TriggerAxis = Input.GetAxis(leftTrigger + " - " + playerNumber);
 				if ((buttonName == "SLB") )
 				{
 					return TriggerAxis < 0.7f ;
@@ -700,28 +700,28 @@ public class InputManager  : MonoBehaviour
 			{
 				if ((buttonName == "SLB"))
 				{
-					return Input.GetButtonUp(((leftBottom + " - ") + playerNumber ));
+					return Input.GetButtonUp(leftBottom + " - " + playerNumber);
 				}
 				if ((buttonName == "SRB"))
 				{
-					return Input.GetButtonUp(((rightBottom + " - ") + playerNumber ));
+					return Input.GetButtonUp(rightBottom + " - " + playerNumber);
 				}
 			}
 			if ((buttonName == "L3"))
 			{
-				return Input.GetButtonUp(((leftStickPush + " - ") + playerNumber ));
+				return Input.GetButtonUp(leftStickPush + " - " + playerNumber);
 			}
 			if ((buttonName == "R3"))
 			{
-				return Input.GetButtonUp(((rightStickPush + " - ") + playerNumber ));
+				return Input.GetButtonUp(rightStickPush + " - " + playerNumber);
 			}
 			if ((buttonName == "X1"))
 			{
-				return Input.GetButtonUp(((extraButt1 + " - ") + playerNumber ));
+				return Input.GetButtonUp(extraButt1 + " - " + playerNumber);
 			}
 			if ((buttonName == "X2"))
 			{
-				return Input.GetButtonUp(((extraButt2 + " - ") + playerNumber ));
+				return Input.GetButtonUp(extraButt2 + " - " + playerNumber);
 			}
 			return false;
 		}
