@@ -8,7 +8,7 @@ using System.Collections;
 /// depends on gas type. If paralized - he need to wait for 21 sec to get up.
 /// </summary>
 [System.Serializable]
-public partial class GasControl : MonoBehaviour {
+public class GasControl : MonoBehaviour {
 	
 	public ParticleEmitter[] gasEmiters;
 	public bool			isKillerGas = true;
