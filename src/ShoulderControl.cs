@@ -60,13 +60,11 @@ public class ShoulderControl : MonoBehaviour {
 		if( (raiderAnim.playerNumber==1 && GUISettingss.isPilotCrashed) ||
 		 (raiderAnim.playerNumber==2 && GUISettingss.isPilot2Crashed) ){
 		 	
-		 	int i = -10;
 		 	SoftJointLimit lowTwistLimit = myJoint.lowTwistLimit;
-		 	lowTwistLimit.limit = i;
+		 	lowTwistLimit.limit = -10;
 		 	myJoint.lowTwistLimit = lowTwistLimit;
-			int j = 10;
 		 	SoftJointLimit highTwistLimit = myJoint.highTwistLimit;
-		 	highTwistLimit.limit = j;
+		 	highTwistLimit.limit = 10;
 		 	myJoint.highTwistLimit = highTwistLimit;
 		 }
 		else{
