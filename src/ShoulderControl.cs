@@ -24,7 +24,7 @@ public class ShoulderControl : MonoBehaviour {
 	public void Start () {
 		myTransform = transform;
 		myRigidbody = GetComponent<Rigidbody>();
-		isInGame = (Application.loadedLevelName.Equals("Game"))?true:false;
+		isInGame = Application.loadedLevelName.Equals("Game");
 		
 		Transform parent = transform;
 		
