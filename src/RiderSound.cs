@@ -24,7 +24,7 @@ private int painIndex;
 
 	public void Start () {
 		
-		isInGame = (Application.loadedLevelName.Equals("Game"))?true:false;
+		isInGame = Application.loadedLevelName.Equals("Game");
 		
 		if(isInGame){
 			// The recorder's clip table is the pain clips, then the bone clip at index
