@@ -40,9 +40,6 @@ public class HipControl : MonoBehaviour {
 		if(isInGame) Recorder.Instance.RegisterRecordedObject(myTransform,GetType().ToString(),true,true);
 		 
 		playerNumber=transform.root.gameObject.name.Contains("2")?2:1;
-		var helmetOn=false;
-		if(playerNumber==1 && GUISettingss.helmet[0]>0) helmetOn=true;
-		if(playerNumber==2 && GUISettingss.helmet[1]>0) helmetOn=true;
 		motom2=transform.root.GetComponent(typeof(Moto2)) as Moto2;
 
 		// The twist limits are stored but not reapplied by this script.
