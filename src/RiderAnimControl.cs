@@ -67,10 +67,6 @@ public class RiderAnimControl : MonoBehaviour
 		// Any parent name containing "2" makes this player 2; every other name makes it player 1.
 		playerNumber = transform.parent.gameObject.name.Contains("2") ? 2 : 1;
 
-		int pilotIndex = GUISettingss.pilot[0];
-		if (playerNumber == 2)
-			pilotIndex = GUISettingss.pilot[1];
-
 		anim = GetComponent<Animation>();
 		animString = "Riding";
 		
