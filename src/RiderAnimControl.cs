@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using Boo.Lang;
 
 [Serializable]
 public class RiderAnimControl : MonoBehaviour 
