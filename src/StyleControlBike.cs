@@ -32,7 +32,7 @@ public class StyleControlBike : MonoBehaviour{
         {
             Component[] temp = gameObject.GetComponentsInChildren(typeof(Renderer));
             
-            for (int i = 0; i < ((System.Array)temp).Length; i++)
+            for (int i = 0; i < temp.Length; i++)
             {
                 if (((Renderer)temp[i]).gameObject.name.Contains("Dirt") || ((Renderer)temp[i]).gameObject.name.Contains("Smoke")
                 || ((Renderer)temp[i]).gameObject.name.Contains("Glass") || ((Renderer)temp[i]).gameObject.name.Contains("LightBeam"))
