@@ -30,14 +30,14 @@ public class StyleControlBike : MonoBehaviour{
             Destroy(this);
         else
         {
-            Component[] temp = gameObject.GetComponentsInChildren(typeof(Renderer));
+            Component[] renderers = gameObject.GetComponentsInChildren(typeof(Renderer));
             
-            for (int i = 0; i < temp.Length; i++)
+            for (int i = 0; i < renderers.Length; i++)
             {
-                if (((Renderer)temp[i]).gameObject.name.Contains("Dirt") || ((Renderer)temp[i]).gameObject.name.Contains("Smoke")
-                || ((Renderer)temp[i]).gameObject.name.Contains("Glass") || ((Renderer)temp[i]).gameObject.name.Contains("LightBeam"))
+                if (((Renderer)renderers[i]).gameObject.name.Contains("Dirt") || ((Renderer)renderers[i]).gameObject.name.Contains("Smoke")
+                || ((Renderer)renderers[i]).gameObject.name.Contains("Glass") || ((Renderer)renderers[i]).gameObject.name.Contains("LightBeam"))
                     continue;
-                ((Renderer)temp[i]).material = styles[newStyle];
+                ((Renderer)renderers[i]).material = styles[newStyle];
             }
             hasChanged = true;
         }
