@@ -34,8 +34,8 @@ public class StyleControlBike : MonoBehaviour{
             
             for (int i = 0; i < renderers.Length; i++)
             {
-                if (((Renderer)renderers[i]).gameObject.name.Contains("Dirt") || ((Renderer)renderers[i]).gameObject.name.Contains("Smoke")
-                || ((Renderer)renderers[i]).gameObject.name.Contains("Glass") || ((Renderer)renderers[i]).gameObject.name.Contains("LightBeam"))
+                if (renderers[i].gameObject.name.Contains("Dirt") || renderers[i].gameObject.name.Contains("Smoke")
+                || renderers[i].gameObject.name.Contains("Glass") || renderers[i].gameObject.name.Contains("LightBeam"))
                     continue;
                 ((Renderer)renderers[i]).material = styles[newStyle];
             }
