@@ -413,12 +413,12 @@ public class Spawner : MonoBehaviour
             (staticGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart).GetRearWheelMotorInputSetting = SimpleKart.InputSettingType.UseMotorInput;
             (staticGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart).GetRearWheelSteerInputSetting = SimpleKart.InputSettingType.NoInput;
             (staticGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart).GetFrontWheelSteerInputSetting = SimpleKart.InputSettingType.UseSteerInput;
-            AudioSource assa1a = (staticGO.transform.Find("TRIAL").GetComponent<AudioSource>());
-            assa1a.enabled = true;
-            assa1a.rolloffMode = AudioRolloffMode.Logarithmic;
-            assa1a.Play();
-            assa1a.mute = false;
-            assa1a.volume = 0.25f * GUISettingss.volumeFX;
+            AudioSource staticAudio = (staticGO.transform.Find("TRIAL").GetComponent<AudioSource>());
+            staticAudio.enabled = true;
+            staticAudio.rolloffMode = AudioRolloffMode.Logarithmic;
+            staticAudio.Play();
+            staticAudio.mute = false;
+            staticAudio.volume = 0.25f * GUISettingss.volumeFX;
             (staticGO.transform.Find("TRIAL").GetComponent(typeof(GhostMoto_Timer)) as GhostMoto_Timer).enabled = true;
 
             foreach (RecordedParticle a in staticGO.GetComponentsInChildren(typeof(RecordedParticle)))
@@ -432,12 +432,12 @@ public class Spawner : MonoBehaviour
         if (GUISettingss.gameMode == 1)
         {
             (staticGO.transform.Find("TRIAL").GetComponent(typeof(SimpleKart)) as SimpleKart).enabled = false;
-            AudioSource assa1a = (staticGO.transform.Find("TRIAL").GetComponent<AudioSource>());
-            assa1a.enabled = true;
-            assa1a.rolloffMode = AudioRolloffMode.Logarithmic;
-            assa1a.Play();
-            assa1a.mute = false;
-            assa1a.volume = 0.25f * GUISettingss.volumeFX;
+            AudioSource staticAudio = (staticGO.transform.Find("TRIAL").GetComponent<AudioSource>());
+            staticAudio.enabled = true;
+            staticAudio.rolloffMode = AudioRolloffMode.Logarithmic;
+            staticAudio.Play();
+            staticAudio.mute = false;
+            staticAudio.volume = 0.25f * GUISettingss.volumeFX;
             (staticGO.transform.Find("TRIAL").GetComponent(typeof(GhostMoto_Timer)) as GhostMoto_Timer).enabled = true;
 
             foreach (AudioSource a in staticGO.transform.Find("TRIAL").GetComponentsInChildren(typeof(AudioSource)))
