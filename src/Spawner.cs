@@ -468,13 +468,10 @@ public class Spawner : MonoBehaviour
         Component[] allScripts;
         allScripts = rider.transform.Find("Chest").GetComponentsInChildren(typeof(PilotControl));
         for (int i = 0; i < allScripts.Length; i++) Destroy(allScripts[i]);
-        allScripts = null;
         allScripts = rider.transform.Find("Chest").GetComponentsInChildren(typeof(RiderAnimControl)) as Component[];
         for (int i = 0; i < allScripts.Length; i++) Destroy(allScripts[i]);
-        allScripts = null;
         allScripts = staticGO.transform.Find("ChestGH").GetComponentsInChildren(typeof(PilotControl));
         for (int i = 0; i < allScripts.Length; i++) Destroy(allScripts[i]);
-        allScripts = null;
         allScripts = staticGO.transform.Find("ChestGH").GetComponentsInChildren(typeof(RiderAnimControl)) as Component[];
         for (int i = 0; i < allScripts.Length; i++) Destroy(allScripts[i]);
         
