@@ -468,11 +468,11 @@ public class Spawner : MonoBehaviour
         Component[] allScripts;
         allScripts = rider.transform.Find("Chest").GetComponentsInChildren(typeof(PilotControl));
         for (int i = 0; i < allScripts.Length; i++) Destroy(allScripts[i]);
-        allScripts = rider.transform.Find("Chest").GetComponentsInChildren(typeof(RiderAnimControl)) as Component[];
+        allScripts = rider.transform.Find("Chest").GetComponentsInChildren(typeof(RiderAnimControl));
         for (int i = 0; i < allScripts.Length; i++) Destroy(allScripts[i]);
         allScripts = staticGO.transform.Find("ChestGH").GetComponentsInChildren(typeof(PilotControl));
         for (int i = 0; i < allScripts.Length; i++) Destroy(allScripts[i]);
-        allScripts = staticGO.transform.Find("ChestGH").GetComponentsInChildren(typeof(RiderAnimControl)) as Component[];
+        allScripts = staticGO.transform.Find("ChestGH").GetComponentsInChildren(typeof(RiderAnimControl));
         for (int i = 0; i < allScripts.Length; i++) Destroy(allScripts[i]);
         
         if (GUISettingss.isFree)
