@@ -53,9 +53,8 @@ public class Spawner : MonoBehaviour
                 dump.Shift();
             else
             {
-                int newY = 10000;
                 Vector3 dumpPosition = (dump[0] as GameObject).transform.position;
-                dumpPosition.y = newY;
+                dumpPosition.y = 10000;
                 (dump[0] as GameObject).transform.position = dumpPosition;
                 GameObject.Destroy(dump[0] as GameObject);
             }
