@@ -522,42 +522,42 @@ public class Spawner : MonoBehaviour
             Transform bikeGOtRim = bikeGO.transform.Find("TRIAL/Rim");
             Transform bikeGOwheel = bikeGO.transform.Find("TRIAL/Wheel");
             Transform bikeGOwheel2 = bikeGO.transform.Find("TRIAL/Wheel2");
-            Transform trW1 = myBike.transform.Find("TRIAL");
-            Transform trW = myBike.transform.Find("TRIAL/Rim");
-            Transform trW2 = myBike.transform.Find("TRIAL/Wheel");
-            Transform trW3 = myBike.transform.Find("TRIAL/Wheel2");
+            Transform myBikeTr = myBike.transform.Find("TRIAL");
+            Transform myBikeRim = myBike.transform.Find("TRIAL/Rim");
+            Transform myBikeWheel = myBike.transform.Find("TRIAL/Wheel");
+            Transform myBikeWheel2 = myBike.transform.Find("TRIAL/Wheel2");
 
-            bikeGO.transform.Find("TRIAL").localPosition = trW1.localPosition;
-            bikeGO.transform.Find("TRIAL").localRotation = trW1.localRotation;
-            bikeGO.transform.Find("TRIAL").localScale = trW1.localScale;
+            bikeGO.transform.Find("TRIAL").localPosition = myBikeTr.localPosition;
+            bikeGO.transform.Find("TRIAL").localRotation = myBikeTr.localRotation;
+            bikeGO.transform.Find("TRIAL").localScale = myBikeTr.localScale;
             bikeGO.transform.Find("TRIAL/Chassis/mass0A").localPosition = myBike.transform.Find("TRIAL/Chassis/mass0A").localPosition;
             bikeGO.transform.Find("TRIAL/Chassis/mass0A").localRotation = myBike.transform.Find("TRIAL/Chassis/mass0A").localRotation;
             bikeGO.transform.Find("TRIAL/Chassis/mass0A").localScale = myBike.transform.Find("TRIAL/Chassis/mass0A").localScale;
 
-            if (bikeGOTr != null && trW1 != null)
+            if (bikeGOTr != null && myBikeTr != null)
             {
-                bikeGOTr.localPosition = trW1.localPosition;
-                bikeGOTr.localRotation = trW1.localRotation;
-                bikeGOTr.localScale = trW1.localScale;
+                bikeGOTr.localPosition = myBikeTr.localPosition;
+                bikeGOTr.localRotation = myBikeTr.localRotation;
+                bikeGOTr.localScale = myBikeTr.localScale;
             }
-            if (bikeGOtRim != null && trW != null)
+            if (bikeGOtRim != null && myBikeRim != null)
             {
-                bikeGOtRim.localPosition = trW.localPosition;
-                bikeGOtRim.localRotation = trW.localRotation;
-                bikeGOtRim.localScale = trW.localScale;
+                bikeGOtRim.localPosition = myBikeRim.localPosition;
+                bikeGOtRim.localRotation = myBikeRim.localRotation;
+                bikeGOtRim.localScale = myBikeRim.localScale;
             }
-            if (bikeGOwheel != null && trW2 != null)
+            if (bikeGOwheel != null && myBikeWheel != null)
             {
-                bikeGOwheel.localPosition = trW2.localPosition;
-                bikeGOwheel.localRotation = trW2.localRotation;
-                bikeGOwheel.localScale = trW2.localScale;
+                bikeGOwheel.localPosition = myBikeWheel.localPosition;
+                bikeGOwheel.localRotation = myBikeWheel.localRotation;
+                bikeGOwheel.localScale = myBikeWheel.localScale;
             }
 
-            if (bikeGOwheel2 != null && trW3 != null)
+            if (bikeGOwheel2 != null && myBikeWheel2 != null)
             {
-                bikeGOwheel2.localPosition = trW3.localPosition;
-                bikeGOwheel2.localRotation = trW3.localRotation;
-                bikeGOwheel2.localScale = trW3.localScale;
+                bikeGOwheel2.localPosition = myBikeWheel2.localPosition;
+                bikeGOwheel2.localRotation = myBikeWheel2.localRotation;
+                bikeGOwheel2.localScale = myBikeWheel2.localScale;
             }
 
  
