@@ -489,10 +489,10 @@ public class Spawner : MonoBehaviour
         // myBike so both bikes handle the same.
         if (myID == 2)
         {
-            Moto2 rearM = bikeGO.GetComponent(typeof(Moto2)) as Moto2;
-            rearM.Begin();
-            rearM.rigidbody.angularVelocity = myBike.rigidbody.angularVelocity;
-            rearM.playerNumber = 2;
+            Moto2 newMoto = bikeGO.GetComponent(typeof(Moto2)) as Moto2;
+            newMoto.Begin();
+            newMoto.rigidbody.angularVelocity = myBike.rigidbody.angularVelocity;
+            newMoto.playerNumber = 2;
             bikeGO.transform.Find("TRIAL").GetComponent<StyleControlBike>().ChangeStyle(GUISettingss.bikeStyle[1]);
             (bikeGO.GetComponent(typeof(Moto2)) as Moto2).enabled = true;
             foreach (HandControl hand in bikeGO.GetComponentsInChildren(typeof(HandControl)))
