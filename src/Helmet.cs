@@ -110,9 +110,9 @@ public class Helmet : MonoBehaviour {
 			transform.localPosition=new Vector3(transform.localPosition.x,transform.localPosition.y+0.2f,transform.localPosition.z);
 			transform.parent=null;
 			colliders.SetActive(true);
-			var headCollider=colliders.GetComponent(typeof(Rigidbody)) as Rigidbody;
-			headCollider.velocity=headrb.velocity;
-			headCollider.angularVelocity=headrb.angularVelocity;
+			var helmetBody=colliders.GetComponent(typeof(Rigidbody)) as Rigidbody;
+			helmetBody.velocity=headrb.velocity;
+			helmetBody.angularVelocity=headrb.angularVelocity;
 			// Without the helmet the head collider returns to its original size.
 			headsc.radius=orgHeadSize;
 			colliders.transform.parent=null;
