@@ -5,7 +5,7 @@ public class Helmet : MonoBehaviour {
 	private bool helmetOn;
 	private bool releaseHelmet;
 	private int invertCount;
-	private float invertTIme;
+	private float invertTime;
 	private Transform motoRoot;
 	public GameObject colliders;
 	private bool crashed;
@@ -81,7 +81,7 @@ public class Helmet : MonoBehaviour {
 				// The first three frames lift the helmet in steps of 0.05; the release needs a
 				// fourth frame and more than one second since the first.
 				if(invertCount==1){
-					invertTIme=Time.time;
+					invertTime=Time.time;
 					transform.localPosition=new Vector3(transform.localPosition.x,0.05f+offHelm,transform.localPosition.z);
 				}
 				if(invertCount==2){
@@ -90,14 +90,14 @@ public class Helmet : MonoBehaviour {
 				if(invertCount==3){
 					transform.localPosition=new Vector3(transform.localPosition.x,0.15f+offHelm,transform.localPosition.z);
 				}
-				if(invertCount>3 && Time.time-invertTIme>1) releaseHelmet=true;
+				if(invertCount>3 && Time.time-invertTime>1) releaseHelmet=true;
 			}
 			else{
 				// Any frame that is not inverted restarts the count and the timer, so the
 				// inversion must be continuous.
 				invertCount=0;
 				if(!releaseHelmet) transform.localPosition=new Vector3(transform.localPosition.x,0+offHelm,transform.localPosition.z);
-				invertTIme=Time.time;
+				invertTime=Time.time;
 			}
 		}
 		// The helmet is detached from the head and handed to its own physics body, which inherits
