@@ -34,7 +34,7 @@ public class ElbowControl : MonoBehaviour{
         if (obj != null)
         {
             pilotHead = obj.GetComponentInChildren(typeof(PilotHead)) as PilotHead;
-            raiderAnim = ((this.transform.root.Find("Rider") as Transform).GetComponent(typeof(RiderAnimControl))) as RiderAnimControl;
+            raiderAnim = (this.transform.root.Find("Rider").GetComponent(typeof(RiderAnimControl))) as RiderAnimControl;
         }
         obj = null;
         if (isInGame)
@@ -42,12 +42,12 @@ public class ElbowControl : MonoBehaviour{
             Recorder.Instance.RegisterRecordedObject(myTransform, this.GetType().ToString(), true, true);
             if (isLeft)
             {
-                tempControl = ((this.transform.Find("Left Hand") as Transform).gameObject.AddComponent(typeof(HandControl))) as HandControl;
+                tempControl = (this.transform.Find("Left Hand").gameObject.AddComponent(typeof(HandControl))) as HandControl;
                 tempControl.InitScript();
             }
             else
             {
-                tempControl = ((this.transform.Find("Right Hand") as Transform).gameObject.AddComponent(typeof(HandControl))) as HandControl;
+                tempControl = (this.transform.Find("Right Hand").gameObject.AddComponent(typeof(HandControl))) as HandControl;
                 tempControl.InitScript();
             }
         }
