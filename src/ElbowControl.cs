@@ -25,18 +25,18 @@ public class ElbowControl : MonoBehaviour{
         myRigidbody = GetComponent<Rigidbody>();
         myTransform = transform;
         isInGame = Application.loadedLevelName.Equals("Game");
-        Transform obj = transform;
+        Transform parent = transform;
         isLeft = gameObject.name.Contains("IZQ") || gameObject.name.Contains("Left");
         // Walks up to "HOMBROS" or "Chest"; if neither is an ancestor, this throws on a null
         // parent.
-        while (obj.gameObject.name != "HOMBROS" && obj.gameObject.name != "Chest")
-            obj = obj.parent;
-        if (obj != null)
+        while (parent.gameObject.name != "HOMBROS" && parent.gameObject.name != "Chest")
+            parent = parent.parent;
+        if (parent != null)
         {
-            pilotHead = obj.GetComponentInChildren(typeof(PilotHead)) as PilotHead;
+            pilotHead = parent.GetComponentInChildren(typeof(PilotHead)) as PilotHead;
             raiderAnim = (this.transform.root.Find("Rider").GetComponent(typeof(RiderAnimControl))) as RiderAnimControl;
         }
-        obj = null;
+        parent = null;
         if (isInGame)
         {
             Recorder.Instance.RegisterRecordedObject(myTransform, this.GetType().ToString(), true, true);
