@@ -25,11 +25,8 @@ public class BackWheel : MonoBehaviour {
 		// becomes 0.825.
 		if((playerNumber == 1 && Moto2.rearPopped == true) || (playerNumber == 2 && Moto2.rearPopped2 == true))
 		if (myCollider != null) {
-			float tempX = transform.localScale.x; 
-			float tempY = transform.localScale.y; 
-
-			tempX = transform.localScale.x * 0.825f;
-			tempY = transform.localScale.y * 0.825f;
+			float tempX = transform.localScale.x * 0.825f;
+			float tempY = transform.localScale.y * 0.825f;
 
 			Vector3 tempScale = transform.localScale;
 			tempScale.x = tempX;
