@@ -25,11 +25,8 @@ public class FrontWheel : MonoBehaviour {
 			// A popped tire shrinks the wheel's X and Y by the same 0.825 factor as BackWheel.
 			if((playerNumber == 1 && Moto2.frontPopped == true) || (playerNumber == 2 && Moto2.frontPopped2 == true))
 			if (myCollider != null) {
-				float tempX = transform.localScale.x; 
-				float tempY = transform.localScale.y; 
-
-				tempX = transform.localScale.x * 0.825f;
-				tempY = transform.localScale.y * 0.825f;
+				float tempX = transform.localScale.x * 0.825f;
+				float tempY = transform.localScale.y * 0.825f;
 
 				Vector3 tempScale = transform.localScale;
 				tempScale.x = tempX;
