@@ -545,16 +545,16 @@ public class Moto2 : MonoBehaviour {
 	/// Walks the whole hierarchy so every rigidbody in the bike and rider gets the same
 	/// interpolation setting.
 	/// </summary>
-	public void SetInterpolationRecursively(Transform trns, bool itrpl) {
-		Rigidbody rgby = (Rigidbody)trns.GetComponent(typeof(Rigidbody));
-		if(rgby)
-			if(itrpl)
-				rgby.interpolation = RigidbodyInterpolation.Interpolate;
+	public void SetInterpolationRecursively(Transform root, bool interpolate) {
+		Rigidbody body = (Rigidbody)root.GetComponent(typeof(Rigidbody));
+		if(body)
+			if(interpolate)
+				body.interpolation = RigidbodyInterpolation.Interpolate;
 			else
-				rgby.interpolation = RigidbodyInterpolation.None;
+				body.interpolation = RigidbodyInterpolation.None;
 		
-		foreach (Transform trans in trns) {
-			SetInterpolationRecursively(trans, itrpl);
+		foreach (Transform trans in root) {
+			SetInterpolationRecursively(trans, interpolate);
 		}
 	}
 }
