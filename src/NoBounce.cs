@@ -41,10 +41,8 @@ public class NoBounce : MonoBehaviour {
 			return;
 		
 		myTransform.localRotation = parentCollider.transform.localRotation;
-		float y;
-		y = parentCollider.transform.localPosition.y;
 		Vector3 localPos = myTransform.localPosition;
-		localPos.y = y;
+		localPos.y = parentCollider.transform.localPosition.y;
 		myTransform.localPosition = localPos;
 	}
 }
