@@ -13,7 +13,7 @@ public class ElbowControl : MonoBehaviour{
     Transform myTransform;
     HandControl tempControl;
     PilotHead pilotHead;
-    RiderAnimControl raiderAnim;
+    RiderAnimControl riderAnim;
     bool isLeft;
     CharacterJoint myJoint;
     float lowTwist;
@@ -34,7 +34,7 @@ public class ElbowControl : MonoBehaviour{
         if (parent != null)
         {
             pilotHead = parent.GetComponentInChildren(typeof(PilotHead)) as PilotHead;
-            raiderAnim = (this.transform.root.Find("Rider").GetComponent(typeof(RiderAnimControl))) as RiderAnimControl;
+            riderAnim = (this.transform.root.Find("Rider").GetComponent(typeof(RiderAnimControl))) as RiderAnimControl;
         }
         parent = null;
         if (isInGame)
@@ -61,14 +61,14 @@ public class ElbowControl : MonoBehaviour{
     {
         if (myRigidbody.isKinematic || pilotHead.isParalized)
             return;
-        if ((raiderAnim.playerNumber == 1 && GUISettingss.isPilotCrashed) || (raiderAnim.playerNumber == 2 && GUISettingss.isPilot2Crashed))
+        if ((riderAnim.playerNumber == 1 && GUISettingss.isPilotCrashed) || (riderAnim.playerNumber == 2 && GUISettingss.isPilot2Crashed))
             return;
         if (GUISettingss.isEndReached || !GUISettingss.canPlay || GUISettingss.isOnReplay)
             return;
         if (!GUINavegation.paused)
         {
-            if (raiderAnim.playerNumber == 1) rightLeft = Moto2.balance1;
-            if (raiderAnim.playerNumber == 2) rightLeft = Moto2.balance2;
+            if (riderAnim.playerNumber == 1) rightLeft = Moto2.balance1;
+            if (riderAnim.playerNumber == 2) rightLeft = Moto2.balance2;
             // Lean is clamped to -1..1. Above 0.5 an extra torque 1000 times elbowTorque is added
             // on top.
             rightLeft = Mathf.Clamp(rightLeft, -1, 1);

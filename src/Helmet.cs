@@ -13,7 +13,7 @@ public class Helmet : MonoBehaviour {
 	private SphereCollider headsc;
 	private PilotCollision headpc;
 	private Moto2 motom2;
-	private RiderAnimControl raiderAnim;
+	private RiderAnimControl riderAnim;
 	private int playerNumber;
 	private float orgHeadSize;
 	private GameObject ponytail;
@@ -42,7 +42,7 @@ public class Helmet : MonoBehaviour {
         // 0.07 instead of 0.05.
         if (ponytail) offHelm = 0.02f;
 
-		raiderAnim=headpc.root.GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
+		riderAnim=headpc.root.GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
 		// Player 2 is any root whose name contains "2"; every other root counts as player 1.
 		playerNumber=transform.root.gameObject.name.Contains("2")?2:1;
 		if(playerNumber==1 && GUISettingss.helmet[0]>0) helmetOn=true;
@@ -60,7 +60,7 @@ public class Helmet : MonoBehaviour {
 			gameObject.SetActive(false);
 		}
 		motom2=motoRoot.GetComponent(typeof(Moto2)) as Moto2;
-		raiderAnim.helmetOn=helmetOn;
+		riderAnim.helmetOn=helmetOn;
 	}
 	
 	// Update is called once per frame
@@ -105,7 +105,7 @@ public class Helmet : MonoBehaviour {
 		if(helmetOn && crashed==false && releaseHelmet){
 			if(ponytail) ponytail.SetActive(true);
 			helmetOn=false;
-			raiderAnim.helmetOn=helmetOn;
+			riderAnim.helmetOn=helmetOn;
 			headpc.helmetOn=false;
 			transform.localPosition=new Vector3(transform.localPosition.x,transform.localPosition.y+0.2f,transform.localPosition.z);
 			transform.parent=null;

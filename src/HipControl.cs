@@ -9,7 +9,7 @@ public class HipControl : MonoBehaviour {
 	private Rigidbody myRigidbody;
 	private PilotHead pilotHead;
 	private bool isInGame;
-	private RiderAnimControl raiderAnim;
+	private RiderAnimControl riderAnim;
 	private Moto2 motom2;
 	private int playerNumber;
 	private CharacterJoint myJoint;
@@ -32,7 +32,7 @@ public class HipControl : MonoBehaviour {
  
 		if (trans!=null){
 			if(trans.gameObject.name=="Hips") pilotHead=trans.Find("Spine/Chest/Neck/Head").gameObject.GetComponent(typeof(PilotHead)) as PilotHead;
-			raiderAnim=transform.root.Find("Rider").GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
+			riderAnim=transform.root.Find("Rider").GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
 		}
 		 
 		trans=null;
@@ -54,14 +54,14 @@ public class HipControl : MonoBehaviour {
 		// Skips force while the body is kinematic, the head is paralysed, the rider has crashed,
 		// the level is finished or blocked, or a replay is running.
 		if ( myRigidbody.isKinematic == true || pilotHead.isParalized==true) return; 
-		if( raiderAnim.playerNumber==1 && GUISettingss.isPilotCrashed==true || raiderAnim.playerNumber==2 && GUISettingss.isPilot2Crashed==true) return;
+		if( riderAnim.playerNumber==1 && GUISettingss.isPilotCrashed==true || riderAnim.playerNumber==2 && GUISettingss.isPilot2Crashed==true) return;
  		if(GUISettingss.isEndReached==true || GUISettingss.canPlay==false || GUISettingss.isOnReplay==true) return;
 
 		if(GUINavegation.paused==false){
 			// Balance input is clamped to -1..1, so the sideways force is at most hipTorque *
 			// 0.01.
-			if(raiderAnim.playerNumber==1) rightLeft = Moto2.balance1;
-			if(raiderAnim.playerNumber==2) rightLeft = Moto2.balance2;		
+			if(riderAnim.playerNumber==1) rightLeft = Moto2.balance1;
+			if(riderAnim.playerNumber==2) rightLeft = Moto2.balance2;		
 			rightLeft=Mathf.Clamp(rightLeft,-1f,1f);
 			
 			bool _isBalanceOnAir=false;

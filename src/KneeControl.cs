@@ -6,7 +6,7 @@ public class KneeControl : MonoBehaviour {
 	private PilotHead pilotHead;
 	private bool isInGame;
 	private Transform myTransform;
-	private RiderAnimControl raiderAnim;
+	private RiderAnimControl riderAnim;
 	public float kneeTorque;
 	private float rightLeft;
 	private bool isLeft;
@@ -26,7 +26,7 @@ public class KneeControl : MonoBehaviour {
 		}
 		if (trans!=null){
 			pilotHead=trans.GetComponentInChildren(typeof(PilotHead)) as PilotHead;
-			raiderAnim=transform.root.Find("Rider").GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
+			riderAnim=transform.root.Find("Rider").GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
 		}
 		trans=null;
 
@@ -46,13 +46,13 @@ public class KneeControl : MonoBehaviour {
 	// Fixed Update
 	public virtual void FixedUpdate (){
 		if ( myRigidbody.isKinematic == true || pilotHead.isParalized==true) return; 
-		if( raiderAnim.playerNumber==1 && GUISettingss.isPilotCrashed==true || raiderAnim.playerNumber==2 && GUISettingss.isPilot2Crashed==true) return;
+		if( riderAnim.playerNumber==1 && GUISettingss.isPilotCrashed==true || riderAnim.playerNumber==2 && GUISettingss.isPilot2Crashed==true) return;
  		if(GUISettingss.isEndReached==true || GUISettingss.canPlay==false || GUISettingss.isOnReplay==true) return;
 		
 		// When paused, rightLeft keeps its last value, so the torque below goes on being applied.
 		if(GUINavegation.paused==false){
-			if(raiderAnim.playerNumber==1) rightLeft = Moto2.balance1;
-			if(raiderAnim.playerNumber==2) rightLeft = Moto2.balance2;		
+			if(riderAnim.playerNumber==1) rightLeft = Moto2.balance1;
+			if(riderAnim.playerNumber==2) rightLeft = Moto2.balance2;		
 			rightLeft=Mathf.Clamp(rightLeft,-1f,1f);
 		}
 		// Unlike the hips, the knee torque applies on the ground as well; positive balance turns

@@ -11,7 +11,7 @@ public class PilotCollision : MonoBehaviour {
 	private bool isInGame;
 	private Transform myTransform;
 	private bool imTorso;
-	private RiderAnimControl raiderAnim;
+	private RiderAnimControl riderAnim;
 	public bool helmetOn;
 
 	// Use this for initialization
@@ -19,7 +19,7 @@ public class PilotCollision : MonoBehaviour {
 		imTorso=(name.Contains("Spine"));
 		myTransform=transform;
 		head=root.transform.Find("Hips/Spine/Chest/Neck/Head").gameObject;
-		raiderAnim=root.GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
+		riderAnim=root.GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
 		animcontrol = (RiderAnimControl)root.GetComponent(typeof(RiderAnimControl));
 		headsound =  (RiderSound)head.GetComponent(typeof(RiderSound));
 		// The inspector threshold is doubled once at start, so tune it knowing the effective value
@@ -43,7 +43,7 @@ public class PilotCollision : MonoBehaviour {
 		}
 
 		// Crashed parts move to layer 11 outside game modes 2 and above.
-		if(raiderAnim.playerNumber==1 && GUISettingss.isPilotCrashed==true || raiderAnim.playerNumber==2 && GUISettingss.isPilot2Crashed==true)
+		if(riderAnim.playerNumber==1 && GUISettingss.isPilotCrashed==true || riderAnim.playerNumber==2 && GUISettingss.isPilot2Crashed==true)
 			if(gameObject.layer!=11 && GUISettingss.gameMode<2) gameObject.layer=11;
 
 		// Clamps stray parts into y -1500..3000 and x -2550..2550, zeroing velocity so they do not

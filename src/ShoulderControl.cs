@@ -18,7 +18,7 @@ public class ShoulderControl : MonoBehaviour {
 	private PilotHead pilotHead;
 	
 	
-	private RiderAnimControl raiderAnim;
+	private RiderAnimControl riderAnim;
 	
 	
 	public void Start () {
@@ -29,7 +29,7 @@ public class ShoulderControl : MonoBehaviour {
 		Transform parent = transform;
 		
 		// Walks up from this bone until it meets the shoulder or chest node; parent ends as null
-		// if neither is an ancestor, leaving pilotHead and raiderAnim unset.
+		// if neither is an ancestor, leaving pilotHead and riderAnim unset.
 		while(parent != null && parent.gameObject.name != "HOMBROS" && parent.gameObject.name != "Chest"){
 			parent = parent.parent;
 		}
@@ -37,7 +37,7 @@ public class ShoulderControl : MonoBehaviour {
 		if(parent != null){
 			pilotHead = parent.GetComponentInChildren<PilotHead>();
 			
-			raiderAnim = transform.root.Find("Rider").GetComponent<RiderAnimControl>();
+			riderAnim = transform.root.Find("Rider").GetComponent<RiderAnimControl>();
 		}
 		parent = null;
 		
@@ -57,8 +57,8 @@ public class ShoulderControl : MonoBehaviour {
 		if(myRigidbody.isKinematic || pilotHead.isParalized)
 			return;
 		
-		if( (raiderAnim.playerNumber==1 && GUISettingss.isPilotCrashed) ||
-		 (raiderAnim.playerNumber==2 && GUISettingss.isPilot2Crashed) ){
+		if( (riderAnim.playerNumber==1 && GUISettingss.isPilotCrashed) ||
+		 (riderAnim.playerNumber==2 && GUISettingss.isPilot2Crashed) ){
 		 	
 		 	SoftJointLimit lowTwistLimit = myJoint.lowTwistLimit;
 		 	lowTwistLimit.limit = -10;
@@ -76,9 +76,9 @@ public class ShoulderControl : MonoBehaviour {
 			// While paused, rightLeft keeps its last value, so torque below is still applied from
 			// the stale balance.
 			if(!GUINavegation.paused){
-				if(raiderAnim.playerNumber == 1)
+				if(riderAnim.playerNumber == 1)
 					rightLeft = Moto2.balance1;
-				if(raiderAnim.playerNumber == 2)
+				if(riderAnim.playerNumber == 2)
 					rightLeft = Moto2.balance2;
 					
 				rightLeft = Mathf.Clamp(rightLeft, -1f, 1f);
