@@ -3,7 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class HandControl : MonoBehaviour {
 	/// <summary>
-	/// Names of the hand segments; nothing in the shown code reads them.
+	/// Names of the hand segments; nothing in the game reads them.
 	/// </summary>
 	public string[] handParts;
 	private Component[] theTransforms;
