@@ -148,11 +148,11 @@ public class Spawner : MonoBehaviour
         }
         if (myID == 2) bikeGO.name = isGhost ? bikeGO.name + "2" : "Moto2";
         // The new bike is placed at the player's last checkpoint.
-        Vector3 spawnPosition1 = (myID == 2 && GUISettingss.gameMode == 2) ? GUISettingss.checkpoint2 : GUISettingss.checkpoint;
+        Vector3 spawnPosition = (myID == 2 && GUISettingss.gameMode == 2) ? GUISettingss.checkpoint2 : GUISettingss.checkpoint;
         Quaternion spawnRotation = (myID == 2 && GUISettingss.gameMode == 2) ? GUISettingss.checkpointR2 : GUISettingss.checkpointR;
-        staticGO.transform.position = spawnPosition1;
+        staticGO.transform.position = spawnPosition;
         staticGO.transform.rotation = spawnRotation;
-        bikeGO.transform.position = spawnPosition1;
+        bikeGO.transform.position = spawnPosition;
         bikeGO.transform.rotation = spawnRotation;
         SetLayerRecursively(staticGO, LayerMask.NameToLayer("GhostBike"));
         GameObject rider;
@@ -166,14 +166,14 @@ public class Spawner : MonoBehaviour
         if (myID == 1) rider.tag = "Player";
         else rider.tag = "Player2";
         rider.transform.rotation = spawnRotation;
-        rider.transform.position = spawnPosition1;
+        rider.transform.position = spawnPosition;
         staticGO.name = staticName;
         rider.name = isGhost ? riderName : "Rider";
         if (GUISettingss.gameMode == 1)
         {
             isStaticReleased = false;
             tempGO = GameObject.Instantiate(Resources.Load("Moto_Static")) as GameObject;
-            tempGO.transform.position = spawnPosition1 + Vector3.up * 0.3f;
+            tempGO.transform.position = spawnPosition + Vector3.up * 0.3f;
             tempGO.transform.rotation = spawnRotation;
             staticGO.GetComponent<Rigidbody>().isKinematic = true;
             staticGO.transform.Find("TRIAL").GetComponent<SimpleKart>().enabled = false;
