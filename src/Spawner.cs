@@ -454,8 +454,8 @@ public class Spawner : MonoBehaviour
                 }
             }
 
-            avar auda = (staticGO.transform.Find("ENGINE").GetComponent(typeof(avar)) as avar);
-            auda.Begin();
+            avar enginePitch = (staticGO.transform.Find("ENGINE").GetComponent(typeof(avar)) as avar);
+            enginePitch.Begin();
 
             
         }
