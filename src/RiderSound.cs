@@ -11,7 +11,7 @@ private RecordedPilotSound recorder;
 public static float boneTime;
 [System.NonSerialized]
 public static float painTime;
-private int bounescounter;
+private int bonesCounter;
 /// <summary>
 /// Caps bone-break sounds per life; once ten have played, PlayPainSound does nothing.
 /// </summary>
@@ -44,13 +44,13 @@ private int painIndex;
 		myAudio = GetComponent<AudioSource>();
 		myAudio.dopplerLevel = 0;
 		
-		bounescounter = 0;
+		bonesCounter = 0;
 		boneTime = Time.time;
 		painTime = Time.time;
 	}
 	
 	public void PlayPainSound () {
-		if(bounescounter < maxBreakBones){
+		if(bonesCounter < maxBreakBones){
 			boneTime = Time.time;
 			
 			myAudio.pitch = Random.Range (0.9f,1.0f);
@@ -59,7 +59,7 @@ private int painIndex;
 			if(isInGame)
 				recorder.AddFrameData(painSounds.Length);
 			
-			bounescounter++;
+			bonesCounter++;
 			
 			// A pain cry plays at most once every 6 seconds, however many bones break in between.
 			if(Time.time > painTime + 6 ){
