@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public partial class Checkpoint : MonoBehaviour {
+public class Checkpoint : MonoBehaviour {
 	
 	public GameObject onMesh;
 	public Renderer obstacleRenderer;
