@@ -4,7 +4,7 @@ using UnityEngine;
 /// Class for obstacle and ground collider switching.
 /// </summary>
 [System.Serializable]
-public partial class ColliderSwitcher : MonoBehaviour {
+public class ColliderSwitcher : MonoBehaviour {
 	
 	public GameObject colliderOld;	// old Level Collider 			
 	public GameObject	colliderNew;	// new Level Collider 		
