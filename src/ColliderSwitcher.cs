@@ -37,12 +37,12 @@ public class ColliderSwitcher : MonoBehaviour {
 			
 			// The number before the first space picks the set: below numLimitOnline uses the old
 			// set; a name that does not start with a number uses the new one.
-			string[] sp = GUISettingss.trackName.Split( " "[0] );
+			string[] nameParts = GUISettingss.trackName.Split( ' ' );
 			try {
 				
-				int sp2 = UnityScript.Lang.UnityBuiltins.parseInt(sp[0]);
+				int trackNumber = UnityScript.Lang.UnityBuiltins.parseInt(nameParts[0]);
 				
-				if ( sp2 < numLimitOnline )  ChangeChildren( colliderOld.transform, true );
+				if ( trackNumber < numLimitOnline )  ChangeChildren( colliderOld.transform, true );
 				else ChangeChildren( colliderNew.transform, true );
 				
 			}catch(System.Exception){
