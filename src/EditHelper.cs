@@ -26,11 +26,11 @@ public class EditHelper : MonoBehaviour {
 
 	// Update is called once per frame
 	public void Update () {
-		bool isShiftPressed = (Input.GetKey(KeyCode.RightControl) || Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.LeftCommand) || Input.GetKey(KeyCode.RightCommand));
+		bool isControlPressed = (Input.GetKey(KeyCode.RightControl) || Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.LeftCommand) || Input.GetKey(KeyCode.RightCommand));
 		
 		if(Input.GetKeyDown("a"))
 		{
-			if(isShiftPressed)
+			if(isControlPressed)
 			{
 				GameObject[] allgo = GameObject.FindGameObjectsWithTag("TrackObject");
 				
@@ -54,7 +54,7 @@ public class EditHelper : MonoBehaviour {
 		
 		if(Input.GetKeyDown("c"))
 		{
-			if(isShiftPressed)
+			if(isControlPressed)
 			{
 				// A new copy replaces the old clipboard, destroying the hidden clones it held.
 				for(int i = 0; i<copyObjects.Count; i++)
@@ -78,7 +78,7 @@ public class EditHelper : MonoBehaviour {
 		
 		if(Input.GetKeyDown("v"))
 		{
-			if(isShiftPressed)
+			if(isControlPressed)
 			{
 				// Pasting replaces the selection with the pasted pieces, which land where the
 				// originals were.
