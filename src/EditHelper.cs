@@ -64,7 +64,7 @@ public class EditHelper : MonoBehaviour {
 					
 				for(int i = 0; i<selectedObjects.Count; i++)
 				{
-					GameObject go = (GameObject)GameObject.Instantiate(selectedObjects[i]);
+					GameObject go = GameObject.Instantiate(selectedObjects[i]);
 					go.SetActive(false);
 					
 					// Clones keep the piece's name and stay inactive so they are not found as track
@@ -85,7 +85,7 @@ public class EditHelper : MonoBehaviour {
 				selectedObjects.Clear();
 				for(int i = 0; i<copyObjects.Count; i++)
 				{
-					GameObject go = (GameObject)GameObject.Instantiate(copyObjects[i]);
+					GameObject go = GameObject.Instantiate(copyObjects[i]);
 					GUIEditor.numOfObjects++;
 					
 					// Each pasted piece gets a fresh number from GUIEditor.numOfObjects so names
