@@ -236,7 +236,7 @@ public class LevelControl : MonoBehaviour
 			if(GUISettingss.trackType == 0){
 				bool trackLoaded = false;
 				if(GUISettingss.listIndex < 10 && !GUISettingss.ps3){
-					track = new Track(trackname, ((TextAsset)trialTracks[GUISettingss.listIndex]).bytes);
+					track = new Track(trackname, trialTracks[GUISettingss.listIndex].bytes);
 					track.trackType = GUISettingss.trackType;
 					trackLoaded = track.LoadOnlineTrack();
 				}else
@@ -430,7 +430,7 @@ public class LevelControl : MonoBehaviour
 		UnityScript.Lang.Array combineInstances2 = new UnityScript.Lang.Array();
 		UnityScript.Lang.Array combinedObjects = new UnityScript.Lang.Array();
 		CombineInstance combine = new CombineInstance();
-		Material theMaterial = (((GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl))as TerrainControl).GetMaterial());
+		Material theMaterial = ((GameObject.Find("Terrains").GetComponent(typeof(TerrainControl))as TerrainControl).GetMaterial());
 		Material postMaterial = new Material(theMaterial);
 		postMaterial.mainTextureScale = new Vector2(1,220);
 		postMaterial.SetTextureScale("_BumpMap", new Vector2(1,220));
