@@ -434,8 +434,8 @@ public class LevelControl : MonoBehaviour
 		Material postMaterial = new Material(theMaterial);
 		postMaterial.mainTextureScale = new Vector2(1,220);
 		postMaterial.SetTextureScale("_BumpMap", new Vector2(1,220));
-		CombineInstance[] combinad =null;
-		CombineInstance[] combinad2 =null;
+		CombineInstance[] partInstances =null;
+		CombineInstance[] postInstances =null;
 		for(int a =0; a<4; a++)
 		{
 			part = new GameObject("Part_" + a);//crea 4 partes mas o menos iguales que seran combinadas
@@ -482,12 +482,12 @@ public class LevelControl : MonoBehaviour
 				}
 			}
 			
-			combinad = (CombineInstance[])combineInstances.ToBuiltin(typeof(CombineInstance));
+			partInstances = (CombineInstance[])combineInstances.ToBuiltin(typeof(CombineInstance));
 			(part.GetComponent(typeof(MeshFilter))as MeshFilter).mesh = new Mesh();
-			(part.GetComponent(typeof(MeshFilter))as MeshFilter).mesh.CombineMeshes(combinad);
-			combinad2 = (CombineInstance[])combineInstances2.ToBuiltin(typeof(CombineInstance));
+			(part.GetComponent(typeof(MeshFilter))as MeshFilter).mesh.CombineMeshes(partInstances);
+			postInstances = (CombineInstance[])combineInstances2.ToBuiltin(typeof(CombineInstance));
 			(post.GetComponent(typeof(MeshFilter))as MeshFilter).mesh = new Mesh();
-			(post.GetComponent(typeof(MeshFilter))as MeshFilter).mesh.CombineMeshes(combinad2);
+			(post.GetComponent(typeof(MeshFilter))as MeshFilter).mesh.CombineMeshes(postInstances);
 			actual = next;
 			next += amount;
 			if(next > filters.Length) next = filters.Length;
@@ -500,8 +500,8 @@ public class LevelControl : MonoBehaviour
 		combineInstances.Clear();
 		combineInstances = null;
 		filters = null;
-		combinad2 = null;
-		combinad = null;
+		postInstances = null;
+		partInstances = null;
 		for(i=0; i<combinedObjects.length;i++)
 		{
 			Destroy((combinedObjects[i]as MeshFilter));
