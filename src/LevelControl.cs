@@ -173,7 +173,7 @@ public class LevelControl : MonoBehaviour
 	
 	public virtual void RecreateScene(){
 		
-		Quaternion angles = new Quaternion();
+		Quaternion rotation = new Quaternion();
 		GUISettingss.currentTrackPoints = track.trackLine;
 		StartCoroutine( SetPoints() );
 		
@@ -190,8 +190,8 @@ public class LevelControl : MonoBehaviour
 				Reset();
 				return;
 			}
-			angles.eulerAngles = new Vector3( o.rotation[0], o.rotation[1], o.rotation[2] );
-			obs = Instantiate<GameObject>(objectsIntances[ UnityScript.Lang.UnityBuiltins.parseInt( nameArray[1] ) ], new Vector3( o.position[0], o.position[1], o.position[2] + Random.Range(-0.5f, 0.5f)), angles);
+			rotation.eulerAngles = new Vector3( o.rotation[0], o.rotation[1], o.rotation[2] );
+			obs = Instantiate<GameObject>(objectsIntances[ UnityScript.Lang.UnityBuiltins.parseInt( nameArray[1] ) ], new Vector3( o.position[0], o.position[1], o.position[2] + Random.Range(-0.5f, 0.5f)), rotation);
 			obs.name = o.name;
 			( obs.GetComponent(typeof( TrackElementControl )) as TrackElementControl).isCreated = false;
 			obs.transform.localScale = Vector3.one * o.scale;
