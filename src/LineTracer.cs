@@ -312,12 +312,10 @@ public class LineTracer : MonoBehaviour
 						// example, a length of 2 averages five raw Y values from j-2 to j+2.
 						for(k = j - movAvgLength; k <= j + movAvgLength; k++)
 						{
-							Vector3 tempv3;
 							// The average reads the raw Y values from tempPoints, so running the
 							// pass again with a new length starts from the drawn shape instead of
 							// averaging an already smoothed line.
-							tempv3 = (Vector3)tempPoints[k];
-							sma += tempv3.y;
+							sma += ((Vector3)tempPoints[k]).y;
 						}
 						sma /= movAvgLength * 2 + 1;
 					}
