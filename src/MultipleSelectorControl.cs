@@ -67,8 +67,8 @@ public class MultipleSelectorControl : MonoBehaviour
 				// Every child is let go, so objects no longer selected stay behind.
 				myTransform.DetachChildren();
 				foreach (GameObject eachObject in EditHelper.selectedObjects) {
-					origin.x = origin.x + (eachObject as GameObject).transform.position.x;
-					origin.y = origin.y + (eachObject as GameObject).transform.position.y;
+					origin.x = origin.x + eachObject.transform.position.x;
+					origin.y = origin.y + eachObject.transform.position.y;
 				}
 				// The center is the mean position. For example, objects at x=100 and x=300 give
 				// centerX 200. The count is at least 2 here, so the division is never by zero.
