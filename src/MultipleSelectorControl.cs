@@ -73,13 +73,13 @@ public class MultipleSelectorControl : MonoBehaviour
 				// The center is the mean position. For example, objects at x=100 and x=300 give
 				// centerX 200. The count is at least 2 here, so the division is never by zero.
 				float centerX = origin.x / EditHelper.selectedObjects.Count;
-				Vector3 tempVect0 = myTransform.position;
-				tempVect0.x = centerX;
-				myTransform.position = tempVect0;
+				Vector3 position = myTransform.position;
+				position.x = centerX;
+				myTransform.position = position;
 				float centerY = origin.y / EditHelper.selectedObjects.Count;
-				Vector3 tempVect1 = myTransform.position;
-				tempVect1.y = centerY;
-				myTransform.position = tempVect1;
+				position = myTransform.position;
+				position.y = centerY;
+				myTransform.position = position;
 				// The size is twice the largest gap between the center and an object. With objects at
 				// x=100 and x=300 and a center of 200, the width is 200, which is then raised to the
 				// 600 minimum below.
@@ -89,25 +89,23 @@ public class MultipleSelectorControl : MonoBehaviour
 					distX = Mathf.Max(distX, Mathf.Abs(eachObject.transform.position.x - centerX) * 2);
 					distY = Mathf.Max(distY, Mathf.Abs(eachObject.transform.position.y - centerY) * 2);
 				}
-				Vector3 tempVect2 = myCollider.size;
-				tempVect2.x = distX;
-				myCollider.size = tempVect2;
-				Vector3 tempVect3 = myCollider.size;
-				tempVect3.y = distY;
-				myCollider.size = tempVect3;
+				Vector3 size = myCollider.size;
+				size.x = distX;
+				myCollider.size = size;
+				size = myCollider.size;
+				size.y = distY;
+				myCollider.size = size;
 				subObject = null;
 				// Each axis of the box is at least 600, however tightly the objects are packed.
 				if (myCollider.size.x < 600) {
-					int newWidth = 600;
-					Vector3 tempVect4 = myCollider.size;
-					tempVect4.x = newWidth;
-					myCollider.size = tempVect4;
+					size = myCollider.size;
+					size.x = 600;
+					myCollider.size = size;
 				}
 				if (myCollider.size.y < 600) {
-					int newHeight = 600;
-					Vector3 tempVect5 = myCollider.size;
-					tempVect5.y = newHeight;
-					myCollider.size = tempVect5;
+					size = myCollider.size;
+					size.y = 600;
+					myCollider.size = size;
 				}
 				prevSize = EditHelper.selectedObjects.Count;
 				prevSelection = new List<GameObject>(EditHelper.selectedObjects);
@@ -115,15 +113,13 @@ public class MultipleSelectorControl : MonoBehaviour
 			// Holding either Shift key flattens the collider depth to 1. Otherwise the depth is
 			// 300.
 			if (Input.GetKey(KeyCode.RightShift) || Input.GetKey(KeyCode.LeftShift)) {
-				int newDepth = 1;
-				Vector3 tempVect6 = myCollider.size;
-				tempVect6.z = newDepth;
-				myCollider.size = tempVect6;
+				Vector3 size = myCollider.size;
+				size.z = 1;
+				myCollider.size = size;
 			} else {
-				int newDepth = 300;
-				Vector3 tempVect7 = myCollider.size;
-				tempVect7.z = newDepth;
-				myCollider.size = tempVect7;
+				Vector3 size = myCollider.size;
+				size.z = 300;
+				myCollider.size = size;
 			}
 		} else {
 			if (hasCollider) {
