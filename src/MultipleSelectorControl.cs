@@ -166,39 +166,33 @@ public class MultipleSelectorControl : MonoBehaviour
 	        // y is clamped to ±maxCubeHeight and x to ±(limCamPosX − 500). For example, limCamPosX
 	        // 3000 limits x to the range −2500 to 2500.
 	        if (pointVect.y <= GUISettingss.maxCubeHeight && pointVect.y >= 0 || pointVect.y >= -GUISettingss.maxCubeHeight && pointVect.y < 0) {
-				float tempFloat = pointVect.y;
-				Vector3 tempVect0 = myTransform.position;
-				tempVect0.y = tempFloat;
-				myTransform.position = tempVect0;
+				Vector3 position = myTransform.position;
+				position.y = pointVect.y;
+				myTransform.position = position;
 			} else if (pointVect.y > GUISettingss.maxCubeHeight && pointVect.y >= 0) {
-				float tempFloat = GUISettingss.maxCubeHeight;
-				Vector3 tempVect1 = myTransform.position;
-				tempVect1.y = tempFloat;
-				myTransform.position = tempVect1;
+				Vector3 position = myTransform.position;
+				position.y = GUISettingss.maxCubeHeight;
+				myTransform.position = position;
 				pointVect.y = GUISettingss.maxCubeHeight;
 			} else if (pointVect.y < -GUISettingss.maxCubeHeight && pointVect.y < 0) {
-				float tempFloat = -GUISettingss.maxCubeHeight;
-				Vector3 tempVect2 = myTransform.position;
-				tempVect2.y = tempFloat;
-				myTransform.position = tempVect2;
+				Vector3 position = myTransform.position;
+				position.y = -GUISettingss.maxCubeHeight;
+				myTransform.position = position;
 				pointVect.y = -GUISettingss.maxCubeHeight;
 			}
 			if (pointVect.x <= GUISettingss.limCamPosX - 500 && pointVect.x >= 0 || pointVect.x >= -GUISettingss.limCamPosX + 500 && pointVect.x < 0) {
-				float tempFloat = pointVect.x;
-				Vector3 tempVect3 = myTransform.position;
-				tempVect3.x = tempFloat;
-				myTransform.position = tempVect3;
+				Vector3 position = myTransform.position;
+				position.x = pointVect.x;
+				myTransform.position = position;
 			} else if (pointVect.x > GUISettingss.limCamPosX - 500 && pointVect.x >= 0) {
-				float tempFloat = GUISettingss.limCamPosX - 500;
-				Vector3 tempVect4 = myTransform.position;
-				tempVect4.x = tempFloat;
-				myTransform.position = tempVect4;
+				Vector3 position = myTransform.position;
+				position.x = GUISettingss.limCamPosX - 500;
+				myTransform.position = position;
 				pointVect.x = GUISettingss.limCamPosX - 500;
 			} else if (pointVect.x < -GUISettingss.limCamPosX + 500 && pointVect.x < 0) {
-				float tempFloat = -GUISettingss.limCamPosX + 500;
-				Vector3 tempVect5 = myTransform.position;
-				tempVect5.x = tempFloat;
-				myTransform.position = tempVect5;
+				Vector3 position = myTransform.position;
+				position.x = -GUISettingss.limCamPosX + 500;
+				myTransform.position = position;
 				pointVect.x = -GUISettingss.limCamPosX + 500;
 			}
 		}
