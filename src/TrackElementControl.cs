@@ -171,8 +171,7 @@ public class TrackElementControl : MonoBehaviour {
 		yield return new WaitForSeconds(2);
 		// Fields split on "*": [1..3] other bridge end position, [4] down flag; for a Mill, [1] is
 		// the behaviour mode.
-		string[] getNameSplits = this.gameObject.name.Split("*"[0])
-			;
+		string[] getNameSplits = this.gameObject.name.Split('*');
 		if (isConnecting && (getNameSplits.Length > 1)) {
 			// The distance to the saved end is stored first so the caster check in MoveObject uses
 			// the saved span.
@@ -360,7 +359,7 @@ public class TrackElementControl : MonoBehaviour {
 			if (this.gameObject.name.Contains("*")) {
 				// Only the part before the first "*" is kept, so the name never holds more than
 				// one mode field.
-				this.gameObject.name = RuntimeServices.op_Addition(this.gameObject.name.Split("*"[0])[0], "*") + behaviorMode.ToString();
+				this.gameObject.name = RuntimeServices.op_Addition(this.gameObject.name.Split('*')[0], "*") + behaviorMode.ToString();
 			} else {
 				this.gameObject.name = RuntimeServices.op_Addition(this.gameObject.name, RuntimeServices.op_Addition("*", behaviorMode));
 			}
@@ -797,7 +796,7 @@ public class TrackElementControl : MonoBehaviour {
 			if (isConnecting == true) {
 				if (parentGO) {
 					if (String.IsNullOrEmpty(parentOrigName)) {
-						strArr = parentGO.name.Split("*"[0]);
+						strArr = parentGO.name.Split('*');
 						parentOrigName = strArr[0];
 						// Name format read back by Start: original name, then "*x*y*z*down", where
 						// down is "1" or "0". The original name is cut once, so later releases
@@ -807,7 +806,7 @@ public class TrackElementControl : MonoBehaviour {
 						parentGO.name = parentOrigName + "*" + myTransform.position.x + "*" + myTransform.position.y + "*" + myTransform.position.z + "*" + (builder.isDown == false ? "0" : "1");
 					}
 				} else {
-					strArr = this.gameObject.name.Split("*"[0]);
+					strArr = this.gameObject.name.Split('*');
 					// Rewrites the down flag while keeping the saved x, y, z; this needs the name
 					// to already hold at least four "*" fields.
 					this.gameObject.name = strArr[0] + "*" + strArr[1] + "*" + strArr[2] + "*" + strArr[3] + "*" + (builder.isDown == false ? "0" : "1");
