@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Boo.Lang.Runtime;
+using System.Globalization;
 using UnityEngine;
 using UnityScript.Lang;
 	
@@ -86,7 +86,7 @@ public class TrackElementControl : MonoBehaviour {
 			if (!isForeverDynamic == true) {
 				i = 1;
 				for (; i <= innerAnchor.childCount; ++i) {
-					innerBase = innerAnchor.Find(RuntimeServices.op_Addition("Column", i));
+					innerBase = innerAnchor.Find("Column" + i.ToString(CultureInfo.InvariantCulture));
 					innerBase.GetComponent<Renderer>().sharedMaterial.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
 					innerBase.Find("Column").GetComponent<Renderer>().sharedMaterial.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
 				}
@@ -95,13 +95,13 @@ public class TrackElementControl : MonoBehaviour {
 			myObstacle.GetComponent<Renderer>().sharedMaterial = (((TerrainControl)(GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl))) as TerrainControl).GetMaterial();
 			i = 1;
 			for (; i <= innerAnchor.childCount; ++i) {
-				innerAnchor.Find(RuntimeServices.op_Addition("Column", i)).GetComponent<Renderer>().sharedMaterial.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
+				innerAnchor.Find("Column" + i.ToString(CultureInfo.InvariantCulture)).GetComponent<Renderer>().sharedMaterial.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
 				myTransform.Find("Base").GetComponent<Renderer>().sharedMaterial.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
 			}
 		} else if (!isForeverDynamic) {
 			i = 1;
 			for (; i <= innerAnchor.childCount; ++i) {
-				innerBase = innerAnchor.Find(RuntimeServices.op_Addition("Column", i));
+				innerBase = innerAnchor.Find("Column" + i.ToString(CultureInfo.InvariantCulture));
 				innerBase.GetComponent<Renderer>().sharedMaterial.mainTexture = (((TerrainControl)(GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl))) as TerrainControl).GetMaterial().mainTexture;
 				innerBase.Find("Column").GetComponent<Renderer>().sharedMaterial.mainTexture = (((TerrainControl)(GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl))) as TerrainControl).GetMaterial().mainTexture;
 			}
@@ -151,7 +151,7 @@ public class TrackElementControl : MonoBehaviour {
 			// under the anchor, skip them on connecting pieces. Counting down keeps each number
 			// in reach while the anchor loses its children.
 			for (j = innerAnchor.childCount; j >= 1; --j) {
-				innerAnchor.Find(RuntimeServices.op_Addition("Column", j)).parent = myTransform;
+				innerAnchor.Find("Column" + j.ToString(CultureInfo.InvariantCulture)).parent = myTransform;
 			}
 		}
 	}
@@ -359,9 +359,9 @@ public class TrackElementControl : MonoBehaviour {
 			if (this.gameObject.name.Contains("*")) {
 				// Only the part before the first "*" is kept, so the name never holds more than
 				// one mode field.
-				this.gameObject.name = RuntimeServices.op_Addition(this.gameObject.name.Split('*')[0], "*") + behaviorMode.ToString();
+				this.gameObject.name = this.gameObject.name.Split('*')[0] + "*" + behaviorMode.ToString();
 			} else {
-				this.gameObject.name = RuntimeServices.op_Addition(this.gameObject.name, RuntimeServices.op_Addition("*", behaviorMode));
+				this.gameObject.name = this.gameObject.name + "*" + behaviorMode.ToString(CultureInfo.InvariantCulture);
 			}
 		}
 	}
@@ -374,7 +374,7 @@ public class TrackElementControl : MonoBehaviour {
 				innerAnchor.GetComponent<Renderer>().enabled = !isDynamic;
 			}
 			for (int i = 1; i <= innerAnchor.childCount; ++i) {
-				aux = innerAnchor.Find(RuntimeServices.op_Addition("Column", i));
+				aux = innerAnchor.Find("Column" + i.ToString(CultureInfo.InvariantCulture));
 				aux.GetComponent<Renderer>().enabled = !isDynamic;
 				Vector3 scale;
 				if (this.gameObject.name.Contains("Bridge")) {
@@ -759,7 +759,7 @@ public class TrackElementControl : MonoBehaviour {
 						if (!isForeverDynamic) {
 							int j = 1;
 							for (; j <= innerAnchor.childCount; ++j) {
-								column = innerAnchor.Find(RuntimeServices.op_Addition("Column", j));
+								column = innerAnchor.Find("Column" + j.ToString(CultureInfo.InvariantCulture));
 								column.rotation = anchorRotations;
 							}
 						}
@@ -791,7 +791,7 @@ public class TrackElementControl : MonoBehaviour {
 				childGO.transform.parent = null;
 				// Saves the other end's position in the name as "*x*y*z"; Start reads fields 1 to
 				// 3 back from it after a load.
-				this.gameObject.name = RuntimeServices.op_Addition(this.gameObject.name, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("*", childGO.transform.position.x), "*"), childGO.transform.position.y), "*") + childGO.transform.position.z);
+				this.gameObject.name = this.gameObject.name + "*" + childGO.transform.position.x.ToString(CultureInfo.InvariantCulture) + "*" + childGO.transform.position.y.ToString(CultureInfo.InvariantCulture) + "*" + childGO.transform.position.z;
 			}
 			if (isConnecting == true) {
 				if (parentGO) {
