@@ -82,7 +82,7 @@ public class TrackElementControl : MonoBehaviour {
 		int i = 0;
 		// Names decide how pieces are textured; Bridge pieces also texture their Base.
 		if (this.gameObject.name.IndexOf("Rock") == -1 && this.gameObject.name.IndexOf("Bus") == -1 && this.gameObject.name.IndexOf("Car") == -1 && !this.gameObject.name.Contains("Bridge") && !this.gameObject.name.Contains("Checkpoint") && this.gameObject.name.IndexOf("Treadmill") == -1) {
-			myObstacle.GetComponent<Renderer>().sharedMaterial = (((TerrainControl)(GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl))) as TerrainControl).GetMaterial();
+			myObstacle.GetComponent<Renderer>().sharedMaterial = ((TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl))).GetMaterial();
 			if (!isForeverDynamic == true) {
 				i = 1;
 				for (; i <= innerAnchor.childCount; ++i) {
@@ -92,7 +92,7 @@ public class TrackElementControl : MonoBehaviour {
 				}
 			}
 		} else if (this.gameObject.name.Contains("Bridge") == true) {
-			myObstacle.GetComponent<Renderer>().sharedMaterial = (((TerrainControl)(GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl))) as TerrainControl).GetMaterial();
+			myObstacle.GetComponent<Renderer>().sharedMaterial = ((TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl))).GetMaterial();
 			i = 1;
 			for (; i <= innerAnchor.childCount; ++i) {
 				innerAnchor.Find("Column" + i.ToString(CultureInfo.InvariantCulture)).GetComponent<Renderer>().sharedMaterial.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
@@ -102,16 +102,16 @@ public class TrackElementControl : MonoBehaviour {
 			i = 1;
 			for (; i <= innerAnchor.childCount; ++i) {
 				innerBase = innerAnchor.Find("Column" + i.ToString(CultureInfo.InvariantCulture));
-				innerBase.GetComponent<Renderer>().sharedMaterial.mainTexture = (((TerrainControl)(GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl))) as TerrainControl).GetMaterial().mainTexture;
-				innerBase.Find("Column").GetComponent<Renderer>().sharedMaterial.mainTexture = (((TerrainControl)(GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl))) as TerrainControl).GetMaterial().mainTexture;
+				innerBase.GetComponent<Renderer>().sharedMaterial.mainTexture = ((TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl))).GetMaterial().mainTexture;
+				innerBase.Find("Column").GetComponent<Renderer>().sharedMaterial.mainTexture = ((TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl))).GetMaterial().mainTexture;
 			}
 		}
 		if (myObstacle.Find("SubObstacle") != null) {
-			myObstacle.Find("SubObstacle").GetComponent<Renderer>().sharedMaterial = (((TerrainControl)(GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl))) as TerrainControl).GetMaterial();
+			myObstacle.Find("SubObstacle").GetComponent<Renderer>().sharedMaterial = ((TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl))).GetMaterial();
 		}
 		if (!isForeverDynamic) {
 			if (innerAnchor.GetComponent<Renderer>() != null) {
-				innerAnchor.GetComponent<Renderer>().sharedMaterial = (((TerrainControl)(GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl))) as TerrainControl).GetMaterial();
+				innerAnchor.GetComponent<Renderer>().sharedMaterial = ((TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl))).GetMaterial();
 				innerAnchor.GetComponent<Renderer>().enabled = false;
 				anchorRotations.eulerAngles = new Vector3(0, 90f, 0);
 			} else {
@@ -188,7 +188,7 @@ public class TrackElementControl : MonoBehaviour {
 			if ((getNameSplits.Length > 1) && this.gameObject.name.StartsWith("Mill")) {
 				behaviorMode = UnityBuiltins.parseInt(getNameSplits[1]);
 				if (behaviorMode != 0) {
-					(((MillController)(this.gameObject.GetComponentInChildren(typeof(MillController)))) as MillController).SetMode(behaviorMode);
+					((MillController)this.gameObject.GetComponentInChildren(typeof(MillController))).SetMode(behaviorMode);
 				}
 			}
 		}
@@ -208,7 +208,7 @@ public class TrackElementControl : MonoBehaviour {
 				if (isDynamic && !isForeverDynamic) {
 					UnityEngine.Object.Destroy(innerAnchor.gameObject);
 				}
-				UnityEngine.Object.Destroy(((Collider)(GetComponent(typeof(Collider)))));
+				UnityEngine.Object.Destroy(GetComponent(typeof(Collider)));
 				innerCube = null;
 			}
 			if ((bool)(innerCube)) {
@@ -349,7 +349,7 @@ public class TrackElementControl : MonoBehaviour {
 	
 	public virtual void ChangeObstacleBehavior() {
 		if (this.gameObject.name.StartsWith("Mill")) {
-			(((MillController)(this.gameObject.GetComponentInChildren(typeof(MillController)))) as MillController).ChangeMode();
+			((MillController)this.gameObject.GetComponentInChildren(typeof(MillController))).ChangeMode();
 			// The mode cycles -1, 0, 1, -1; it is written into the name after "*" so Start can
 			// restore it.
 			++behaviorMode;
@@ -646,7 +646,7 @@ public class TrackElementControl : MonoBehaviour {
 						// The gap is quantised to 26.6 plus a whole number of 52-unit steps.
 						// Example: a gap of 100 gives steps = floor(73.4 / 52) = 1, remainder 21.4
 						// > 0.5, so the end moves out to 26.6 + 2 * 52 = 130.6.
-						steps = ((float)Mathf.Floor((vectDist.magnitude - 26.6F) / step));
+						steps = Mathf.Floor((vectDist.magnitude - 26.6F) / step);
 						// Only a remainder of at most 0.5 rounds down; anything larger rounds up
 						// to the next step, so a drag of a single unit past a step jumps a whole
 						// step outward.
@@ -667,7 +667,7 @@ public class TrackElementControl : MonoBehaviour {
 							}
 						}
 						vectDist = myTransform.position - parentGO.transform.position;
-						steps = ((float)Mathf.Floor((vectDist.magnitude - 26.6F) / step));
+						steps = Mathf.Floor((vectDist.magnitude - 26.6F) / step);
 						if ((vectDist.magnitude - 26.6f - steps * step) <= 0.5F) {
 							myTransform.position = parentGO.transform.position + vectDist.normalized * steps * step + vectDist.normalized * 26.6F;
 						} else {
@@ -780,11 +780,11 @@ public class TrackElementControl : MonoBehaviour {
 			if (((isConnecting && (childGO != null)) && isFirstRelease)) {
 				isFirstRelease = false;
 				if (!(isInGame == true)) {
-					(((BoxCollider)(GetComponent(typeof(BoxCollider)))) as BoxCollider).center = (((BoxCollider)(childGO.GetComponent(typeof(BoxCollider)))) as BoxCollider).center;
-					(((BoxCollider)(GetComponent(typeof(BoxCollider)))) as BoxCollider).size = (((BoxCollider)(childGO.GetComponent(typeof(BoxCollider)))) as BoxCollider).size;
+					((BoxCollider)GetComponent(typeof(BoxCollider))).center = ((BoxCollider)childGO.GetComponent(typeof(BoxCollider))).center;
+					((BoxCollider)GetComponent(typeof(BoxCollider))).size = ((BoxCollider)childGO.GetComponent(typeof(BoxCollider))).size;
 					if ((bool)(innerCube)) {
-						innerCube.localPosition = (((BoxCollider)(childGO.GetComponent(typeof(BoxCollider)))) as BoxCollider).center;
-						innerCube.localScale = (((BoxCollider)(childGO.GetComponent(typeof(BoxCollider)))) as BoxCollider).size;
+						innerCube.localPosition = ((BoxCollider)childGO.GetComponent(typeof(BoxCollider))).center;
+						innerCube.localScale = ((BoxCollider)childGO.GetComponent(typeof(BoxCollider))).size;
 						builder.enabled = true;
 					}
 				}
