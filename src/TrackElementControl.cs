@@ -124,7 +124,7 @@ public class TrackElementControl : MonoBehaviour {
 		if (isForeverStatic == true) {
 			ChangeBehavior();
 		}
-		if ((bool)(myObstacle.GetComponent<Rigidbody>())) {
+		if (myObstacle.GetComponent<Rigidbody>()) {
 			myWeight = myObstacle.GetComponent<Rigidbody>().mass;
 			// Pieces scaled above 90 weigh 8 times as much; Resize keeps the same rule.
 			myObstacle.GetComponent<Rigidbody>().mass = (myTransform.localScale.x <= 90) ? myWeight : (myWeight * 8);
@@ -141,7 +141,7 @@ public class TrackElementControl : MonoBehaviour {
 				parentGO = myTransform.parent.gameObject;
 				isSelected = false;
 				isFirstRelease = false;
-				if ((bool)(innerCube)) {
+				if (innerCube) {
 					Color color = innerCube.GetComponent<Renderer>().material.color;
 					color.a = 0;
 					innerCube.GetComponent<Renderer>().material.color = color;
@@ -195,7 +195,7 @@ public class TrackElementControl : MonoBehaviour {
 	}
 	
 	public virtual void Update() {
-		if ((bool)(myObstacle.GetComponent<Rigidbody>()) && myObstacle.GetComponent<Rigidbody>().isKinematic && isDynamic) {
+		if (myObstacle.GetComponent<Rigidbody>() && myObstacle.GetComponent<Rigidbody>().isKinematic && isDynamic) {
 			myObstacle.GetComponent<Rigidbody>().isKinematic = false;
 			myObstacle.GetComponent<Rigidbody>().useGravity = true;
 		}
@@ -203,7 +203,7 @@ public class TrackElementControl : MonoBehaviour {
 			return;
 		}
 		if (GUISettingss.isPlayStarted) {
-			if ((bool)(innerCube) && isInGame) {
+			if (innerCube && isInGame) {
 				UnityEngine.Object.Destroy(innerCube.gameObject);
 				if (isDynamic && !isForeverDynamic) {
 					UnityEngine.Object.Destroy(innerAnchor.gameObject);
@@ -211,7 +211,7 @@ public class TrackElementControl : MonoBehaviour {
 				UnityEngine.Object.Destroy(GetComponent(typeof(Collider)));
 				innerCube = null;
 			}
-			if ((bool)(innerCube)) {
+			if (innerCube) {
 				Color color = innerCube.GetComponent<Renderer>().material.color;
 				color.a = 0;
 				innerCube.GetComponent<Renderer>().material.color = color;
@@ -294,7 +294,7 @@ public class TrackElementControl : MonoBehaviour {
 					}
 				}
 			}
-			if ((bool)(myObstacle.GetComponent<Rigidbody>())) {
+			if (myObstacle.GetComponent<Rigidbody>()) {
 				myObstacle.GetComponent<Rigidbody>().isKinematic = true;
 				myObstacle.GetComponent<Rigidbody>().useGravity = false;
 			}
@@ -328,7 +328,7 @@ public class TrackElementControl : MonoBehaviour {
 					innerBase.localPosition = basePos;
 				}
 			}
-			if (!isForeverStatic && ((bool)(myObstacle.GetComponent<Rigidbody>()))) {
+			if (!isForeverStatic && myObstacle.GetComponent<Rigidbody>()) {
 				myObstacle.GetComponent<Rigidbody>().mass = myWeight;
 			}
 		} else {
@@ -341,7 +341,7 @@ public class TrackElementControl : MonoBehaviour {
 					innerBase.localPosition = basePos;
 				}
 			}
-			if (!isForeverStatic && ((bool)(myObstacle.GetComponent<Rigidbody>()))) {
+			if (!isForeverStatic && myObstacle.GetComponent<Rigidbody>()) {
 				myObstacle.GetComponent<Rigidbody>().mass = myWeight * 8;
 			}
 		}
@@ -630,7 +630,7 @@ public class TrackElementControl : MonoBehaviour {
 							builder.isDown = true;
 						}
 					}
-					if ((bool)(childGO)) {
+					if (childGO) {
 						vectDist = myTransform.position - childGO.transform.position;
 						// The distance is clamped to [circleDistanceMin, circleDistanceMax] before
 						// the step snapping, so the snapped result can land up to one step beyond
@@ -782,7 +782,7 @@ public class TrackElementControl : MonoBehaviour {
 				if (!(isInGame == true)) {
 					((BoxCollider)GetComponent(typeof(BoxCollider))).center = ((BoxCollider)childGO.GetComponent(typeof(BoxCollider))).center;
 					((BoxCollider)GetComponent(typeof(BoxCollider))).size = ((BoxCollider)childGO.GetComponent(typeof(BoxCollider))).size;
-					if ((bool)(innerCube)) {
+					if (innerCube) {
 						innerCube.localPosition = ((BoxCollider)childGO.GetComponent(typeof(BoxCollider))).center;
 						innerCube.localScale = ((BoxCollider)childGO.GetComponent(typeof(BoxCollider))).size;
 						builder.enabled = true;
