@@ -892,9 +892,9 @@ public class TrackElementControl : MonoBehaviour {
 	}
 	
 	public virtual Vector3 RotateVector(Vector3 vect, float angle) {
-		// The angle is in degrees; 0.017453292 is pi / 180. Positive angles turn the vector
+		// The angle is in degrees. Positive angles turn the vector
 		// clockwise, so calling it with -angle undoes it.
-		return new Vector3(vect.x * Mathf.Cos(0.017453292F * angle) + vect.y * Mathf.Sin(0.017453292F * angle), -vect.x * Mathf.Sin(0.017453292F * angle) + vect.y * Mathf.Cos(0.017453292F * angle), 0);
+		return new Vector3(vect.x * Mathf.Cos(Mathf.Deg2Rad * angle) + vect.y * Mathf.Sin(Mathf.Deg2Rad * angle), -vect.x * Mathf.Sin(Mathf.Deg2Rad * angle) + vect.y * Mathf.Cos(Mathf.Deg2Rad * angle), 0);
 	}
 	
 	public virtual void Main() {
