@@ -507,11 +507,11 @@ public class TrackElementControl : MonoBehaviour {
 		if (GUISettingss.ps3) {
 			pos = GUIMouse.pos;
 		}
-		float newY;
+		float slopeAngle;
 		if (isSelected) {
 			isMoving = true;
-			newY = 0;
-			float newX = 0;
+			slopeAngle = 0;
+			float slope = 0;
 			Vector3 position;
 			Vector3 euler;
 			Quaternion rotation;
@@ -594,12 +594,12 @@ public class TrackElementControl : MonoBehaviour {
 							// The slope comes from the neighbouring points, which is why the loop
 							// skips the first and last track point. Equal neighbour x values would
 							// divide by zero.
-							newX = (GUISettingss.currentTrackPoints[j + 1].y - GUISettingss.currentTrackPoints[j - 1].y) / ( GUISettingss.currentTrackPoints[j + 1].x - GUISettingss.currentTrackPoints[j - 1].x);
+							slope = (GUISettingss.currentTrackPoints[j + 1].y - GUISettingss.currentTrackPoints[j - 1].y) / ( GUISettingss.currentTrackPoints[j + 1].x - GUISettingss.currentTrackPoints[j - 1].x);
 							// 57.29578 is 180 / pi, so this is the slope angle in degrees; the
 							// piece tilts to follow the track.
-							newY = 57.29578F * Mathf.Atan(-newX);
+							slopeAngle = 57.29578F * Mathf.Atan(-slope);
 							euler = myTransform.eulerAngles;
-							euler.z = -newY;
+							euler.z = -slopeAngle;
 							myTransform.eulerAngles = euler;
 							canRotate = false;
 						}
