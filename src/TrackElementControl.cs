@@ -707,19 +707,16 @@ public class TrackElementControl : MonoBehaviour {
 						firstChosen = false;
 						if (nearColliders.Length > 0) {
 							nearestTransform = null;
-							int i = 0;
-							var arg = nearColliders;
-							var args = arg.Length;
-							for (; i < args; ++i) {
+							for (int i = 0; i < nearColliders.Length; ++i) {
 								if (!firstChosen) {
-									TrackElementControl nearElement = (TrackElementControl)arg[i].GetComponent("TrackElementControl");
-									if ((arg[i].gameObject.name != this.gameObject.name) && nearElement && !nearElement.isSelected) {
-										nearestTransform = arg[i].transform;
+									TrackElementControl nearElement = (TrackElementControl)nearColliders[i].GetComponent("TrackElementControl");
+									if ((nearColliders[i].gameObject.name != this.gameObject.name) && nearElement && !nearElement.isSelected) {
+										nearestTransform = nearColliders[i].transform;
 										firstChosen = true;
 									}
 								} else {
-									if ((arg[i].gameObject.name != this.gameObject.name) && !(Vector3.Distance(nearestTransform.position, myTransform.position) <= Vector3.Distance(arg[i].transform.position, myTransform.position))) {
-										nearestTransform = arg[i].transform;
+									if ((nearColliders[i].gameObject.name != this.gameObject.name) && !(Vector3.Distance(nearestTransform.position, myTransform.position) <= Vector3.Distance(nearColliders[i].transform.position, myTransform.position))) {
+										nearestTransform = nearColliders[i].transform;
 									}
 								}
 							}
