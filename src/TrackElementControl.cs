@@ -271,11 +271,10 @@ public class TrackElementControl : MonoBehaviour {
 					if (isSelected) {
 						IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(EditHelper.selectedObjects);
 						while (enumerator.MoveNext()) {
-							object element = (GameObject)enumerator.Current;
-							iterGameOb = (GameObject)element;
+							iterGameOb = (GameObject)enumerator.Current;
 							// Matching is by name, so pieces that share a name count as the same
 							// selection.
-							if (((iterGameOb != null) && ((element as GameObject).name == this.gameObject.name))) {
+							if (((iterGameOb != null) && (iterGameOb.name == this.gameObject.name))) {
 								isInList = true;
 								break;
 							}
