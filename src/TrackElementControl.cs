@@ -368,32 +368,32 @@ public class TrackElementControl : MonoBehaviour {
 	public virtual void ChangeBehavior() {
 		if (innerAnchor) {
 			isDynamic = !isDynamic;
-			Transform aux = null;
+			Transform column = null;
 			if (innerAnchor.GetComponent<Renderer>() != null) {
 				innerAnchor.GetComponent<Renderer>().enabled = !isDynamic;
 			}
 			for (int i = 1; i <= innerAnchor.childCount; ++i) {
-				aux = innerAnchor.Find("Column" + i.ToString(CultureInfo.InvariantCulture));
-				aux.GetComponent<Renderer>().enabled = !isDynamic;
+				column = innerAnchor.Find("Column" + i.ToString(CultureInfo.InvariantCulture));
+				column.GetComponent<Renderer>().enabled = !isDynamic;
 				Vector3 scale;
 				if (this.gameObject.name.Contains("Bridge")) {
-					scale = aux.localScale;
+					scale = column.localScale;
 					if (isDynamic) {
 						scale.y = 0.1F;
 					} else {
 						scale.y = 200;
 					}
-					aux.localScale = scale;
+					column.localScale = scale;
 				} else {
-					aux.Find("Column").GetComponent<Renderer>().enabled = !isDynamic;
-					aux.rotation = anchorRotations;
-					scale = aux.Find("Column").localScale;
+					column.Find("Column").GetComponent<Renderer>().enabled = !isDynamic;
+					column.rotation = anchorRotations;
+					scale = column.Find("Column").localScale;
 					if (isDynamic) {
 						scale.y = 0.1F;
 					} else {
 						scale.y = 200;
 					}
-					aux.Find("Column").localScale = scale;
+					column.Find("Column").localScale = scale;
 				}
 			}
 		}
