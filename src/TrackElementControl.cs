@@ -84,8 +84,7 @@ public class TrackElementControl : MonoBehaviour {
 		if (this.gameObject.name.IndexOf("Rock") == -1 && this.gameObject.name.IndexOf("Bus") == -1 && this.gameObject.name.IndexOf("Car") == -1 && !this.gameObject.name.Contains("Bridge") && !this.gameObject.name.Contains("Checkpoint") && this.gameObject.name.IndexOf("Treadmill") == -1) {
 			myObstacle.GetComponent<Renderer>().sharedMaterial = ((TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl))).GetMaterial();
 			if (!isForeverDynamic == true) {
-				i = 1;
-				for (; i <= innerAnchor.childCount; ++i) {
+				for (i = 1; i <= innerAnchor.childCount; ++i) {
 					innerBase = innerAnchor.Find("Column" + i.ToString(CultureInfo.InvariantCulture));
 					innerBase.GetComponent<Renderer>().sharedMaterial.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
 					innerBase.Find("Column").GetComponent<Renderer>().sharedMaterial.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
@@ -93,14 +92,12 @@ public class TrackElementControl : MonoBehaviour {
 			}
 		} else if (this.gameObject.name.Contains("Bridge") == true) {
 			myObstacle.GetComponent<Renderer>().sharedMaterial = ((TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl))).GetMaterial();
-			i = 1;
-			for (; i <= innerAnchor.childCount; ++i) {
+			for (i = 1; i <= innerAnchor.childCount; ++i) {
 				innerAnchor.Find("Column" + i.ToString(CultureInfo.InvariantCulture)).GetComponent<Renderer>().sharedMaterial.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
 				myTransform.Find("Base").GetComponent<Renderer>().sharedMaterial.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
 			}
 		} else if (!isForeverDynamic) {
-			i = 1;
-			for (; i <= innerAnchor.childCount; ++i) {
+			for (i = 1; i <= innerAnchor.childCount; ++i) {
 				innerBase = innerAnchor.Find("Column" + i.ToString(CultureInfo.InvariantCulture));
 				innerBase.GetComponent<Renderer>().sharedMaterial.mainTexture = ((TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl))).GetMaterial().mainTexture;
 				innerBase.Find("Column").GetComponent<Renderer>().sharedMaterial.mainTexture = ((TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl))).GetMaterial().mainTexture;
@@ -753,8 +750,7 @@ public class TrackElementControl : MonoBehaviour {
 							}
 						}
 						if (!isForeverDynamic) {
-							int j = 1;
-							for (; j <= innerAnchor.childCount; ++j) {
+							for (int j = 1; j <= innerAnchor.childCount; ++j) {
 								column = innerAnchor.Find("Column" + j.ToString(CultureInfo.InvariantCulture));
 								column.rotation = anchorRotations;
 							}
