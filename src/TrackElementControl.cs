@@ -83,14 +83,14 @@ public class TrackElementControl : MonoBehaviour {
 		// Names decide how pieces are textured; Bridge pieces also texture their Base.
 		if (this.gameObject.name.IndexOf("Rock") == -1 && this.gameObject.name.IndexOf("Bus") == -1 && this.gameObject.name.IndexOf("Car") == -1 && !this.gameObject.name.Contains("Bridge") && !this.gameObject.name.Contains("Checkpoint") && this.gameObject.name.IndexOf("Treadmill") == -1) {
 			myObstacle.GetComponent<Renderer>().sharedMaterial = ((TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl))).GetMaterial();
-			if (!isForeverDynamic == true) {
+			if (!isForeverDynamic) {
 				for (i = 1; i <= innerAnchor.childCount; ++i) {
 					innerBase = innerAnchor.Find("Column" + i.ToString(CultureInfo.InvariantCulture));
 					innerBase.GetComponent<Renderer>().sharedMaterial.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
 					innerBase.Find("Column").GetComponent<Renderer>().sharedMaterial.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
 				}
 			}
-		} else if (this.gameObject.name.Contains("Bridge") == true) {
+		} else if (this.gameObject.name.Contains("Bridge")) {
 			myObstacle.GetComponent<Renderer>().sharedMaterial = ((TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl))).GetMaterial();
 			for (i = 1; i <= innerAnchor.childCount; ++i) {
 				innerAnchor.Find("Column" + i.ToString(CultureInfo.InvariantCulture)).GetComponent<Renderer>().sharedMaterial.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
@@ -115,10 +115,10 @@ public class TrackElementControl : MonoBehaviour {
 				anchorRotations.eulerAngles = new Vector3(0, 90f, 0);
 			}
 		}
-		if (this.gameObject.name.Contains("Trailer") == true) {
+		if (this.gameObject.name.Contains("Trailer")) {
 			isForeverStatic = false;
 		}
-		if (isForeverStatic == true) {
+		if (isForeverStatic) {
 			ChangeBehavior();
 		}
 		if (myObstacle.GetComponent<Rigidbody>()) {
@@ -128,7 +128,7 @@ public class TrackElementControl : MonoBehaviour {
 		}
 		GUISettingss.currentTotalWeight += obstacleWeight;
 		int j;
-		if (isConnecting == true) {
+		if (isConnecting) {
 			if (myTransform.parent == null) {
 				childGO = myTransform.Find("Ex-Bridge_Out").gameObject;
 				Vector3 childPos = childGO.transform.position;
@@ -196,7 +196,7 @@ public class TrackElementControl : MonoBehaviour {
 			myObstacle.GetComponent<Rigidbody>().isKinematic = false;
 			myObstacle.GetComponent<Rigidbody>().useGravity = true;
 		}
-		if (GUISettingss.isOnReplay == true) {
+		if (GUISettingss.isOnReplay) {
 			return;
 		}
 		if (GUISettingss.isPlayStarted) {
@@ -217,12 +217,12 @@ public class TrackElementControl : MonoBehaviour {
 			// While idle and free, or in the game outside multiplayer, each frame puts back the
 			// saved pose, so physics and stray moves cannot shift a piece. Parented pieces follow
 			// their parent and store the new position.
-			if (((!isMoving && (myTransform.parent == null)) || (isInGame && !(GUISettingss.multiplayer == true))) && !isConnecting) {
+			if (((!isMoving && (myTransform.parent == null)) || (isInGame && !GUISettingss.multiplayer)) && !isConnecting) {
 				myTransform.rotation = origRot;
 				myTransform.position = origPos;
 				myObstacle.localPosition = obstacleOrigPos;
 				myObstacle.localRotation = obstacleOrigRot;
-			} else if ((myTransform.parent != null) && !(isConnecting == true)) {
+			} else if ((myTransform.parent != null) && !isConnecting) {
 				origPos = myTransform.position;
 			}
 			if (!isInGame && !GUISettingss.isPlayStarted) {
@@ -278,7 +278,7 @@ public class TrackElementControl : MonoBehaviour {
 						}
 						// A piece dropped from the shared selection is deselected and unparented,
 						// and its highlight is hidden.
-						if (isInList != true) {
+						if (!isInList) {
 							isSelected = false;
 							myTransform.parent = null;
 							if (innerCube != null) {
@@ -318,7 +318,7 @@ public class TrackElementControl : MonoBehaviour {
 			myTransform.localScale = Vector3.one * 50;
 			if (!isForeverDynamic) {
 				innerBase.localScale = innerBase.localScale * 2;
-				if (needsReadjust == true) {
+				if (needsReadjust) {
 					Vector3 basePos = innerBase.localPosition;
 					basePos.x = innerBase.localPosition.x + 1.0F;
 					innerBase.localPosition = basePos;
@@ -331,7 +331,7 @@ public class TrackElementControl : MonoBehaviour {
 			myTransform.localScale = Vector3.one * 100;
 			if (!isForeverDynamic) {
 				innerBase.localScale = innerBase.localScale * 0.5F;
-				if (needsReadjust == true) {
+				if (needsReadjust) {
 					Vector3 basePos = innerBase.localPosition;
 					basePos.x = innerBase.localPosition.x - 1.0F;
 					innerBase.localPosition = basePos;
@@ -514,7 +514,7 @@ public class TrackElementControl : MonoBehaviour {
 			Transform column = null;
 			// A piece moved as part of a group follows the leader's movement, given as whole-unit
 			// offsets from its own anchor, rather than the pointer.
-			if (((TrackElementControl.moving == true) && (mover == false))) {
+			if (TrackElementControl.moving && !mover) {
 				pointVect = new Vector2(movex, movey) + new Vector2(anchx, anchy);
 			} else {
 				if (GUISettingss.vr) {
@@ -585,7 +585,7 @@ public class TrackElementControl : MonoBehaviour {
 							isOnAir = true;
 							break;
 						}
-						if (!(isConnecting == true)) {
+						if (!isConnecting) {
 							myTransform.parent = null;
 							// The slope comes from the neighbouring points, which is why the loop
 							// skips the first and last track point. Equal neighbour x values would
@@ -599,13 +599,13 @@ public class TrackElementControl : MonoBehaviour {
 							myTransform.eulerAngles = euler;
 							canRotate = false;
 						}
-						if (!(isConnecting == true) && !isForeverDynamic) {
+						if (!isConnecting && !isForeverDynamic) {
 							innerBase.rotation = anchorRotations;
 						}
 						break;
 					}
 				}
-				if (isConnecting == true) {
+				if (isConnecting) {
 					if (vectDist.magnitude > 0) {
 						// Two casters along the span, each cast as far as the current gap on layer
 						// mask 1024. If only the first hits, the bridge is built up; if neither
@@ -617,7 +617,7 @@ public class TrackElementControl : MonoBehaviour {
 							} else {
 								// The very first release has no accepted position yet, so nothing
 								// is undone then.
-								if (!(isFirstRelease == true)) {
+								if (!isFirstRelease) {
 									myTransform.position = prevPos;
 								}
 								return;
@@ -675,7 +675,7 @@ public class TrackElementControl : MonoBehaviour {
 				} else {
 					if (isOnAir) {
 						canRotate = true;
-						if (only45 == true) {
+						if (only45) {
 							if (myTransform.rotation.eulerAngles.z <= 180) {
 								if (myTransform.rotation.eulerAngles.z > 46) {
 									rotation = myTransform.rotation;
@@ -743,7 +743,7 @@ public class TrackElementControl : MonoBehaviour {
 							}
 							RotateAndFixIntoGrid();
 						} else {
-							if (!(isConnecting == true)) {
+							if (!isConnecting) {
 								if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl) || Input.GetKey("left cmd") || Input.GetKey("right cmd")) {
 									FixObjectIntoGrid(1);
 								}
@@ -771,7 +771,7 @@ public class TrackElementControl : MonoBehaviour {
 		if (isSelected) {
 			if (((isConnecting && (childGO != null)) && isFirstRelease)) {
 				isFirstRelease = false;
-				if (!(isInGame == true)) {
+				if (!isInGame) {
 					((BoxCollider)GetComponent(typeof(BoxCollider))).center = ((BoxCollider)childGO.GetComponent(typeof(BoxCollider))).center;
 					((BoxCollider)GetComponent(typeof(BoxCollider))).size = ((BoxCollider)childGO.GetComponent(typeof(BoxCollider))).size;
 					if (innerCube) {
@@ -785,7 +785,7 @@ public class TrackElementControl : MonoBehaviour {
 				// 3 back from it after a load.
 				this.gameObject.name = this.gameObject.name + "*" + childGO.transform.position.x.ToString(CultureInfo.InvariantCulture) + "*" + childGO.transform.position.y.ToString(CultureInfo.InvariantCulture) + "*" + childGO.transform.position.z;
 			}
-			if (isConnecting == true) {
+			if (isConnecting) {
 				if (parentGO) {
 					if (String.IsNullOrEmpty(parentOrigName)) {
 						strArr = parentGO.name.Split('*');
