@@ -216,7 +216,7 @@ public class WoodTrack : MonoBehaviour
         }
 
         // create triangles
-        int count = 0, c2 = 0, c3 = 0;
+        int count = 0;
         // Each cell between two columns and two rows becomes two triangles, 6 indices. This fills
         // exactly (arrayLength - 1) * (arrayWidth - 1) * 6 entries.
         for (var j = 0; j < arrayLength - 1; j++)
