@@ -476,8 +476,7 @@ public class WoodTrack : MonoBehaviour
      */
     public virtual void RecalculateTangents(Mesh theMesh)
     {
-        // Despite the name, this is the vertex count, which sizes the per-vertex buffers.
-        int triangleCount = theMesh.vertexCount;
+        int vertexCount = theMesh.vertexCount;
 
         Vector3[] vertexBuffer = theMesh.vertices;
         Vector3[] normalBuffer = theMesh.normals;
@@ -485,9 +484,9 @@ public class WoodTrack : MonoBehaviour
         int[] indices = theMesh.triangles;
         int idx1, idx2, idx3;
         int mesh_face_count = indices.Length / 3;
-        Vector4[] local_tangents = new Vector4[triangleCount];
-        Vector3[] tan_1_Buffer = new Vector3[triangleCount];  // texture-space S-direction ("right side" direction of texture)
-        Vector3[] tan_2_Buffer = new Vector3[triangleCount];  // texture-space T-direction ("top side" direction of texture)
+        Vector4[] local_tangents = new Vector4[vertexCount];
+        Vector3[] tan_1_Buffer = new Vector3[vertexCount];  // texture-space S-direction ("right side" direction of texture)
+        Vector3[] tan_2_Buffer = new Vector3[vertexCount];  // texture-space T-direction ("top side" direction of texture)
         int index = 0;
 
         for (var currentTriangle = 0; currentTriangle < mesh_face_count; currentTriangle++)
@@ -534,7 +533,7 @@ public class WoodTrack : MonoBehaviour
         }
 
 
-        for (var i = 0; i < triangleCount; i++)
+        for (var i = 0; i < vertexCount; i++)
         {
             Vector3 normal = normalBuffer[i];
             Vector3 tangent = tan_1_Buffer[i];
