@@ -152,9 +152,9 @@ public class WoodTrack : MonoBehaviour
     {
         for (var i = 0; i < arrayLength; i++)
         {
-            (mountainData[i] as UnityScript.Lang.Array)[0] = (float)UnityScript.Lang.UnityBuiltins.parseFloat(((mountainData[i] as UnityScript.Lang.Array)[1]).ToString()) - 20;
+            (mountainData[i] as UnityScript.Lang.Array)[0] = UnityScript.Lang.UnityBuiltins.parseFloat(((mountainData[i] as UnityScript.Lang.Array)[1]).ToString()) - 20;
             (mountainData[i] as UnityScript.Lang.Array)[4] = (mountainData[i] as UnityScript.Lang.Array)[0];
-            (mountainData[i] as UnityScript.Lang.Array)[3] = (float)UnityScript.Lang.UnityBuiltins.parseFloat(((mountainData[i] as UnityScript.Lang.Array)[2]).ToString()) - 20;
+            (mountainData[i] as UnityScript.Lang.Array)[3] = UnityScript.Lang.UnityBuiltins.parseFloat(((mountainData[i] as UnityScript.Lang.Array)[2]).ToString()) - 20;
         }
     }
 
