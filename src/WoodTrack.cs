@@ -325,9 +325,8 @@ public class WoodTrack : MonoBehaviour
     {
         if (GUISettingss.decorate)
         {
-            Transform tmpObj = null;
-            tmpObj = (Transform)Instantiate(zeppelin);
-            tmpObj.localPosition = new Vector3(Random.Range(-4000, 4000), Random.Range(1000, 3000), Random.Range(4000, 6000));
+            Transform zeppelinCopy = Instantiate(zeppelin);
+            zeppelinCopy.localPosition = new Vector3(Random.Range(-4000, 4000), Random.Range(1000, 3000), Random.Range(4000, 6000));
         }
     }
 
