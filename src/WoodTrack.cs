@@ -464,9 +464,9 @@ public class WoodTrack : MonoBehaviour
             if (n < 392)
                 (f as MeshFilter).GetComponent<Renderer>().enabled = false;
         }
-        CombineInstance[] c2 = (CombineInstance[])combine.ToBuiltin(typeof(CombineInstance));
+        CombineInstance[] combined = (CombineInstance[])combine.ToBuiltin(typeof(CombineInstance));
         ((MeshFilter)supports.GetComponent(typeof(MeshFilter))).mesh = new Mesh();
-        ((MeshFilter)supports.GetComponent(typeof(MeshFilter))).mesh.CombineMeshes(c2);
+        ((MeshFilter)supports.GetComponent(typeof(MeshFilter))).mesh.CombineMeshes(combined);
         supports.GetComponent<Renderer>().enabled = true;
     }
 
