@@ -4,7 +4,7 @@ using System;
 using System.Collections;
 
 [System.Serializable]
-public partial class BridgeBuilder : MonoBehaviour {
+public class BridgeBuilder : MonoBehaviour {
 	
 	public Transform pointA;
 	public Transform pointB;
