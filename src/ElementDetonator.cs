@@ -5,7 +5,7 @@ using UnityEngine;
 /// E.g. when rider hits gate, this is script that detonate or animate it explosion directed in outwards of track.
 /// </summary>
 [System.Serializable]
-public partial class ElementDetonator : MonoBehaviour {
+public class ElementDetonator : MonoBehaviour {
 	
 	public AudioClip	sndExplosion;		// explosions sound
 	public Renderer[] otherRenderers;
