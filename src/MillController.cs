@@ -1,6 +1,5 @@
 using System;
 using UnityScript.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 /// <summary>
@@ -116,7 +115,7 @@ public class MillController : MonoBehaviour
             {
                 // The list is converted once when replay begins. Impacts added after that are not
                 // included.
-                if (RuntimeServices.op_Equality(timesSounded, null))
+                if (timesSounded == null)
                     timesSounded = (QuickSoundData[])timesSoundedArray.ToBuiltin(typeof(QuickSoundData));
 
                 if (Recorder.Instance.IsPause)
