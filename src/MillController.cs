@@ -164,13 +164,13 @@ public class MillController : MonoBehaviour
 				
 		if (collision.contacts.Length > 0) {
 			ContactPoint c = collision.contacts[0];
-			float distWelvario = Vector3.Dot(collision.relativeVelocity, c.normal.normalized);
+			float impactVel = Vector3.Dot(collision.relativeVelocity, c.normal.normalized);
 			// Only impacts with a normal approach speed above 10 make a sound. Volume rises by
 			// 0.02 per unit, so a speed of 35 plays at 0.5 × volumeFX.
-			if (distWelvario > 10)
+			if (impactVel > 10)
             {
                 myAudio.pitch = UnityEngine.Random.Range(0.7f, 1.4f);
-                theVolume = GUISettingss.volumeFX * ((distWelvario - 10) * 0.02F);
+                theVolume = GUISettingss.volumeFX * ((impactVel - 10) * 0.02F);
                 myAudio.PlayOneShot(obstacleSound, theVolume);
                 if (isIngame) {
                     tempSoundData = new QuickSoundData(Time.time - Recorder.Instance.StartTime, FloatToByte(myAudio.pitch), FloatToByte(theVolume));
