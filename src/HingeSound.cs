@@ -18,10 +18,9 @@ public class HingeSound : MonoBehaviour
 	public virtual void Start ()
 	{
 		myAudio = GetComponent<AudioSource>();
-		Transform myParent = transform;
 		// The rigidbody is taken from the parent, so this component must sit on a child of the
 		// rotating body.
-		myRigidbody = (myParent.parent.GetComponent<Rigidbody>());
+		myRigidbody = transform.parent.GetComponent<Rigidbody>();
 		myAudio.volume = GUISettingss.volumeFX;
 		
 		isInGame = Application.loadedLevelName.Equals("Game");
