@@ -47,17 +47,17 @@ public class FlatTireControl : MonoBehaviour {
 			myTransform.rotation = isBackWheel == false? (playerNumber==1?Moto2.frontRot:Moto2.frontRot2) : (playerNumber==1?Moto2.rearRot:Moto2.rearRot2);
 			if(isBackWheel == true)
 			{
-				Vector3 tempsudut = new Vector3(myTransform.localRotation.eulerAngles.z, 90, 0);
-				Quaternion tempsudut2 = myTransform.localRotation;
-				tempsudut2.eulerAngles = tempsudut;
-				myTransform.localRotation = tempsudut2;
+				Vector3 wheelEuler = new Vector3(myTransform.localRotation.eulerAngles.z, 90, 0);
+				Quaternion wheelRotation = myTransform.localRotation;
+				wheelRotation.eulerAngles = wheelEuler;
+				myTransform.localRotation = wheelRotation;
 			}
 			else
 			{
-				Vector3 tempsudut2 = new Vector3(-myTransform.localRotation.eulerAngles.z, 90, 0);
-				Quaternion tempsudut3 = myTransform.localRotation;
-				tempsudut3.eulerAngles = tempsudut2;
-				myTransform.localRotation = tempsudut3;
+				Vector3 wheelEuler = new Vector3(-myTransform.localRotation.eulerAngles.z, 90, 0);
+				Quaternion wheelRotation = myTransform.localRotation;
+				wheelRotation.eulerAngles = wheelEuler;
+				myTransform.localRotation = wheelRotation;
 			}
 		}
 		
