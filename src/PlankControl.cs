@@ -25,7 +25,7 @@ public class PlankControl : MonoBehaviour
 		isInGame = Application.loadedLevelName.Equals("Game");
 		// Setup finishes one frame later. Update does nothing until canStart is set at the end.
 		yield return null;
-		GetComponent<Renderer>().material = ((GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl)) as TerrainControl).GetMaterial();
+		GetComponent<Renderer>().material = (GameObject.Find("Terrains").GetComponent(typeof(TerrainControl)) as TerrainControl).GetMaterial();
 		myTransform = transform;
 		myRigidbody = GetComponent<Rigidbody>();
 		// This local pose is what the plank snaps back to on every frame until play starts.
