@@ -44,7 +44,7 @@ public class ThreadmillControl : MonoBehaviour {
 		}
 		else
 		{
-			GetComponent<Renderer>().material = ((GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl)) as TerrainControl).GetMaterial();
+			GetComponent<Renderer>().material = (GameObject.Find("Terrains").GetComponent(typeof(TerrainControl)) as TerrainControl).GetMaterial();
 			if (isInGame) Recorder.Instance.RegisterRecordedObject(transform, this.GetType().ToString(), false, false);
 		}
 
