@@ -183,8 +183,7 @@ public class BarDetonator : MonoBehaviour {
 		return (byte)(temp*100);
 	}
 	public float ByteToFloat(byte thePitch) {
-		byte temp = thePitch;
-		return temp*0.01f;
+		return thePitch*0.01f;
 	}
 	/// <summary>
 	/// The children under "Collider" must be named Part1 to PartN, where N is the child count; each
