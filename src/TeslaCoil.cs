@@ -53,7 +53,7 @@ public class TeslaCoil : MonoBehaviour
 		myEmiter = GetComponent("ParticleEmitter") as ParticleEmitter;
 		
 		// Step between particles along the arc: 100 zigs gives 0.01.
-		invZigs = 1f/(float.Parse(zigs.ToString()));
+		invZigs = 1f/zigs;
 		
 		myEmiter.emit = false;
 		
@@ -215,7 +215,7 @@ public class TeslaCoil : MonoBehaviour
 				
 				//FOR EVERY VERTEX
 				for (i = 0; i < particles.Length; i++) {
-					p = Vector3.Lerp(transform.position, moto.position, invZigs * float.Parse(i.ToString()));
+					p = Vector3.Lerp(transform.position, moto.position, invZigs * i);
 			
 					vNoise = new Vector3(
 							   noise.Noise(timex+p.x, timex+p.y, timex+p.z),
@@ -223,7 +223,7 @@ public class TeslaCoil : MonoBehaviour
 							   noise.Noise(timez+p.x, timez+p.y, timez+p.z));
 
 					// Noise grows along the arc, so the end of the arc moves most.
-					p += vNoise * scale * (float.Parse(i.ToString()) * invZigs); // extra funkieness
+					p += vNoise * scale * (i * invZigs); // extra funkieness
 					particles[i].position = p;
 					particles[i].color = Color.white;                       
 					particles[i].energy = 1f;                               
@@ -302,14 +302,14 @@ public class TeslaCoil : MonoBehaviour
 				
 				//FOR EVERY VERTEX
 				for (i = 0; i < particles.Length; i++) {
-					p = Vector3.Lerp(transform.position, moto.position, invZigs * float.Parse(i.ToString()));
+					p = Vector3.Lerp(transform.position, moto.position, invZigs * i);
 			
 					vNoise = new Vector3(
 							   noise.Noise(timex+p.x, timex+p.y, timex+p.z),
 							   noise.Noise(timey+p.x, timey+p.y, timey+p.z),
 							   noise.Noise(timez+p.x, timez+p.y, timez+p.z));
 
-					p += vNoise * scale * (float.Parse(i.ToString()) * invZigs); // extra funkieness
+					p += vNoise * scale * (i * invZigs); // extra funkieness
 					particles[i].position = p;
 					particles[i].color = Color.white;                       
 					particles[i].energy = 1f;    
@@ -348,14 +348,14 @@ public class TeslaCoil : MonoBehaviour
 				timez = Time.time * speed * 12.5564f;
 				//FOR EVERY VERTEX
 				for (i = 0; i < particles.Length; i++) {
-					p = Vector3.Lerp(transform.position, moto2.position, invZigs * float.Parse(i.ToString()));
+					p = Vector3.Lerp(transform.position, moto2.position, invZigs * i);
 			
 					vNoise = new Vector3(
 							   noise.Noise(timex+p.x, timex+p.y, timex+p.z),
 							   noise.Noise(timey+p.x, timey+p.y, timey+p.z),
 							   noise.Noise(timez+p.x, timez+p.y, timez+p.z));
 
-					p += vNoise * scale * (float.Parse(i.ToString()) * invZigs); // extra funkieness
+					p += vNoise * scale * (i * invZigs); // extra funkieness
 					particles[i].position = p;
 					particles[i].color = Color.white;                       
 					particles[i].energy = 1f;    
@@ -437,14 +437,14 @@ public class TeslaCoil : MonoBehaviour
 				
 				//FOR EVERY VERTEX
 				for (i = 0; i < particles.Length; i++) {
-					p = Vector3.Lerp(transform.position, moto.position, invZigs * float.Parse(i.ToString()));
+					p = Vector3.Lerp(transform.position, moto.position, invZigs * i);
 			
 					vNoise = new Vector3(
 							   noise.Noise(timex+p.x, timex+p.y, timex+p.z),
 							   noise.Noise(timey+p.x, timey+p.y, timey+p.z),
 							   noise.Noise(timez+p.x, timez+p.y, timez+p.z));
 
-					p += vNoise * scale * (float.Parse(i.ToString()) * invZigs); // extra funkieness
+					p += vNoise * scale * (i * invZigs); // extra funkieness
 					particles[i].position = p;
 					particles[i].color = Color.white;                       
 					particles[i].energy = 1f;    
