@@ -1,14 +1,10 @@
-using U = UnityEngine;
-using U2 = UnityEngine.Events;
-using S = System;
-using S2 = System.Collections;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-[S.Serializable]
-public class TrailerControl : U.MonoBehaviour
+[Serializable]
+public class TrailerControl : MonoBehaviour
 {
 private HingeJoint myJoint;
 
@@ -34,16 +30,16 @@ public TrailerControl()
 
 public virtual void Awake()
 {
-	base.GetComponent<Renderer>().material = (U.GameObject.Find("Terrains").GetComponent(typeof(TerrainControl)) as TerrainControl).GetMaterial();
-	myTransform = base.transform;
+	GetComponent<Renderer>().material = (GameObject.Find("Terrains").GetComponent(typeof(TerrainControl)) as TerrainControl).GetMaterial();
+	myTransform = transform;
 	myPos = myTransform.localPosition;
-	myAudio = base.GetComponent<AudioSource>();
+	myAudio = GetComponent<AudioSource>();
 	// Scale is read from the grandparent, while the mass partner is the direct parent.
 	myParent = myTransform.parent.parent;
 	myParentRB = myTransform.parent.GetComponent<Rigidbody>();
-	myRigidbody = base.GetComponent<Rigidbody>();
-	myJoint = base.gameObject.GetComponent(typeof(HingeJoint)) as HingeJoint;
-	isInGame = (U.Application.loadedLevelName == "Game");
+	myRigidbody = GetComponent<Rigidbody>();
+	myJoint = gameObject.GetComponent(typeof(HingeJoint)) as HingeJoint;
+	isInGame = (Application.loadedLevelName == "Game");
 }
 
 public virtual void Update()
@@ -90,8 +86,8 @@ public virtual IEnumerator Main()
 			// Faster spin means shorter gaps: at 4 rad/s the wait is 2/4 + 0.2 = 0.7 s.
 			yield return new WaitForSeconds((2 / vel) + 0.2f);
 			myAudio.volume = GUISettingss.volumeFX;
-			myAudio.pitch = U.Random.Range(0.9f, 1.1f);
-			myAudio.PlayOneShot(base.GetComponent<AudioSource>().clip);
+			myAudio.pitch = UnityEngine.Random.Range(0.9f, 1.1f);
+			myAudio.PlayOneShot(GetComponent<AudioSource>().clip);
 		}
 		else
 		{
