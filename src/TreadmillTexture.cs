@@ -1,12 +1,8 @@
-using U = UnityEngine;
-using U2 = UnityEngine.Events;
-using S = System;
-using S2 = System.Collections;
 using System;
 using UnityEngine;
 
-[S.Serializable]
-public class TreadmillTexture : U.MonoBehaviour
+[Serializable]
+public class TreadmillTexture : MonoBehaviour
 {
 public float movSpeed;
 
@@ -26,11 +22,11 @@ public TreadmillTexture()
 
 public virtual void Start()
 {
-	myRenderer = base.GetComponent<Renderer>();
+	myRenderer = GetComponent<Renderer>();
 	offsetVect = Vector2.zero;
-	isInGame = (U.Application.loadedLevelName == "Game");
+	isInGame = (Application.loadedLevelName == "Game");
 	// Needs a child named "Rodillo 2" with an AudioSource, or Start throws.
-	myAudio = base.transform.Find("Rodillo 2").gameObject.GetComponent(typeof(AudioSource)) as AudioSource;
+	myAudio = transform.Find("Rodillo 2").gameObject.GetComponent(typeof(AudioSource)) as AudioSource;
 }
 
 public virtual void Update()
@@ -44,7 +40,7 @@ public virtual void Update()
 		}
 		// Reading materials returns per-renderer instances, so the offset only touches this belt.
 		myMaterials = myRenderer.materials;
-		offsetVect.y += U.Time.deltaTime * movSpeed;
+		offsetVect.y += Time.deltaTime * movSpeed;
 		myMaterials[0].SetTextureOffset("_MainTex", offsetVect);
 		// The same offset on the normal map keeps bumps aligned with the scrolling colour.
 		myMaterials[0].SetTextureOffset("_BumpMap", offsetVect);
