@@ -14,10 +14,6 @@ public class IntermitentEmiter : MonoBehaviour
 
 	private float timeChange;
 
-	public IntermitentEmiter()
-	{
-	}
-
 	public virtual void Start()
 	{
 		emitting = false;
