@@ -8,10 +8,6 @@ public class Rotate : MonoBehaviour
 {
 	public Vector3 rotationspeed;
 
-	public Rotate()
-	{
-	}
-
 	public virtual void Update()
 		=> this.transform.Rotate(Time.deltaTime * rotationspeed.x, Time.deltaTime * rotationspeed.y, Time.deltaTime * rotationspeed.z);
 
