@@ -8,10 +8,6 @@ public class SwitchMaterial : MonoBehaviour
 {
 	public Material plainMat;
 	
-	public SwitchMaterial()
-	{
-	}
-
 	public virtual void Start()
 	{
 		if (!GUISettingss.decorate)
