@@ -24,10 +24,6 @@ private bool isInGame;
 
 private bool isBig;
 
-public TrailerControl()
-{
-}
-
 public virtual void Awake()
 {
 	GetComponent<Renderer>().material = (GameObject.Find("Terrains").GetComponent(typeof(TerrainControl)) as TerrainControl).GetMaterial();
