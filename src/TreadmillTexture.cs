@@ -16,10 +16,6 @@ private AudioSource myAudio;
 
 private bool isInGame;
 
-public TreadmillTexture()
-{
-}
-
 public virtual void Start()
 {
 	myRenderer = GetComponent<Renderer>();
