@@ -24,7 +24,7 @@ public class IntermitentEmiter : MonoBehaviour
 	{
 		if (emitting)
 		{
-			if (!(Time.time - timeChange <= timeOn))
+			if (Time.time - timeChange > timeOn)
 			{
 				this.GetComponent<ParticleEmitter>().emit = false;
 				emitting = false;
@@ -40,7 +40,7 @@ public class IntermitentEmiter : MonoBehaviour
 				this.GetComponent<ParticleEmitter>().enabled = true;
 			}
 		}
-		else if (!(Time.time - timeChange <= timeOff))
+		else if (Time.time - timeChange > timeOff)
 		{
 			this.GetComponent<ParticleEmitter>().emit = true;
 			emitting = true;
