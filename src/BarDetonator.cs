@@ -34,7 +34,7 @@ public class BarDetonator : MonoBehaviour {
 	private int i;
 	private int j;
 	
-	private Transform myTransform;
+	private Transform colliderRoot;
 
 	private bool wereEnabled;
 	private TrackElementControl parentControl;
@@ -42,7 +42,7 @@ public class BarDetonator : MonoBehaviour {
 	public void Start() {
 		myRigidbody = GetComponent<Rigidbody>();
 	
-		myTransform = transform.Find("Collider");
+		colliderRoot = transform.Find("Collider");
 		
 		parentControl = transform.parent.gameObject.GetComponent(typeof(TrackElementControl)) as TrackElementControl;
 		
@@ -191,7 +191,7 @@ public class BarDetonator : MonoBehaviour {
 	/// </summary>
 	public void SetLayer (int newLayer) {
 		gameObject.layer = newLayer;
-		for (i = 1; i<=myTransform.childCount; i++)
-			myTransform.Find("Part" + i).gameObject.layer = newLayer;
+		for (i = 1; i<=colliderRoot.childCount; i++)
+			colliderRoot.Find("Part" + i).gameObject.layer = newLayer;
 	}
 }
