@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [Serializable]
-public class @MountainPath : MonoBehaviour
+public class MountainPath : MonoBehaviour
 {
 	public GameObject cubeCol = null;
 	public Transform[] decorations = null;
