@@ -57,7 +57,6 @@ public class MountainPath : MonoBehaviour
 		// Create2DArray enlarges sideOffset.
 		this.sideDownOffset = this.sideOffset - 10;
 		this.myColliderOffset = this.sideOffset - 20;
-		return;
 	}
 	
 	public virtual void ActivateTerrain()
@@ -76,7 +75,6 @@ public class MountainPath : MonoBehaviour
 			this.GenerateDecorations();
 		this.GenerateCollider();
 		this.innerArray = null;
-		return;
 	}
 	
 	public virtual void DeactivateTerrain()
@@ -103,7 +101,6 @@ public class MountainPath : MonoBehaviour
 		if (this.collider2 != null)
 			UnityEngine.Object.Destroy((this.collider2.GetComponent(typeof(MeshFilter)) as MeshFilter).sharedMesh);
 		UnityEngine.Object.Destroy(this.collider2);
-		return;
 	}
 	
 	public virtual void Create2DArray()
@@ -142,7 +139,6 @@ public class MountainPath : MonoBehaviour
 			}
 		}
 		this.mountainData = rows;
-		return;
 	}
 	
 	/// <summary>
@@ -203,7 +199,6 @@ public class MountainPath : MonoBehaviour
 				(this.mountainData[row] as UnityScript.Lang.Array)[column] = UnityScript.Lang.UnityBuiltins.parseFloat((this.mountainData[this.arrayLength - this.sideDownOffset - 1] as UnityScript.Lang.Array)[column].ToString()) + slope * Mathf.Pow((float)(row - this.arrayLength + this.sideDownOffset), (float)2);
 			}
 		}
-		return;
 	}
 	
 	public virtual void GenerateMesh()
@@ -275,7 +270,6 @@ public class MountainPath : MonoBehaviour
 		this.RecalculateTangents(mesh);
 		mesh.RecalculateBounds();
 		this.GenerateFlat();
-		return;
 	}
 	
 	public virtual void RecalculateTangents(Mesh theMesh)
@@ -337,7 +331,6 @@ public class MountainPath : MonoBehaviour
 			tangents[n].w = Vector3.Dot(Vector3.Cross(normal, tangent), tan2[n]) >= (float)0 ? 1f : -1f;
 		}
 		theMesh.tangents = tangents;
-		return;
 	}
 	
 	public virtual void GenerateDecorations()
@@ -453,7 +446,6 @@ public class MountainPath : MonoBehaviour
 			((AudioSource)instance.GetComponent(typeof(AudioSource))).enabled = false;
 			(instance.GetComponent("PauseScript") as PauseScript).enabled = false;
 		}
-		return;
 	}
 	
 	public virtual void GenerateCollider()
@@ -492,7 +484,6 @@ public class MountainPath : MonoBehaviour
 			this.intCubeCol.transform.localScale = cubeScale;
 			(this.intCubeCol.GetComponent(typeof(BoxCollider)) as BoxCollider).material = this.physMaterial;
 		}
-		return;
 	}
 	
 	public virtual void ModifyBlendmap()
@@ -525,7 +516,6 @@ public class MountainPath : MonoBehaviour
 		}
 		this.blendTexture.Apply();
 		this.GetComponent<Renderer>().material.SetTexture("_BlendMap", this.blendTexture);
-		return;
 	}
 	
 	public virtual void CreateTrackmap()
@@ -572,7 +562,6 @@ public class MountainPath : MonoBehaviour
 		}
 		blendMap.Apply();
 		this.GetComponent<Renderer>().material.SetTexture("_BlendMap", blendMap);
-		return;
 	}
 	
 	public virtual void GenerateFlat()
@@ -633,7 +622,6 @@ public class MountainPath : MonoBehaviour
 		meshRenderer.material = this.insideMaterial;
 		meshRenderer.castShadows = false;
 		meshRenderer.receiveShadows = false;
-		return;
 	}
 	
 	public MountainPath()
