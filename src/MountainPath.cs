@@ -47,11 +47,11 @@ public class MountainPath : MonoBehaviour
 	public virtual void Start()
 	{
 		this.plantsArr = new UnityScript.Lang.Array();
-		this.origVal1 = (float)this.baseSideOffset;
-		this.origVal2 = (float)this.sideOffset;
-		if (!(bool)this.GetComponent(typeof(MeshFilter)))
+		this.origVal1 = this.baseSideOffset;
+		this.origVal2 = this.sideOffset;
+		if (!this.GetComponent(typeof(MeshFilter)))
 			this.gameObject.AddComponent(typeof(MeshFilter));
-		if (!(bool)this.GetComponent(typeof(MeshRenderer)))
+		if (!this.GetComponent(typeof(MeshRenderer)))
 			this.gameObject.AddComponent<MeshRenderer>();
 		// These are derived once from the unscaled sideOffset, so they stay fixed even after
 		// Create2DArray enlarges sideOffset.
@@ -61,9 +61,9 @@ public class MountainPath : MonoBehaviour
 	
 	public virtual void ActivateTerrain()
 	{
-		if ((bool)this.blendTexture)
+		if (this.blendTexture)
 			UnityEngine.Object.Destroy(this.blendTexture);
-		if ((bool)this.trackTexture)
+		if (this.trackTexture)
 			UnityEngine.Object.Destroy(this.trackTexture);
 		this.perlin = new Perlin();
 		this.fractal = new FractalNoise(this.h, this.lacunarity, this.octaves, this.perlin);
@@ -158,16 +158,16 @@ public class MountainPath : MonoBehaviour
 				// track height at column baseSideOffset.
 				if (column < this.baseSideOffset) {
 					height = UnityScript.Lang.UnityBuiltins.parseFloat((this.mountainData[row] as UnityScript.Lang.Array)[this.baseSideOffset].ToString()) + GUISettingss.maxLineHeight + this.downHeight;
-					slope = height / (float)this.baseSideOffset;
-					(this.mountainData[row] as UnityScript.Lang.Array)[column] = -GUISettingss.maxLineHeight - this.downHeight + slope * (float)column;
+					slope = height / this.baseSideOffset;
+					(this.mountainData[row] as UnityScript.Lang.Array)[column] = -GUISettingss.maxLineHeight - this.downHeight + slope * column;
 				}
 				else
 				if (column > this.baseSideOffset + 2) {
 					// Far side climbs from the track by a noise-driven amount, clamped to
 					// 1300..1600 per baseSideOffset columns, so the mountain wall always rises
 					// away from the track. Time.time in the sample makes each build differ.
-					height = 100 * this.fractal.HybridMultifractal((float)row * this.scale + Time.time, (float)column * this.scale + Time.time, this.offset) + 1200;
-					slope = Mathf.Clamp(height, 1300f, 1600f) * ((float)column - (float)this.baseSideOffset - 2) / (float)this.baseSideOffset;
+					height = 100 * this.fractal.HybridMultifractal(row * this.scale + Time.time, column * this.scale + Time.time, this.offset) + 1200;
+					slope = Mathf.Clamp(height, 1300f, 1600f) * (column - this.baseSideOffset - 2) / this.baseSideOffset;
 					(this.mountainData[row] as UnityScript.Lang.Array)[column] = UnityScript.Lang.UnityBuiltins.parseFloat((this.mountainData[row] as UnityScript.Lang.Array)[this.baseSideOffset].ToString()) + slope;
 				}
 			}
@@ -184,8 +184,8 @@ public class MountainPath : MonoBehaviour
 			row = 0;
 			for (;row < this.sideDownOffset; row++) {
 				height = UnityScript.Lang.UnityBuiltins.parseFloat((this.mountainData[this.sideDownOffset] as UnityScript.Lang.Array)[column].ToString()) + GUISettingss.maxLineHeight + this.downHeight;
-				slope = -height / Mathf.Pow((float)this.sideDownOffset, (float)2);
-				(this.mountainData[row] as UnityScript.Lang.Array)[column] = UnityScript.Lang.UnityBuiltins.parseFloat((this.mountainData[this.sideDownOffset] as UnityScript.Lang.Array)[column].ToString()) + slope * Mathf.Pow((float)(this.sideDownOffset - row), (float)2);
+				slope = -height / Mathf.Pow(this.sideDownOffset, 2);
+				(this.mountainData[row] as UnityScript.Lang.Array)[column] = UnityScript.Lang.UnityBuiltins.parseFloat((this.mountainData[this.sideDownOffset] as UnityScript.Lang.Array)[column].ToString()) + slope * Mathf.Pow(this.sideDownOffset - row, 2);
 			}
 		}
 		// Mirror of the start cap, anchored on the last noised row arrayLength - sideDownOffset -
@@ -195,8 +195,8 @@ public class MountainPath : MonoBehaviour
 			row = this.arrayLength - this.sideDownOffset;
 			for (;row < this.arrayLength; row++) {
 				height = UnityScript.Lang.UnityBuiltins.parseFloat((this.mountainData[this.arrayLength - this.sideDownOffset - 1] as UnityScript.Lang.Array)[column].ToString()) + GUISettingss.maxLineHeight + this.downHeight;
-				slope = -height / Mathf.Pow((float)this.sideDownOffset, (float)2);
-				(this.mountainData[row] as UnityScript.Lang.Array)[column] = UnityScript.Lang.UnityBuiltins.parseFloat((this.mountainData[this.arrayLength - this.sideDownOffset - 1] as UnityScript.Lang.Array)[column].ToString()) + slope * Mathf.Pow((float)(row - this.arrayLength + this.sideDownOffset), (float)2);
+				slope = -height / Mathf.Pow(this.sideDownOffset, 2);
+				(this.mountainData[row] as UnityScript.Lang.Array)[column] = UnityScript.Lang.UnityBuiltins.parseFloat((this.mountainData[this.arrayLength - this.sideDownOffset - 1] as UnityScript.Lang.Array)[column].ToString()) + slope * Mathf.Pow(row - this.arrayLength + this.sideDownOffset, 2);
 			}
 		}
 	}
@@ -212,8 +212,8 @@ public class MountainPath : MonoBehaviour
 		// X spacing is taken from the first two smoothed points and assumed uniform, so innerArray
 		// needs at least two points.
 		float stepX = this.innerArray[1].x - this.innerArray[0].x;
-		float startX = this.innerArray[0].x - stepX * (float)this.sideOffset;
-		float startZ = GUISettingss.lineWidth * (-0.5f - (float)this.baseSideOffset);
+		float startX = this.innerArray[0].x - stepX * this.sideOffset;
+		float startZ = GUISettingss.lineWidth * (-0.5f - this.baseSideOffset);
 		int row, column;
 		for (row = 0; row < this.arrayLength; row++) {
 			column = 0;
@@ -223,14 +223,14 @@ public class MountainPath : MonoBehaviour
 				// noiseAmplitude; interior rows off the two track columns get only negative Z
 				// jitter, keeping the driving lane columns exact.
 				if (row < this.sideOffset - 10 || row > this.arrayLength - this.sideOffset + 9) {
-					this.myMeshVertices[column * this.arrayLength + row] = new Vector3(startX + (float)row * stepX + UnityEngine.Random.Range(-this.noiseAmplitude, this.noiseAmplitude) * 10, height, startZ + (float)column * GUISettingss.lineWidth);
+					this.myMeshVertices[column * this.arrayLength + row] = new Vector3(startX + row * stepX + UnityEngine.Random.Range(-this.noiseAmplitude, this.noiseAmplitude) * 10, height, startZ + column * GUISettingss.lineWidth);
 				}
 				else
 				if (column < this.baseSideOffset || column > this.baseSideOffset + 1) {
-					this.myMeshVertices[column * this.arrayLength + row] = new Vector3(startX + (float)row * stepX, height, startZ + (float)column * GUISettingss.lineWidth + UnityEngine.Random.Range(-this.noiseAmplitude, 0f) * 80);
+					this.myMeshVertices[column * this.arrayLength + row] = new Vector3(startX + row * stepX, height, startZ + column * GUISettingss.lineWidth + UnityEngine.Random.Range(-this.noiseAmplitude, 0f) * 80);
 				}
 				else {
-					this.myMeshVertices[column * this.arrayLength + row] = new Vector3(startX + (float)row * stepX, height, startZ + (float)column * GUISettingss.lineWidth);
+					this.myMeshVertices[column * this.arrayLength + row] = new Vector3(startX + row * stepX, height, startZ + column * GUISettingss.lineWidth);
 				}
 			}
 		}
@@ -248,11 +248,11 @@ public class MountainPath : MonoBehaviour
 				triangles[index++] = column * this.arrayLength + row + 1;
 			}
 		}
-		float uStep = 1f / (float)(this.arrayLength - 1);
-		float vStep = 1f / (float)(this.arrayWidth + 2 + 1 - 1);
+		float uStep = 1f / (this.arrayLength - 1);
+		float vStep = 1f / (this.arrayWidth + 2 + 1 - 1);
 		for (row = 0; row < this.arrayLength; row++) {
 			for (column = 0; column < this.arrayWidth + 2 + 1; column++) {
-				uvs[column * this.arrayLength + row] = new Vector2((float)row * uStep, (float)column * vStep);
+				uvs[column * this.arrayLength + row] = new Vector2(row * uStep, column * vStep);
 			}
 		}
 		mesh.vertices = this.myMeshVertices;
@@ -328,7 +328,7 @@ public class MountainPath : MonoBehaviour
 			tangents[n].z = tangent.z;
 			// w stores handedness: -1 when the accumulated bitangent points against normal ×
 			// tangent.
-			tangents[n].w = Vector3.Dot(Vector3.Cross(normal, tangent), tan2[n]) >= (float)0 ? 1f : -1f;
+			tangents[n].w = Vector3.Dot(Vector3.Cross(normal, tangent), tan2[n]) >= 0 ? 1f : -1f;
 		}
 		theMesh.tangents = tangents;
 	}
@@ -503,7 +503,7 @@ public class MountainPath : MonoBehaviour
 				// Time.deltaTime is the same for every pixel in one frame, so it offsets the whole
 				// pattern rather than varying within it.
 				time = Time.deltaTime;
-				value = this.fractal.HybridMultifractal((float)px * blendScale + time * 0.6f, (float)py * blendScale + time * 0.6f, blendOffset);
+				value = this.fractal.HybridMultifractal(px * blendScale + time * 0.6f, py * blendScale + time * 0.6f, blendOffset);
 				// Values below 0.3 become 0 and above 0.6 become 1, leaving a soft band only in
 				// between.
 				if (!(value >= 0.3f))
@@ -603,12 +603,12 @@ public class MountainPath : MonoBehaviour
 				triangles[index++] = side * this.arrayLength + row + 1;
 			}
 		}
-		float uStep = 1f / (float)(this.arrayLength - 1);
+		float uStep = 1f / (this.arrayLength - 1);
 		float vStep = 1f;
 		for (row = 0; row < this.arrayLength; row++) {
 			side = 0;
 			for (; side < 2; side++) {
-				uvs[side * this.arrayLength + row] = new Vector2((float)row * uStep, (float)side * vStep);
+				uvs[side * this.arrayLength + row] = new Vector2(row * uStep, side * vStep);
 			}
 		}
 		mesh.vertices = vertices;
