@@ -15,7 +15,7 @@ using System.Collections.Generic;
     /// </summary>
     public  virtual  void  DectivateSkyGround (){
         this.skyCone.SetActive(false);
-        for(var i = 0; (i < Extensions.get_length(grounds)); i++){
+        for(var i = 0; (i < grounds.Length); i++){
             grounds[i].SetActive(false);
         }
     }
@@ -31,7 +31,7 @@ using System.Collections.Generic;
             this.skyCone.GetComponent<Renderer>().material = clouds[(index + nightInc)];
         }
         RenderSettings.skybox = skyboxes[(index + nightInc)];
-        for(var i = 0; (i < Extensions.get_length(grounds)); i++){
+        for(var i = 0; (i < grounds.Length); i++){
             grounds[i].SetActive(false);
         }
         this.grounds[index].SetActive(true);
@@ -48,7 +48,7 @@ using System.Collections.Generic;
             this.skyCone.GetComponent<Renderer>().material = clouds[(currentIndex + nightInc)];
         }
         RenderSettings.skybox = skyboxes[(currentIndex + nightInc)];
-        for(var i = 0; (i < Extensions.get_length(grounds)); i++){
+        for(var i = 0; (i < grounds.Length); i++){
             grounds[i].SetActive(false);
         }
         this.grounds[currentIndex].SetActive(true);
@@ -103,12 +103,12 @@ using System.Collections.Generic;
         this.skyGroundCtrl.DectivateSkyGround();
         // On the first Game load the saved terrain choice overrides the caller's index, but only
         // when it is in range; firstTime is cleared at the end either way.
-        if ((((Application.loadedLevelName == "Game") && GUISettingss.firstTime) && (GUISettingss.selectedTerrain < Extensions.get_length(terrains)))) {
+        if ((((Application.loadedLevelName == "Game") && GUISettingss.firstTime) && (GUISettingss.selectedTerrain < terrains.Length))) {
             index = GUISettingss.selectedTerrain;
         }
         // An index at or past the terrain count skips all activation, leaving every terrain, sky
         // and ground deactivated from the steps above.
-        if ((index < Extensions.get_length(terrains))) {
+        if ((index < terrains.Length)) {
             this.skyGroundCtrl.ActivateSkyGround(index);
             // Trees left by the previous terrain are destroyed before the new one builds its own.
             var currentTerrain = GameObject.FindGameObjectsWithTag("Tree");
@@ -146,12 +146,12 @@ using System.Collections.Generic;
                 // Posts split the track's x span into numOfPosts+1 equal gaps, so with span 1000
                 // and 4 posts the interval is 200 and posts stand at 200, 400, 600 and 800 past
                 // the first point.
-                var interval = ((GUISettingss.currentTrackPoints[UnityScript.Lang.Extensions.get_length(GUISettingss.currentTrackPoints) - 1].x - GUISettingss.currentTrackPoints[0].x)) / UnityBuiltins.parseFloat(((numOfPosts + 1)));
+                var interval = ((GUISettingss.currentTrackPoints[GUISettingss.currentTrackPoints.Length - 1].x - GUISettingss.currentTrackPoints[0].x)) / (numOfPosts + 1);
                 var postPos = new Vector3(interval + GUISettingss.currentTrackPoints[0].x, 0, 150);
                 // Integer division: 100 track points and 4 posts give a step of 20, so each post
                 // takes its height from points 20, 40, 60 and 80, roughly matching its x position
                 // only if points are evenly spaced in x.
-                var incr = ((UnityScript.Lang.Extensions.get_length(GUISettingss.currentTrackPoints)) / ((numOfPosts + 1)));
+                var incr = ((GUISettingss.currentTrackPoints.Length) / ((numOfPosts + 1)));
                 var rndIncr = incr;
                 for(var i = 0; (i < numOfPosts); i++){
                     postPos.y = GUISettingss.currentTrackPoints[rndIncr].y + this.postHeight;
