@@ -155,7 +155,7 @@ using System.Collections.Generic;
                 var rndIncr = incr;
                 for(var i = 0; (i < numOfPosts); i++){
                     postPos.y = GUISettingss.currentTrackPoints[rndIncr].y + this.postHeight;
-                    aux = (Transform)Instantiate(lightPost, postPos, Quaternion.identity);
+                    aux = Instantiate(lightPost, postPos, Quaternion.identity);
                     aux.Find("Farol").gameObject.GetComponent<Renderer>().material = this.obstaclesMaterials[index];
                     aux.Find("Column").gameObject.GetComponent<Renderer>().material = this.postMaterials[index];
                     if (GUISettingss.fasterRender) {
@@ -174,7 +174,7 @@ using System.Collections.Generic;
             var endFlag = GameObject.Find("EndPoint/EndFlag");
             Destroy(GameObject.Find(startPointName));
             Destroy(GameObject.Find(endPointName));
-            var point = ((GameObject)(Instantiate(starterPoint, startPoint.transform.position, Quaternion.identity)));
+            var point = Instantiate(starterPoint, startPoint.transform.position, Quaternion.identity);
             point.name = startPointName;
             if ((Application.loadedLevelName == "Editor")) {
                 startFlag.GetComponent<Renderer>().enabled = false;
@@ -184,7 +184,7 @@ using System.Collections.Generic;
             // track ends.
             newPos.x = (point.transform.position.x - 100);
             point.transform.position = newPos;
-            point = ((GameObject)(Instantiate(enderPoint, endPoint.transform.position, Quaternion.identity)));
+            point = Instantiate(enderPoint, endPoint.transform.position, Quaternion.identity);
             point.name = endPointName;
             var pos = point.transform.position;
             pos.x = (point.transform.position.x + 100);
@@ -200,7 +200,7 @@ using System.Collections.Generic;
                 // Range with ints excludes the upper bound, so 5 to 9 birds are spawned.
                 var randomAmount = UnityEngine.Random.Range(5, 10);
                 for(var i = 0; (i < randomAmount); i++){
-                    var go = ((GameObject)(Instantiate(birds[index], new Vector3(UnityEngine.Random.Range((-GUISettingss.birdLimitX * 0.8f), (GUISettingss.birdLimitX * 0.8f)), (GUISettingss.birdLimitY * 1.5f), UnityEngine.Random.Range((-GUISettingss.birdLimitZ * 0.7f), (GUISettingss.birdLimitZ * 3f))), Quaternion.identity)));
+                    var go = Instantiate(birds[index], new Vector3(UnityEngine.Random.Range((-GUISettingss.birdLimitX * 0.8f), (GUISettingss.birdLimitX * 0.8f)), (GUISettingss.birdLimitY * 1.5f), UnityEngine.Random.Range((-GUISettingss.birdLimitZ * 0.7f), (GUISettingss.birdLimitZ * 3f))), Quaternion.identity);
                     // Only the first bird keeps its audio source so the flock plays a single
                     // sound.
                     if ((i > 0)) {
