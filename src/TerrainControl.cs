@@ -111,9 +111,9 @@ using System.Collections.Generic;
         if ((index < terrains.Length)) {
             this.skyGroundCtrl.ActivateSkyGround(index);
             // Trees left by the previous terrain are destroyed before the new one builds its own.
-            var currentTerrain = GameObject.FindGameObjectsWithTag("Tree");
-            for(var t = 0; (t < currentTerrain.Length); t++){
-                Destroy(currentTerrain[t]);
+            var trees = GameObject.FindGameObjectsWithTag("Tree");
+            for(var t = 0; (t < trees.Length); t++){
+                Destroy(trees[t]);
             }
             if ((index == 0)) {
                 terrains[index].GetComponent<MountainChain>().ActivateTerrain();
@@ -142,7 +142,7 @@ using System.Collections.Generic;
                 theWind = winds[index];
             }
             if ((((Application.loadedLevelName == "Game") && GUISettingss.nightMode) && (Application.platform != RuntimePlatform.IPhonePlayer))) {
-                Transform aux = null;
+                Transform post = null;
                 // Posts split the track's x span into numOfPosts+1 equal gaps, so with span 1000
                 // and 4 posts the interval is 200 and posts stand at 200, 400, 600 and 800 past
                 // the first point.
@@ -151,18 +151,18 @@ using System.Collections.Generic;
                 // Integer division: 100 track points and 4 posts give a step of 20, so each post
                 // takes its height from points 20, 40, 60 and 80, roughly matching its x position
                 // only if points are evenly spaced in x.
-                var incr = ((GUISettingss.currentTrackPoints.Length) / ((numOfPosts + 1)));
-                var rndIncr = incr;
+                var pointStep = ((GUISettingss.currentTrackPoints.Length) / ((numOfPosts + 1)));
+                var pointIndex = pointStep;
                 for(var i = 0; (i < numOfPosts); i++){
-                    postPos.y = GUISettingss.currentTrackPoints[rndIncr].y + this.postHeight;
-                    aux = Instantiate(lightPost, postPos, Quaternion.identity);
-                    aux.Find("Farol").gameObject.GetComponent<Renderer>().material = this.obstaclesMaterials[index];
-                    aux.Find("Column").gameObject.GetComponent<Renderer>().material = this.postMaterials[index];
+                    postPos.y = GUISettingss.currentTrackPoints[pointIndex].y + this.postHeight;
+                    post = Instantiate(lightPost, postPos, Quaternion.identity);
+                    post.Find("Farol").gameObject.GetComponent<Renderer>().material = this.obstaclesMaterials[index];
+                    post.Find("Column").gameObject.GetComponent<Renderer>().material = this.postMaterials[index];
                     if (GUISettingss.fasterRender) {
-                        aux.Find("Farol").Find("Spotlight").gameObject.GetComponent<Light>().shadows = LightShadows.None;
+                        post.Find("Farol").Find("Spotlight").gameObject.GetComponent<Light>().shadows = LightShadows.None;
                     }
                     postPos.x = (postPos.x + interval);
-                    rndIncr += incr;
+                    pointIndex += pointStep;
                 }
             }
             this.currentIndex = index;
@@ -200,11 +200,11 @@ using System.Collections.Generic;
                 // Range with ints excludes the upper bound, so 5 to 9 birds are spawned.
                 var randomAmount = UnityEngine.Random.Range(5, 10);
                 for(var i = 0; (i < randomAmount); i++){
-                    var go = Instantiate(birds[index], new Vector3(UnityEngine.Random.Range((-GUISettingss.birdLimitX * 0.8f), (GUISettingss.birdLimitX * 0.8f)), (GUISettingss.birdLimitY * 1.5f), UnityEngine.Random.Range((-GUISettingss.birdLimitZ * 0.7f), (GUISettingss.birdLimitZ * 3f))), Quaternion.identity);
+                    var bird = Instantiate(birds[index], new Vector3(UnityEngine.Random.Range((-GUISettingss.birdLimitX * 0.8f), (GUISettingss.birdLimitX * 0.8f)), (GUISettingss.birdLimitY * 1.5f), UnityEngine.Random.Range((-GUISettingss.birdLimitZ * 0.7f), (GUISettingss.birdLimitZ * 3f))), Quaternion.identity);
                     // Only the first bird keeps its audio source so the flock plays a single
                     // sound.
                     if ((i > 0)) {
-                        var audio = go.GetComponentInChildren<AudioSource>();
+                        var audio = bird.GetComponentInChildren<AudioSource>();
                         Destroy(audio);
                     }
                 }
