@@ -18,9 +18,8 @@ public class CloudAnimator : MonoBehaviour
 		this.transform.position = position;
 		if (this.transform.position.x < -25000)
 		{
-			int wrapX = 25000;
 			Vector3 wrapped = this.transform.position;
-			wrapped.x = wrapX;
+			wrapped.x = 25000;
 			this.transform.position = wrapped;
 		}
 	}
