@@ -22,8 +22,7 @@ public class GrassControl : MonoBehaviour
 			Vector3[] normals = mesh.normals;
 			for (int i = 0; i < normals.Length; i++)
 			{
-				ref Vector3 normal = ref normals[i];
-				normal = new Vector3(0f, 1f, 0f);
+				normals[i] = new Vector3(0f, 1f, 0f);
 			}
 			mesh.normals = normals;
 		}
