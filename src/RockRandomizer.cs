@@ -69,22 +69,19 @@ public class RockRandomizer : MonoBehaviour
 		// Rocks without a MeshCollider are shifted by terrain: z+20 for terrain 0 and 2, y+40 for
 		// terrain 1.
 		if (!myCollider && terrainIndex == 0) {
-			float tempFloat = transform.position.z + 20;
-			Vector3 tempVect0 = transform.position;
-			tempVect0.z = tempFloat;
-			transform.position = tempVect0;
+			Vector3 position = transform.position;
+			position.z += 20;
+			transform.position = position;
 		}
 		if (!myCollider && terrainIndex == 1) {
-			float tempFloat = transform.position.y + 40;
-			Vector3 tempVect1 = transform.position;
-			tempVect1.y = tempFloat;
-			transform.position = tempVect1;
+			Vector3 position = transform.position;
+			position.y += 40;
+			transform.position = position;
 		}
 		if (!myCollider && terrainIndex == 2) {
-			float tempFloat = transform.position.z + 20;
-			Vector3 tempVect2 = transform.position;
-			tempVect2.z = tempFloat;
-			transform.position = tempVect2;
+			Vector3 position = transform.position;
+			position.z += 20;
+			transform.position = position;
 		}
 	}
 
