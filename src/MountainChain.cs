@@ -161,10 +161,8 @@ public class MountainChain : MonoBehaviour {
 			Destroy(myColliderObj.gameObject);
 		}
 		
-		Transform elem;
-		foreach (object elemAlias in plantsArr)
+		foreach (Transform elem in plantsArr)
 		{
-			elem=elemAlias as Transform;
 			Destroy(elem.gameObject);
 		}
 		
@@ -376,7 +374,6 @@ public class MountainChain : MonoBehaviour {
 			}
 			else {//average 3 values before and 3 values after
 				tmpfloat = 0;
-				tmpint = j-3;
 				for(tmpint = j-3;tmpint<=j+3;tmpint++)
 				{
 					tmpfloat += baseY[tmpint]; 
@@ -522,7 +519,6 @@ public class MountainChain : MonoBehaviour {
 		//the triangle are create by counting each grid 2 triangles
 		//a grid is 4 points
 		int triangleCount = 0;
-		triangleCount = 0;
 		//count triangle by making a grid of 2x2
 		//which means each 4 points counting are a grid
 		for (int z = 0; z<arrayLength -1; z++) {
@@ -593,11 +589,9 @@ public class MountainChain : MonoBehaviour {
 			//generate water
 			tpond = Instantiate(pond) as Transform;
 			tpond.name = "Pond";
-			float y = pondHeight;
-			Vector3 vector = tpond.position;
-			float alias=y;
-			vector.y=alias;
-			tpond.position = vector;
+			Vector3 pondPosition = tpond.position;
+			pondPosition.y=pondHeight;
+			tpond.position = pondPosition;
 			
 			Mesh tmpMsh = (tpond.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
 			
@@ -612,8 +606,7 @@ public class MountainChain : MonoBehaviour {
 				// show past the basin, so the pond is removed.
 				if(Vector3.Distance(vertices[k],tpond.position) > 850)
 				{
-					Vector3 aliaser=vertices[k];
-					if(Physics.Raycast(aliaser, -Vector3.up))
+					if(Physics.Raycast(vertices[k], -Vector3.up))
 					{
 						waterObstructedFlag=true;
 					}
@@ -860,7 +853,6 @@ public class MountainChain : MonoBehaviour {
 		Vector3 vec;
 		float rot;
 		float length;
-		float nz;
 		
 		myColliderObj = new GameObject("ColliderContainer").transform;
 		myColliderObj.parent = transform.parent;
@@ -876,12 +868,11 @@ public class MountainChain : MonoBehaviour {
 			vec = v2-v1;
 			//calculate width of collider depending of the distance between this step and the one next to it.
 			length = vec.magnitude;
-			nz = 200;
 			
 			// Segment angle in the x-y plane, in degrees, used to tilt the box along the slope.
 			rot = 57.29578f * Mathf.Atan2(vec.y,vec.x);
 			//create the collider
-			vec.z=nz;
+			vec.z=200;
 			// Box center is the segment midpoint with z forced to 200.
 			vec = v1+vec * 0.5f;
 			//used to detect collisions and generatevalues on the pawn
