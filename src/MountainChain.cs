@@ -1106,10 +1106,10 @@ public class MountainChain : MonoBehaviour {
 		mesh.RecalculateBounds();
 		
 		(collider2.AddComponent(typeof(MeshFilter)) as MeshFilter).mesh = mesh;
-		MeshRenderer rendererr = (collider2.AddComponent(typeof(MeshRenderer))as MeshRenderer);
-		rendererr.material = insideMaterial;
+		MeshRenderer meshRenderer = (collider2.AddComponent(typeof(MeshRenderer))as MeshRenderer);
+		meshRenderer.material = insideMaterial;
 		//disable shadows
-		rendererr.castShadows = false;
-		rendererr.receiveShadows = false;
+		meshRenderer.castShadows = false;
+		meshRenderer.receiveShadows = false;
 	}
 }
