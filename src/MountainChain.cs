@@ -624,7 +624,7 @@ public class MountainChain : MonoBehaviour {
 		//planttss
 		Transform instance;
 		//generate trees AND ROCKS
-		Transform parentt =treesParent;
+		Transform parent =treesParent;
 		
 		
 		instance = null;
@@ -686,7 +686,7 @@ public class MountainChain : MonoBehaviour {
 				if(indexer >0 && indexer<canPlant.Length && aare>=sideDownOffset && aare<arrayLength-sideDownOffset)
 					if(canPlant[((bare-baseSideOffset-6)*decLength+(aare-sideDownOffset))] && Random.Range(1,10)<maxTreeNb) {
 						instance = Instantiate(decorations[d]) as Transform;
-						instance.parent = parentt;
+						instance.parent = parent;
 						// Uses the jittered cell's vertex as position, so plants sit on the mesh
 						// surface.
 						instance.localPosition = myMeshVertices[bare*arrayLength + aare];
@@ -699,7 +699,7 @@ public class MountainChain : MonoBehaviour {
 					{
 						instance=Instantiate(rock) as Transform;
 						
-						instance.parent = parentt;
+						instance.parent = parent;
 						instance.localPosition = myMeshVertices[bare*arrayLength + aare];
 						
 						instance.localScale=Vector3.one*Random.Range(100f,200f);
@@ -713,7 +713,7 @@ public class MountainChain : MonoBehaviour {
 		if(GUISettingss.decorate==true)
 		{
 			Transform grassParbis=grassParent;
-			parentt = grassParbis;
+			parent = grassParbis;
 			
 			// Eight rows past each margin; needs sideDownOffset of at least 9, since i-1 is read
 			// below.
@@ -732,7 +732,7 @@ public class MountainChain : MonoBehaviour {
 						{
 							
 							instance = Instantiate(foliage[0]) as Transform;
-							instance.parent = parentt;
+							instance.parent = parent;
 							instance.localPosition = Vector3.Lerp(myMeshVertices[j*arrayLength + i],myMeshVertices[(j+1)*arrayLength + i],k*1.0f/6.0f);
 							if(j==7)
 								instance.Translate(new Vector3(0,-10+2*k*1.0f,0));
@@ -754,7 +754,7 @@ public class MountainChain : MonoBehaviour {
 			
 			canPlant=null;
 			instance=null;
-			parentt=null;
+			parent=null;
 			
 			// Waits a frame before combining the grass into one mesh.
 			yield return null;
@@ -783,7 +783,7 @@ public class MountainChain : MonoBehaviour {
 			
 			
 			grassParbis=grassParent2;
-			parentt = grassParbis;
+			parent = grassParbis;
 			
 			for (i = sideDownOffset-8; i<arrayLength-sideDownOffset+8; i+=1) {
 				for (j = 10; j<13; j+=1) {
@@ -797,7 +797,7 @@ public class MountainChain : MonoBehaviour {
 						{
 							
 							instance = Instantiate(foliage[1]) as Transform;
-							instance.parent = parentt;
+							instance.parent = parent;
 							instance.localPosition = Vector3.Lerp(myMeshVertices[j*arrayLength + i],myMeshVertices[(j+1)*arrayLength + i],k*1.0f/4.0f+0.1f);
 							if(j==12)
 								instance.Translate(new Vector3(0,-(1.5f*k*1.0f),0));
@@ -817,7 +817,7 @@ public class MountainChain : MonoBehaviour {
 			
 			canPlant=null;
 			instance=null;
-			parentt=null;
+			parent=null;
 			
 			yield return null;
 			
