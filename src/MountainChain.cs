@@ -712,8 +712,8 @@ public class MountainChain : MonoBehaviour {
 		//generate fir grass 1st level
 		if(GUISettingss.decorate==true)
 		{
-			Transform grassParbis=grassParent;
-			parent = grassParbis;
+			Transform grass=grassParent;
+			parent = grass;
 			
 			// Eight rows past each margin; needs sideDownOffset of at least 9, since i-1 is read
 			// below.
@@ -760,7 +760,7 @@ public class MountainChain : MonoBehaviour {
 			yield return null;
 			
 			//combine childs
-			MeshFilter[] cFilters = grassParbis.GetComponentsInChildren<MeshFilter>();
+			MeshFilter[] cFilters = grass.GetComponentsInChildren<MeshFilter>();
 			// Only combines below 4000 pieces, keeping the merged mesh within vertex limits; above
 			// that the pieces stay separate.
 			if (cFilters.Length < 4000) {
@@ -775,15 +775,15 @@ public class MountainChain : MonoBehaviour {
 				}
 				
 				
-				(grassParbis.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh = new Mesh();
-				(grassParbis.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh.CombineMeshes(cCombine);
+				(grass.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh = new Mesh();
+				(grass.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh.CombineMeshes(cCombine);
 				// Activates the grass parent so the combined mesh is drawn.
-				grassParbis.gameObject.active = true;
+				grass.gameObject.active = true;
 			}
 			
 			
-			grassParbis=grassParent2;
-			parent = grassParbis;
+			grass=grassParent2;
+			parent = grass;
 			
 			for (i = sideDownOffset-8; i<arrayLength-sideDownOffset+8; i+=1) {
 				for (j = 10; j<13; j+=1) {
@@ -822,7 +822,7 @@ public class MountainChain : MonoBehaviour {
 			yield return null;
 			
 			//combine childs
-			cFilters = grassParbis.GetComponentsInChildren<MeshFilter>();
+			cFilters = grass.GetComponentsInChildren<MeshFilter>();
 			if (cFilters.Length < 4000) {
 				
 				CombineInstance[] cCombine = new CombineInstance[cFilters.Length];
@@ -834,9 +834,9 @@ public class MountainChain : MonoBehaviour {
 				}
 				
 				
-				(grassParbis.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh = new Mesh();
-				(grassParbis.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh.CombineMeshes(cCombine);
-				grassParbis.gameObject.active = true;
+				(grass.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh = new Mesh();
+				(grass.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh.CombineMeshes(cCombine);
+				grass.gameObject.active = true;
 			}
 		}
 	}
