@@ -628,8 +628,8 @@ public class MountainChain : MonoBehaviour {
 		
 		
 		instance = null;
-		int aare=0;
-		int bare=0;
+		int sampleRow=0;
+		int sampleColumn=0;
 		
 		int l=0;
 		int j=0;
@@ -665,11 +665,11 @@ public class MountainChain : MonoBehaviour {
 				
 				// Jitters the sample along the track by up to maxRockNb rows and shifts odd
 				// columns by a third of that.
-				aare=j + Random.Range(j-maxRockNb <= 0 ? 0 :-maxRockNb ,maxRockNb)+((i%2==0)?0:(maxRockNb/3));
-				bare=i+Random.Range(i-1 <= 0 ? 0 :-1 ,1);
+				sampleRow=j + Random.Range(j-maxRockNb <= 0 ? 0 :-maxRockNb ,maxRockNb)+((i%2==0)?0:(maxRockNb/3));
+				sampleColumn=i+Random.Range(i-1 <= 0 ? 0 :-1 ,1);
 				
 				// Same layout as canPlant in GenerateMesh.
-				int indexer=((bare-baseSideOffset-6)*decLength+(aare-sideDownOffset));
+				int indexer=((sampleColumn-baseSideOffset-6)*decLength+(sampleRow-sideDownOffset));
 				
 				//leftside without trees
 				if(iTreeNb<5 && jTreeNb>4 && jTreeNb<8){
@@ -683,13 +683,13 @@ public class MountainChain : MonoBehaviour {
 				
 				
 				// Jittered indices can fall outside the flags, so those samples are skipped.
-				if(indexer >0 && indexer<canPlant.Length && aare>=sideDownOffset && aare<arrayLength-sideDownOffset)
-					if(canPlant[((bare-baseSideOffset-6)*decLength+(aare-sideDownOffset))] && Random.Range(1,10)<maxTreeNb) {
+				if(indexer >0 && indexer<canPlant.Length && sampleRow>=sideDownOffset && sampleRow<arrayLength-sideDownOffset)
+					if(canPlant[((sampleColumn-baseSideOffset-6)*decLength+(sampleRow-sideDownOffset))] && Random.Range(1,10)<maxTreeNb) {
 						instance = Instantiate(decorations[d]) as Transform;
 						instance.parent = parent;
 						// Uses the jittered cell's vertex as position, so plants sit on the mesh
 						// surface.
-						instance.localPosition = myMeshVertices[bare*arrayLength + aare];
+						instance.localPosition = myMeshVertices[sampleColumn*arrayLength + sampleRow];
 						
 						instance.localScale=Vector3.one*Random.Range(45f,65f);
 						instance.localRotation = Quaternion.Euler(0,Random.Range(0,360),0);
@@ -700,7 +700,7 @@ public class MountainChain : MonoBehaviour {
 						instance=Instantiate(rock) as Transform;
 						
 						instance.parent = parent;
-						instance.localPosition = myMeshVertices[bare*arrayLength + aare];
+						instance.localPosition = myMeshVertices[sampleColumn*arrayLength + sampleRow];
 						
 						instance.localScale=Vector3.one*Random.Range(100f,200f);
 						instance.localRotation=Quaternion.Euler(Random.Range(0,360),Random.Range(0,360),0);
