@@ -635,8 +635,8 @@ public class MountainChain : MonoBehaviour {
 		int j=0;
 		int i=0;
 		
-		int maxTreeNb=8;
-		int maxRockNb=10;
+		int plantChance=8;
+		int jitter=10;
 		
 		
 		
@@ -663,9 +663,9 @@ public class MountainChain : MonoBehaviour {
 				l=decorations.Length;
 				int d = Random.Range(0,l);
 				
-				// Jitters the sample along the track by up to maxRockNb rows and shifts odd
+				// Jitters the sample along the track by up to jitter rows and shifts odd
 				// columns by a third of that.
-				sampleRow=j + Random.Range(j-maxRockNb <= 0 ? 0 :-maxRockNb ,maxRockNb)+((i%2==0)?0:(maxRockNb/3));
+				sampleRow=j + Random.Range(j-jitter <= 0 ? 0 :-jitter ,jitter)+((i%2==0)?0:(jitter/3));
 				sampleColumn=i+Random.Range(i-1 <= 0 ? 0 :-1 ,1);
 				
 				// Same layout as canPlant in GenerateMesh.
@@ -684,7 +684,7 @@ public class MountainChain : MonoBehaviour {
 				
 				// Jittered indices can fall outside the flags, so those samples are skipped.
 				if(indexer >0 && indexer<canPlant.Length && sampleRow>=sideDownOffset && sampleRow<arrayLength-sideDownOffset)
-					if(canPlant[((sampleColumn-baseSideOffset-6)*decLength+(sampleRow-sideDownOffset))] && Random.Range(1,10)<maxTreeNb) {
+					if(canPlant[((sampleColumn-baseSideOffset-6)*decLength+(sampleRow-sideDownOffset))] && Random.Range(1,10)<plantChance) {
 						instance = Instantiate(decorations[d]) as Transform;
 						instance.parent = parent;
 						// Uses the jittered cell's vertex as position, so plants sit on the mesh
