@@ -738,10 +738,10 @@ public class MountainChain : MonoBehaviour {
 								instance.Translate(new Vector3(0,-10+2*k*1.0f,0));
 							// Tilts the grass about z to follow the surface normal, in degrees
 							// (57.29578 per radian).
-							float sani=57.29578f * Mathf.Atan2(myMeshNormals[j*arrayLength+i].y,myMeshNormals[j*arrayLength+i].x) - 90;
-							Vector3 san=instance.localEulerAngles;
-							san.z=sani;
-							instance.localEulerAngles =san;
+							float tilt=57.29578f * Mathf.Atan2(myMeshNormals[j*arrayLength+i].y,myMeshNormals[j*arrayLength+i].x) - 90;
+							Vector3 angles=instance.localEulerAngles;
+							angles.z=tilt;
+							instance.localEulerAngles =angles;
 							
 							instance.localScale=new Vector3(3,1,3)*Random.Range(12f,15f);
 							instance.Rotate(0,Random.Range(0,360),0);
@@ -801,10 +801,10 @@ public class MountainChain : MonoBehaviour {
 							instance.localPosition = Vector3.Lerp(myMeshVertices[j*arrayLength + i],myMeshVertices[(j+1)*arrayLength + i],k*1.0f/4.0f+0.1f);
 							if(j==12)
 								instance.Translate(new Vector3(0,-(1.5f*k*1.0f),0));
-							float sani3=57.29578f * Mathf.Atan2(myMeshNormals[j*arrayLength+i].y,myMeshNormals[j*arrayLength+i].x) - 90;
-							Vector3 san3=instance.localEulerAngles;
-							san3.z=sani3;
-							instance.localEulerAngles = san3;
+							float tilt=57.29578f * Mathf.Atan2(myMeshNormals[j*arrayLength+i].y,myMeshNormals[j*arrayLength+i].x) - 90;
+							Vector3 angles=instance.localEulerAngles;
+							angles.z=tilt;
+							instance.localEulerAngles = angles;
 							
 							instance.localScale=new Vector3(3,1,3)*Random.Range(12f,15f);
 							instance.Rotate(0,Random.Range(0,360),0);
