@@ -473,8 +473,8 @@ public class DesertDunes : MonoBehaviour {
 		int arrayOfIndex = 0;
 
 		//for generating tredds
-		int arrInsideX = 5;
-		int arrInsideY = 10;
+		int plantChance = 5;
+		int jitter = 10;
 		
 		int i = 0;
 		int j = 0;
@@ -507,9 +507,9 @@ public class DesertDunes : MonoBehaviour {
 				
 				arrayOfIndex = UnityEngine.Random.Range(0, decorations.Length);
 				
-				// Random jitter up to arrInsideY rows, and odd columns are pushed forward by a
+				// Random jitter up to jitter rows, and odd columns are pushed forward by a
 				// third of that to stagger the rows.
-				x = i + UnityEngine.Random.Range ( (i-arrInsideY) <= 0 ? 0 : -arrInsideY ,  arrInsideY ) +  ( j%2 != 0 ? arrInsideY/3 : 0); 
+				x = i + UnityEngine.Random.Range ( (i-jitter) <= 0 ? 0 : -jitter ,  jitter ) +  ( j%2 != 0 ? jitter/3 : 0); 
 				y = j + UnityEngine.Random.Range ( (j-1) <= 0 ? 0 : -1 , 1 );
 				
 				arrIndex = (int)((y-(baseSideOffset)-6) * computedArrLength + (x-sideDownOffset));
@@ -521,7 +521,7 @@ public class DesertDunes : MonoBehaviour {
 				// on when the cell is flat enough and a roll of 1 to 9 comes in under 5. Any other
 				// in-range sample gets a sand storm.
 				if (arrIndex > 0 && arrIndex < canPlant.Length && x >= sideDownOffset && x < arrayLength - sideDownOffset)
-				if( canPlant[ (int)((y-(baseSideOffset)-6) * computedArrLength + (x-sideDownOffset)) ] && UnityEngine.Random.Range(1, 10) < arrInsideX) { //it's mountain so we can plant...
+				if( canPlant[ (int)((y-(baseSideOffset)-6) * computedArrLength + (x-sideDownOffset)) ] && UnityEngine.Random.Range(1, 10) < plantChance) { //it's mountain so we can plant...
 					
 					terrainInstance = Instantiate(decorations[arrayOfIndex]) as Transform;
 					terrainInstance.parent = localTerrainTransform;
