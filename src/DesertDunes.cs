@@ -470,7 +470,7 @@ public class DesertDunes : MonoBehaviour {
 		Transform localTerrainTransform = transform;
 		Transform terrainInstance = null;
 		
-		int arrayOfIndex = 0;
+		int decorationIndex = 0;
 
 		//for generating tredds
 		int plantChance = 5;
@@ -505,7 +505,7 @@ public class DesertDunes : MonoBehaviour {
 				
 				yIndex++;
 				
-				arrayOfIndex = UnityEngine.Random.Range(0, decorations.Length);
+				decorationIndex = UnityEngine.Random.Range(0, decorations.Length);
 				
 				// Random jitter up to jitter rows, and odd columns are pushed forward by a
 				// third of that to stagger the rows.
@@ -523,7 +523,7 @@ public class DesertDunes : MonoBehaviour {
 				if (arrIndex > 0 && arrIndex < canPlant.Length && x >= sideDownOffset && x < arrayLength - sideDownOffset)
 				if( canPlant[ (int)((y-(baseSideOffset)-6) * computedArrLength + (x-sideDownOffset)) ] && UnityEngine.Random.Range(1, 10) < plantChance) { //it's mountain so we can plant...
 					
-					terrainInstance = Instantiate(decorations[arrayOfIndex]) as Transform;
+					terrainInstance = Instantiate(decorations[decorationIndex]) as Transform;
 					terrainInstance.parent = localTerrainTransform;
 					terrainInstance.localPosition = myMeshVertices[y * arrayLength + x];
 					terrainInstance.localScale = Vector3.one * UnityEngine.Random.Range(30f, 50f);
