@@ -685,24 +685,24 @@ public class DesertDunes : MonoBehaviour {
 		
 		//Apply blending:
 		
-		Texture2D saveArray = Instantiate(GetComponent<Renderer>().material.GetTexture("_BlendMap")) as Texture2D;
-		TextureScaler.scale(blendTexture, saveArray.width, saveArray.height, FilterMode.Bilinear);
+		Texture2D blendMap = Instantiate(GetComponent<Renderer>().material.GetTexture("_BlendMap")) as Texture2D;
+		TextureScaler.scale(blendTexture, blendMap.width, blendMap.height, FilterMode.Bilinear);
 		
-		for (x = 0; x < saveArray.width; x++) {
-			for (y = 0; y < saveArray.height; y++) {
+		for (x = 0; x < blendMap.width; x++) {
+			for (y = 0; y < blendMap.height; y++) {
 				
 				Color currentBlendPixelColor = blendTexture.GetPixel(x, y);
-				colorOfPixel = saveArray.GetPixel(x, y);
+				colorOfPixel = blendMap.GetPixel(x, y);
 				colorOfPixel.b = currentBlendPixelColor.b;
 				
-				saveArray.SetPixel(x,y, colorOfPixel);
+				blendMap.SetPixel(x,y, colorOfPixel);
 			}
 		}
 		
-		saveArray.Apply();
-		blendedMap = saveArray;
+		blendMap.Apply();
+		blendedMap = blendMap;
 		
-		GetComponent<Renderer>().material.SetTexture("_BlendMap", saveArray);
+		GetComponent<Renderer>().material.SetTexture("_BlendMap", blendMap);
 	}
 	
 	public virtual void CreateTrackmap() {
