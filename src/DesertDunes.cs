@@ -662,8 +662,6 @@ public class DesertDunes : MonoBehaviour {
 						//reverting to values
 						float intDeltaX = Mathf.Max(0.05f * Mathf.Abs(xDistance), 0.1f * Mathf.Abs(yDistance));
 						colorOfPixel.b = 1.0f - intDeltaX;
-						
-						colorOfPixel.b = 1 - intDeltaX ;
 						if (!(colorOfPixel.b >= 0)) colorOfPixel.b = 0;
 						
 						colorOfPixel.b += fractal.HybridMultifractal(x * rScaleX + intTotalTime*0.6f , y * rScaleX + intTotalTime*0.6f, rOff) * 0.1f ;
