@@ -47,8 +47,8 @@ public class DesertDunes : MonoBehaviour {
 	private bool isActive;
 	private int arrayLength;
 	private int arrayWidth;
-	private int origVal1;
-	private int origVal2; //for smoothing
+	private int savedBaseSideOffset;
+	private int savedSideOffset; //for smoothing
 	private float TerrainAmplitude;
 	private int sideDownOffset;
 	private Perlin perlin;
@@ -70,8 +70,8 @@ public class DesertDunes : MonoBehaviour {
 		//enforcing some security checks...
 		if (extensionFactor < 1) extensionFactor = 1;
 	
-		origVal1 = baseSideOffset;
-		origVal2 = sideOffset;
+		savedBaseSideOffset = baseSideOffset;
+		savedSideOffset = sideOffset;
 		origBaseOffset = baseSideOffset + 1;
 		
 		//adding mesh renderer and filter to this gameObject...
@@ -114,8 +114,8 @@ public class DesertDunes : MonoBehaviour {
 		if (isActive) {
 			//reseting arrays:
 			if (hasChanged) {
-				sideOffset = origVal2;
-				baseSideOffset = origVal1;
+				sideOffset = savedSideOffset;
+				baseSideOffset = savedBaseSideOffset;
 			}
 			hasChanged = false;
 

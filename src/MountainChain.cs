@@ -36,8 +36,8 @@ public class MountainChain : MonoBehaviour {
 	
 	public float mountainWidthFactor=1;
 	private float origBaseOffset=0;
-	private float origVal1=0;
-	private float origVal2=0;
+	private float savedBaseSideOffset=0;
+	private float savedSideOffset=0;
 	
 	private GameObject intCubeCol;
 	//2d array
@@ -89,8 +89,8 @@ public class MountainChain : MonoBehaviour {
 		plantsArr = new UnityScript.Lang.Array();
 		//this is set for recalculate the parabolic section size
 		origBaseOffset = baseSideOffset + 1;
-		origVal1=baseSideOffset;//set the side offset for enable parabol calculation when the node is draged
-		origVal2=sideOffset;//same with this
+		savedBaseSideOffset=baseSideOffset;//set the side offset for enable parabol calculation when the node is draged
+		savedSideOffset=sideOffset;//same with this
 		if (!GetComponent(typeof(MeshFilter))) {
 			gameObject.AddComponent(typeof(MeshFilter));
 		}
@@ -151,8 +151,8 @@ public class MountainChain : MonoBehaviour {
 		isActive = false;
 		if(hasChanged)
 		{
-			sideOffset = (int)origVal2;
-			baseSideOffset = (int)origVal1;
+			sideOffset = (int)savedSideOffset;
+			baseSideOffset = (int)savedBaseSideOffset;
 		}
 		
 		((MeshFilter)GetComponent(typeof(MeshFilter))).mesh.Clear();
@@ -189,7 +189,7 @@ public class MountainChain : MonoBehaviour {
 	{
 		UnityScript.Lang.Array sArray = new UnityScript.Lang.Array();
 		
-		// These offsets are scaled here and are put back from origVal1/origVal2 in
+		// These offsets are scaled here and are put back from savedBaseSideOffset/savedSideOffset in
 		// DeactivateTerrain, so each activation without a deactivation in between grows them
 		// again.
 		sideOffset += (sideOffset-1)*lineSmoothFactor;

@@ -27,8 +27,8 @@ public class MountainPath : MonoBehaviour
 	private GameObject collider2 = null;
 	private UnityScript.Lang.Array plantsArr = null;
 	private Vector3[] innerArray = null;
-	private float origVal1 = 0f;
-	private float origVal2 = 0f;
+	private float savedBaseSideOffset = 0f;
+	private float savedSideOffset = 0f;
 	private GameObject intCubeCol = null;
 	private UnityScript.Lang.Array mountainData = null;
 	private bool isActive = false;
@@ -47,8 +47,8 @@ public class MountainPath : MonoBehaviour
 	public virtual void Start()
 	{
 		this.plantsArr = new UnityScript.Lang.Array();
-		this.origVal1 = this.baseSideOffset;
-		this.origVal2 = this.sideOffset;
+		this.savedBaseSideOffset = this.baseSideOffset;
+		this.savedSideOffset = this.sideOffset;
 		if (!this.GetComponent(typeof(MeshFilter)))
 			this.gameObject.AddComponent(typeof(MeshFilter));
 		if (!this.GetComponent(typeof(MeshRenderer)))
@@ -84,8 +84,8 @@ public class MountainPath : MonoBehaviour
 		// captured in Start keeps repeated activate/deactivate cycles from compounding the growth.
 		if (this.hasChanged)
 		{
-			this.sideOffset = (int)this.origVal2;
-			this.baseSideOffset = (int)this.origVal1;
+			this.sideOffset = (int)this.savedSideOffset;
+			this.baseSideOffset = (int)this.savedBaseSideOffset;
 		}
 		((MeshFilter)this.GetComponent(typeof(MeshFilter))).mesh.Clear();
 		UnityEngine.Object.Destroy(this.blendTexture);
