@@ -253,13 +253,13 @@ public class MountainChain : MonoBehaviour {
 	{
 		float val1 = 0;
 		float val2 = 0;
-		float tmpfloat;
-		float tmpfloat2;
+		float noise;
+		float drop;
 		int i = 0;
 		int j = 0;
 		
-		float tmpfloat3;
-		float tmpfloat4;
+		float bowl;
+		float noiseWeight;
 		// First column past the left parabola and the three track columns; noise is written from
 		// here to the far edge.
 		float baseIndex = 2*baseSideOffset + 3;
@@ -271,18 +271,18 @@ public class MountainChain : MonoBehaviour {
 				
 				// Time.time shifts the noise sample, so each activation gives a different height
 				// field.
-				tmpfloat = 100.0f*fractal.HybridMultifractal((j) * scaleX + Time.time,(i) * scaleY + Time.time, offset);
+				noise = 100.0f*fractal.HybridMultifractal((j) * scaleX + Time.time,(i) * scaleY + Time.time, offset);
 				
 				// Quadratic bowl around row 250 and column 20, with column distance weighted 20
 				// times; where it stays small the noise is damped and the ground sinks, which
-				// forms the pond basin. For j=251, i=20 the value is 0, so tmpfloat4 is 0 and
-				// tmpfloat2 is -150.
-				tmpfloat3=((j-250)*(j-252)+(i-20)*(i-20)*20)*0.0001f;
-				tmpfloat4=Mathf.Clamp(tmpfloat3,0,1);
+				// forms the pond basin. For j=251, i=20 the value is 0, so noiseWeight is 0 and
+				// drop is -150.
+				bowl=((j-250)*(j-252)+(i-20)*(i-20)*20)*0.0001f;
+				noiseWeight=Mathf.Clamp(bowl,0,1);
 				// Limits the extra drop to the range -150..0 around the bowl center.
-				tmpfloat2=Mathf.Clamp(tmpfloat3,0,0.15f)*1000-150;
-				(mountainData[j] as UnityScript.Lang.Array)[i] = tmpfloat*
-					tmpfloat4+pondHeight-100+tmpfloat2;
+				drop=Mathf.Clamp(bowl,0,0.15f)*1000-150;
+				(mountainData[j] as UnityScript.Lang.Array)[i] = noise*
+					noiseWeight+pondHeight-100+drop;
 			}
 			
 		}
