@@ -4,8 +4,6 @@ using System.Collections;
 
 using System.Collections.Generic;
 
-using Boo.Lang.Runtime;
-
 using UnityEngine;
 
 [Serializable]
@@ -49,7 +47,7 @@ public class Replicator : MonoBehaviour
         // such a parent exists.
         for (; !trs.name.Contains("Moto"); trs = trs.parent)
         {
-            this.fullName = Boo.Lang.Runtime.RuntimeServices.op_Addition(trs.name, !this.fullName.Equals(string.Empty) ? Boo.Lang.Runtime.RuntimeServices.op_Addition("/", this.fullName) : this.fullName);
+            this.fullName = trs.name + (!this.fullName.Equals(string.Empty) ? "/" + this.fullName : this.fullName);
         }
         // A bike owned by another networked player gets renamed with a "2" suffix, and this copy
         // stops without replicating.
@@ -68,14 +66,14 @@ public class Replicator : MonoBehaviour
         trs = null;
         if (this.myID == 1)
         {
-            this.fullName = Boo.Lang.Runtime.RuntimeServices.op_Addition("Moto(Clone)/", this.fullName);
+            this.fullName = "Moto(Clone)/" + this.fullName;
             // The path is rewritten so that it points at the matching part of the other rider
             // model.
             this.fullName = this.fullName.Replace("RiderGH", "Rider");
         }
         else
         {
-            this.fullName = Boo.Lang.Runtime.RuntimeServices.op_Addition("Moto2/", this.fullName);
+            this.fullName = "Moto2/" + this.fullName;
             this.fullName = this.fullName.Replace("RiderGH2", "Rider2");
         }
         yield return null;
