@@ -9,11 +9,11 @@ using UnityEngine;
 [Serializable]
 public class Replicator : MonoBehaviour
 {
-    private UnityEngine.Transform myTransform;
+    private Transform myTransform;
 
-    private UnityEngine.Transform myTarget;
+    private Transform myTarget;
 
-    private UnityEngine.Transform myRoot;
+    private Transform myRoot;
 
     private string fullName;
 
@@ -41,7 +41,7 @@ public class Replicator : MonoBehaviour
         }
         yield return new WaitForSeconds(0.5f);
         this.fullName = string.Empty;
-        UnityEngine.Transform trs = this.transform;
+        Transform trs = this.transform;
         // Climb the parents until one whose name contains "Moto"; each step prepends the child's
         // name, so the result is the path below that bike, e.g. "RiderGH/Hips". The loop assumes
         // such a parent exists.
