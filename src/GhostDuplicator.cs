@@ -21,12 +21,12 @@ public class GhostDuplicator : MonoBehaviour {
 	/// the same path under the Moto_Static clone for this player.
 	/// </summary>
 	public void Begin(){
-		string name = String.Empty;
+		string path = String.Empty;
 		Transform trs = this.transform;
 		
 		while(trs.name.Contains("Moto") == false)
 		{
-			name = trs.name + (name.Equals(String.Empty)? name : ("/" + name));
+			path = trs.name + (path.Equals(String.Empty)? path : ("/" + path));
 			trs = trs.parent;
 		}
 
@@ -34,19 +34,19 @@ public class GhostDuplicator : MonoBehaviour {
 		trs = null;
 
 		if(myID == 1)
-			name = "Moto_Static(Clone)/" + name;
+			path = "Moto_Static(Clone)/" + path;
 		else
-			name = "Moto_Static(Clone)2/" + name;
+			path = "Moto_Static(Clone)2/" + path;
 
 		// The last character of the path is dropped, so the target is the object named without its
 		// trailing character.
 		if (!isReal)
 			//substring is used to copy Suspensi - Roda - Motor so it destroys the texts at the end of it (with value 0)
-			name = name.Substring(0,name.Length-1);
+			path = path.Substring(0,path.Length-1);
 		
-		if(GameObject.Find(name) != null)
+		if(GameObject.Find(path) != null)
 		{
-			myTarget = GameObject.Find(name).transform;
+			myTarget = GameObject.Find(path).transform;
 			myRoot = myTarget.root;
 		}
 
