@@ -7,26 +7,6 @@ namespace Boo.Lang.Runtime
 {
 	public static class RuntimeServices
 	{
-		public static string op_Addition (string lhs, string rhs)
-		{
-			return lhs + rhs;
-		}
-
-		public static string op_Addition (string lhs, object rhs)
-		{
-			return lhs + Text(rhs);
-		}
-
-		public static string op_Addition (object lhs, string rhs)
-		{
-			return Text(lhs) + rhs;
-		}
-
-		public static bool op_Equality (object lhs, object rhs)
-		{
-			return EqualityOperator(lhs, rhs);
-		}
-
 		// Numbers compare by value whatever their type; arrays compare element by element.
 		public static bool EqualityOperator (object lhs, object rhs)
 		{
